@@ -1,0 +1,9 @@
+namespace RalvaZo.Models.Database.DBEnums;
+
+using RalvaZo.Models.Database;
+
+/// <summary>
+/// The values are ASCII characters, used as operation codes. Changing one changes the code that is
+/// sent.
+/// </summary>
+public enum NordazaDbCsIaOp { Connect = '/', Disconnect = 'L', Authenticate = 'A', Register = 'R', Change = 'C', Query = 'X', SocketUpload = 'U'}

@@ -1,0 +1,16 @@
+using RalvaZo.Models.ExternalServices.Auth.OAuth.Models;
+using ZALROTRO.Auth.Response;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+namespace RalvaZo.Models.ExternalServices.Auth.OAuth.AutheticationService
+{
+    /// <summary>
+    /// Requests a token for the given auth data from the given url.
+    /// </summary>
+    public interface IAuthService
+    {
+        Task<TokenData> RequestToken(string url, AuthModel authdata);
+    }
+
+}

@@ -1,0 +1,13 @@
+namespace RalvaZo.Models.ExternalServices.MedicalPaymentServices.Optica.Services.Models.Enums
+{
+    /// <summary>
+    /// Values start at 1, so 0 is not defined.
+    /// </summary>
+    public enum Versicherungsart
+    {
+        Krankenkasseversichert = 1,
+        Privatversichert = 2,
+    }
+
+
+}

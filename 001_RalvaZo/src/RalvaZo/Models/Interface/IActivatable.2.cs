@@ -1,0 +1,9 @@
+namespace RalvaZo.Models.Interface;
+
+public interface IActivatable
+{
+	/// <summary>
+	/// Counterpart to IDeactivatable.
+	/// </summary>
+	void Activate();
+}

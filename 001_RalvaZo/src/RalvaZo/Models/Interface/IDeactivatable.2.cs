@@ -1,0 +1,9 @@
+namespace RalvaZo.Models.Interface;
+
+/// <summary>
+/// Counterpart to IActivatable.
+/// </summary>
+public interface IDeactivatable
+{
+	void Deactivate();
+}

@@ -1,0 +1,6 @@
+namespace RalvaZo.Models.Interface;
+
+public interface IKey<TKey>
+{
+	TKey Key { get; }
+}

@@ -1,0 +1,11 @@
+namespace GarneNo.Models.Data
+{
+  public enum DbImageStatus
+  {
+    None,
+    Insert,
+    Edit,
+    Browse,
+    Delete,
+  }
+}
