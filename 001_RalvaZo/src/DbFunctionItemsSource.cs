@@ -41,8 +41,8 @@ namespace RalvaZo . Models . Data
 		public DbFunctionItemsSource ( string source
 			, string sourceItemSubscript
 			, int sourceItemPieceCount
-			, IEnumerable < string > additinalWritingSourceItemSubscript
-			, IEnumerable < string > additinalWriting
+			, IEnumerable < string > additinalWritingSourceItemSubscript = null
+			, IEnumerable < string > additinalWriting = null
 			)
 			: base ( source , sourceItemSubscript , sourceItemPieceCount , additinalWritingSourceItemSubscript , additinalWriting )
 		{
@@ -96,9 +96,9 @@ namespace RalvaZo . Models . Data
 	{
 		public DbGlobalItemsSource ( string source
 			, string sourceItemSubscript
-			, int sourceItemPieceCount
-			, IEnumerable < string > additinalWritingSourceItemSubscript
-			, IEnumerable < string > additinalWriting
+			, int sourceItemPieceCount = 0
+			, IEnumerable < string > additinalWritingSourceItemSubscript = null
+			, IEnumerable < string > additinalWriting = null
 			)
 			: base ( source , sourceItemSubscript , sourceItemPieceCount , additinalWritingSourceItemSubscript , additinalWriting )
 		{

@@ -32,12 +32,13 @@ namespace RalvaZo.Models.Data
         /// Missing or unparsable pieces fall back to defaults: black background, white text
         /// (0xffffff), size 9, Tahoma, Custom image style.
         /// </summary>
-        public int BgColor => DataAsIntAt(0, 0);
-        public int TextColor => DataAsIntAt(1, 0xffffff);
-        public int TextSize => DataAsIntAt(2, 9);
-        public string TextFont => this[3].UseIfNullOrEmpty("Tahoma");
-        public string Image => this[4];
-        public int ImageType => DataAsIntAt(5, (int)DisplayStyle.Custom);
+        public virtual bool ShouldSaveUserClient => false;
+        public virtual int BgColor => DataAsIntAt(0, 0);
+        public virtual int TextColor => DataAsIntAt(1, 0xffffff);
+        public virtual int TextSize => DataAsIntAt(2, 9);
+        public virtual string TextFont => this[3].UseIfNullOrEmpty("Tahoma");
+        public virtual string Image => this[4];
+        public virtual int ImageType => DataAsIntAt(5, (int)DisplayStyle.Custom);
         public DesktopInfo(string[] sa) : base(sa, 6)
         {
         }

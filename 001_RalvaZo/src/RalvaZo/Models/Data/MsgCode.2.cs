@@ -354,4 +354,13 @@ public enum MsgCode
 	[LangFor("de", "Sind Sie sicher, dass Sie das Bild aus der Datenbank löschen?")]
 	[LangFor("en", "Are you sure to delete the image from database?")]
 	DeleteDbImageConfirmation = 0x30000000 + 72,
+
+	[LangFor("de", "Das Modell ist Null: {0}")]
+	[LangFor("en", "The model is null: {0}")]
+	ModelNullError = 0x30000000 + 73,
+
+	[LangFor("de", "Der Typ {0} passt nicht zu {1}")]
+	[LangFor("en", "The type {0} does not match {1}")]
+	[MemberFor(typeof(InvalidCastException))]
+	TypeMismatch = 0x30000000 + 74,
 }

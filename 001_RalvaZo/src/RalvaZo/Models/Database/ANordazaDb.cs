@@ -80,7 +80,7 @@ namespace RalvaZo.Models.Database
 
         public ANordazaDb() : base()
         {
-            rConnected = new EventValue<bool>(false, out rConnectedHandler);
+            rConnected = new EventValue<bool>(false, ref rConnectedHandler);
             // On disconnect, every server-derived value returns to its conservative default so a
             // later connection starts clean.
             rConnected.Changed += () =>

@@ -27,6 +27,7 @@ namespace RalvaZo.Models.Database
 
         //讀取串流
         private readonly Stream rStream;
+        internal Stream BaseStream => rStream;
 
         //緩衝區
         private readonly DbReplyBuffer rBuffer = new DbReplyBuffer();

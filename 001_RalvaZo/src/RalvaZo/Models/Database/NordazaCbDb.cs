@@ -14,15 +14,24 @@ namespace RalvaZo.Models.Database
     /// </summary>
     public class NordazaCbDb : ANordazaDb, Interface.ICbDb
     {
+        private NordazaDbStream cbStream;
+
+        public bool UseSsl
+        {
+            get => SslProtocol.HasValue;
+            set => SslProtocol = value ? System.Security.Authentication.SslProtocols.Tls12 : (System.Security.Authentication.SslProtocols?)null;
+        }
+
         public void Connect(Action onRs, Action<Exception> onEx, string host, int port, string uci, string vg, string code, int partSize)
         {
             Ex.Try(delegate () {
                 NordazaChecker.CheckNonconnection(Connected.Value, this);
-                roSocket.Connect(new IpEndPoint(host, port), true);
+                roSocket.Connect(new IpEndPoint(host, port));
+                cbStream = new NordazaDbStream(roSocket.Stream.BaseStream, true);
 
                 // The disconnect runs on another task, because this handler may fire while the
                 // stream is inside WriteAndRead.
-                roSocket.Stream.ClosedHandler += delegate() {
+                cbStream.ClosedHandler += delegate() {
                     //Should async because may this method is called already in Lock of Stream.WriteAndRead
                     Task.Run(delegate () {
                         Disconnect(null, null);
@@ -30,8 +39,9 @@ namespace RalvaZo.Models.Database
                 };
                 NordazaChecker.CheckConnection(roSocket.Connected, this);
                 
-                SendWithReply(NordazaDbCsIaOp.Connect, CombineUciVg(uci, vg) + "/" + code, delegate () {
-                    TryUpdateInfo();
+                SendWithReply(NordazaDbCsIaOp.Connect, CombineUciVg(uci, vg) + "/" + code, delegate (string info) {
+                    TryParseServerInfo(info);
+                    cbStream.rCmdBuilder.DbEncoding = roSocket.Stream.DbEncoding;
 
                     NordazaChecker.CheckConnection(Connected.Value, this);
                     onRs?.Invoke();
@@ -114,7 +124,7 @@ namespace RalvaZo.Models.Database
 
         private void SendWithReply(NordazaDbCsIaOp op, string cmd, Action<string> onRs, Action<Exception> onEx)
         {
-            roSocket.Stream.WriteAndRead(op, cmd, onRs, onEx);
+            cbStream.WriteAndRead(op, cmd, onRs, onEx);
         }
         private void SendWithReply(NordazaDbCsIaOp op, string cmd, Action onRs, Action<Exception> onEx)
         {

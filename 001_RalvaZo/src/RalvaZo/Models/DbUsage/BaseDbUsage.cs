@@ -20,7 +20,7 @@ namespace RalvaZo.Models.DbUsage
 
         public BaseDbUsage()
         {
-            IsQuerying = new EventValue<bool>(false, out IsQueryingSetter);
+            IsQuerying = new EventValue<bool>(false, ref IsQueryingSetter);
             QueryingDbRefCount = new SharedEventValue<long>(default);
             // IsQuerying is true while at least one query holds the ref count.
             QueryingDbRefCount.Changed += () => IsQueryingSetter(0L < QueryingDbRefCount.Value);

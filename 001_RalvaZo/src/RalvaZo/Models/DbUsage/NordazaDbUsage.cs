@@ -64,11 +64,11 @@ namespace RalvaZo.Models.DbUsage
         public NordazaDbUsage(bool needAuthentication): base()
         {
             NeedAuthentication = needAuthentication;
-            IsAuthenticated = new EventValue<bool>(false, out IsAuthenticatedSetter);
+            IsAuthenticated = new EventValue<bool>(false, ref IsAuthenticatedSetter);
 
             rDb = api.NewDb();
             IsDbConnected.Changed += OnIsDbConnectedChanged;
-            Module = new EventValue<UciVgItem>(new UciVgItem(), out ModuleSetter);
+            Module = new EventValue<UciVgItem>(new UciVgItem(), ref ModuleSetter);
             // JobId follows the module: an empty Uci clears it, otherwise it is read from the
             // server, which needs a live connection at that moment.
             Module.Changed += () =>

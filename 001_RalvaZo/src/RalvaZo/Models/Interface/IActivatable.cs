@@ -2,6 +2,9 @@ namespace RalvaZo.Models.Interface
 {
     public interface IActivatable
     {
+        /// <summary>
+        /// Counterpart to IDeactivatable.
+        /// </summary>
         void Activate();
     }
 

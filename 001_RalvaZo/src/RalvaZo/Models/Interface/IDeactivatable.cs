@@ -1,5 +1,8 @@
 namespace RalvaZo.Models.Interface
 {
+    /// <summary>
+    /// Counterpart to IActivatable.
+    /// </summary>
     public interface IDeactivatable
     {
         void Deactivate();

@@ -1,7 +1,6 @@
 using RalvaZo.Models.Data;
 using RalvaZo.Models.Database;
 using RalvaZo.Models.Io;
-using RalvaZo.Models.System;
 using System;
 using System.IO;
 

@@ -1,4 +1,5 @@
 using System;
+using RalvaZo.Models.Data;
 
 namespace RalvaZo.Models.Items {
 	public class KeyValueItem : NordazaItem {

@@ -15,6 +15,7 @@ namespace RalvaZo.Models.Status
         NoActivation = 0x20003E81,
         NoLicense = 0x20003E82,
         NoUci = 0x20003E83,
-        InternalDbError = 0x20003E84
+        InternalDbError = 0x20003E84,
+        ForbiddenCmd = 0x20003E85
     }
 }

@@ -16,6 +16,8 @@ namespace System.Runtime.CompilerServices
     ]
     internal sealed partial class NullableAttribute : Attribute
     {
+        public readonly byte[] NullableFlags;
+
         /// <summary>
         /// The single byte is wrapped in a one-element array, so NullableFlags always holds an
         /// array.

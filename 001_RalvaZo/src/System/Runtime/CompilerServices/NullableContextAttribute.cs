@@ -14,6 +14,8 @@ namespace System.Runtime.CompilerServices
     ]
     internal sealed partial class NullableContextAttribute : Attribute
     {
+        public readonly byte Flag;
+
         /// <summary>
         /// Only a single byte is accepted and stored unchanged; NullableAttribute is the one with
         /// an array form.

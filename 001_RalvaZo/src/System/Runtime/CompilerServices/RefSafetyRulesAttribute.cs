@@ -11,6 +11,8 @@ namespace System.Runtime.CompilerServices
         Inherited = false)]
     internal sealed partial class RefSafetyRulesAttribute : Attribute
     {
+        public readonly int Version;
+
         /// <summary>
         /// Module-only attribute; Version takes the integer unchanged, with no range check.
         /// </summary>

@@ -65,6 +65,17 @@ namespace ZALROTRO.Shipment.Endpoints
             _service.GetLabelResponses(_dhl, url.ToString());
         }
 
+        private void GetLabelsFromUrl()
+        {
+            var token = _dhl.DHL_Authorize.Tokendata.Token;
+            if (token == null)
+            {
+                return;
+            }
+
+            _service.GetLabelResponses(_dhl, _baseUrl + "/" + ordersEndpoint + "?token=" + token);
+        }
+
         private DocumentResponse CreateOrders(BaseCreateShipmenAndLabeltRequest[] shipments)
         {
             // Throws when the array is null. An empty array returns an empty response without

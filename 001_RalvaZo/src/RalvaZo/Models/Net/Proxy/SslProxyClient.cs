@@ -10,6 +10,16 @@ namespace RalvaZo.Models.Net.Proxy
     /// </summary>
     internal class SslProxyClient : SslClient
     {
+        public SslProxyClient(IpEndPoint ep, System.Security.Authentication.SslProtocols protocols) : this(ep, protocols, new Cert().X509Cert2)
+        {
+        }
+
+        //伺服器須出示同一張特用憑證
+        private SslProxyClient(IpEndPoint ep, System.Security.Authentication.SslProtocols protocols, System.Security.Cryptography.X509Certificates.X509Certificate2 cert)
+            : base(new SslContextClient(protocols, (sender, c, chain, errors) => cert.GetCertHashString() == c?.GetCertHashString(), false,
+                new System.Security.Cryptography.X509Certificates.X509CertificateCollection { cert }, ep.Host, ep))
+        {
+        }
 
     #region 處理自我簽署憑證作法
         /// <summary>

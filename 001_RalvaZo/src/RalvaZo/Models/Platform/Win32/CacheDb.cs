@@ -3,7 +3,7 @@ using System.Text;
 using System.Security.Authentication;
 using RalvaZo.Models.Data;
 using RalvaZo.Models.Database;
-using RalvaZo.Models.Database.DBEnums;
+using static RalvaZo.Models.Database.DBEnums;
 using RalvaZo.Models.Diagnostics;
 using RalvaZo.Models.Interface;
 using RalvaZo.Models.Status;
@@ -67,7 +67,7 @@ namespace RalvaZo.Models.Platform.Win32
         internal CacheDb()
         {
             DbId = 0;
-            rConnected = new EventValue<bool>(false, out rConnectedHandler);
+            rConnected = new EventValue<bool>(false, ref rConnectedHandler);
 
             if (PlatformID.Win32NT != Environment.OSVersion.Platform) { throw new NotSupportedException(String.Format("{0} can not run on platform {1}", nameof(CacheDb), Environment.OSVersion.Platform)); }
             // The P/Invoke signatures assume 4-byte pointers, so a 64-bit process is rejected.

@@ -4,6 +4,9 @@ using System.Threading.Tasks;
 
 namespace RalvaZo.Models.ExternalServices.Auth.OAuth.AutheticationService
 {
+    /// <summary>
+    /// Requests a token for the given auth data from the given url.
+    /// </summary>
     public interface IAuthService
     {
         /// <summary>
