@@ -1,3 +1,4 @@
+using RalvaZo.Models.Extensions;
 using System;
 using System.Linq;
 using System.Reflection;

@@ -4,6 +4,7 @@ using RalvaZo.Models.Net;
 using RalvaZo.Models.Status;
 
 using System;
+using static RalvaZo.Models.Database.DBEnums;
 using System.Threading;
 using System.Threading.Tasks;
 

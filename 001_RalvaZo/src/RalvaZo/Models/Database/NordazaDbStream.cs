@@ -3,6 +3,7 @@ using RalvaZo.Models.Data;
 using RalvaZo.Models.Diagnostics;
 
 using System;
+using static RalvaZo.Models.Database.DBEnums;
 using System.IO;
 
 namespace RalvaZo.Models.Database

@@ -178,12 +178,12 @@ namespace RalvaZo.Models.DbUsage
                 return (int)QueryDb("W $G(^%BRUNIEA(\"USR\"))")
                     .ToIndex(-1).UseIf((IntIndex)0, delegate (IntIndex y) { return !y.IsValid; });
             }, delegate (int x) { return x < 0; });
-            Extensions.ThrowIfTrue(userCount < 1, "Not enough free user");
+            RalvaZo.Models.Data.Extensions.ThrowIfTrue(userCount < 1, "Not enough free user");
             //SetKillExclusiveDiskSpace
             QueryDb("S %NORDAZA=\"\" F  S %NORDAZA=$O(^%NORDAZA(%NORDAZA)) Q:%NORDAZA=\"\"  L +^%NORDAZA(%NORDAZA):0 I  L -^%NORDAZA(%NORDAZA) K ^%NORDAZA(%NORDAZA)");
             QueryDb("S %NORDAZA=$O(^%NORDAZA(\"\"),-1)+1 S ^%NORDAZA(%NORDAZA)=$H L +^%NORDAZA(%NORDAZA)");
             //CheckUserCount
-            Extensions.ThrowIfTrue((int)QueryDb("S %BRUNIEC=0,%NORDAZA=\"\" F  S %NORDAZA=$O(^%NORDAZA(%NORDAZA)) W:%NORDAZA=\"\" %BRUNIEC Q:%NORDAZA=\"\"  S %BRUNIEC=%BRUNIEC+1")
+            RalvaZo.Models.Data.Extensions.ThrowIfTrue((int)QueryDb("S %BRUNIEC=0,%NORDAZA=\"\" F  S %NORDAZA=$O(^%NORDAZA(%NORDAZA)) W:%NORDAZA=\"\" %BRUNIEC Q:%NORDAZA=\"\"  S %BRUNIEC=%BRUNIEC+1")
                 .ToIndex(-1) > userCount, "Not enough free activation key");
         }
 

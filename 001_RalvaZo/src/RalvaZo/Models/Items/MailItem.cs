@@ -1,5 +1,4 @@
 using RalvaZo.Models.Data;
-using RalvaZo.Models.Data.TableAccess;
 using RalvaZo.Models.Utils;
 using System;
 using System.Collections.ObjectModel;

@@ -52,7 +52,7 @@ namespace RalvaZo.Models.Items
 			get
 			{
 				// Out-of-range indexes return null instead of throwing.
-				return Extensions.ToIndex(index).IsValidFor(this.rPieces) ? this.rPieces[index] : null;
+				return IntIndexExt.ToIndex(index).IsValidFor(this.rPieces) ? this.rPieces[index] : null;
 			}
 			private set
 			{
@@ -80,7 +80,7 @@ namespace RalvaZo.Models.Items
 
         public Double? DataAsNumberAt(Int32 index)
 		{
-			return Extensions.ToNumber(this[index]);
+			return Data.Extensions.ToNumber(this[index]);
 		}
 
 		public Int32 DataAsIntAt(Int32 index, Int32 def = 0)
@@ -159,7 +159,7 @@ namespace RalvaZo.Models.Items
             this.IsEmpty = (sa?.Length ?? 0) < 1;
 
             // Input is padded or trimmed to exactly datasCount fields.
-            this.rPieces = Extensions.MakeSureLength(sa, datasCount, String.Empty);
+            this.rPieces = Data.Extensions.MakeSureLength(sa, datasCount, String.Empty);
             this.Splitter = splitter;
         }
 
@@ -177,6 +177,11 @@ namespace RalvaZo.Models.Items
 		
 		public NordazaItem(String[] sa, Int32 datasCount) : this(datasCount, sa)
 		{
+		}
+
+		public NordazaItem(NordazaItem bi) : this(bi.Splitter, bi.rPieces.Length, bi.rPieces)
+		{
+			this.IsEmpty = bi.IsEmpty;
 		}
 
 		private static Nullable<Boolean> IsYesOrNo(String yn, Char cn, Char cy)

@@ -87,7 +87,7 @@ namespace RalvaZo.Models.Platform
                 return;
             }
 
-            var msg = Data.Ex.GetMessage(ex, needDetails);
+            var msg = Ex.GetMessage(ex, needDetails);
             if (String.IsNullOrEmpty(msg.Trim())) { StackTrace.WriteLine("Empty exception message StackTrace" + Environment.NewLine + Environment.StackTrace); }
 
             MsgBox(msg);
@@ -114,7 +114,7 @@ namespace RalvaZo.Models.Platform
 
             // If reading the region from the current culture throws, "DE" is used as the starting
             // region.
-            ISORegionName2 = new SharedEventValue<string>(Data.Ex.Try(GetCurrentISORegionName2, "DE"));
+            ISORegionName2 = new SharedEventValue<string>(Ex.Try(GetCurrentISORegionName2, "DE"));
             // Either value changing rebuilds the current culture from both, so language and region
             // stay paired.
             ISORegionName2.Changed += TryUpdateCultureInfo;
@@ -173,9 +173,9 @@ namespace RalvaZo.Models.Platform
         /// </summary>
         private void TryUpdateCultureInfo()
         {
-            Data.Ex.Try(() =>
+            Ex.Try(() =>
             {
-                var culture = ISOLanguageName2.Value.UseIfNullOrEmpty("de") + "-" + ISORegionName2.Value.UseIfNullOrEmpty(Data.Ex.Try(GetCurrentISORegionName2, "DE"));
+                var culture = ISOLanguageName2.Value.UseIfNullOrEmpty("de") + "-" + ISORegionName2.Value.UseIfNullOrEmpty(Ex.Try(GetCurrentISORegionName2, "DE"));
                 try
                 {
                     CultureInfo.CurrentCulture = new CultureInfo(culture, false);
@@ -238,7 +238,7 @@ namespace RalvaZo.Models.Platform
 
             // The action is wrapped so its exceptions go to MsgBox instead of being lost on the
             // pool thread.
-            return Data.Ex.Try(() => currentApp.InvokeOnSubThread(() => Data.Ex.Try(action, currentApp.MsgBox)), false, currentApp.MsgBox);
+            return Ex.Try(() => currentApp.InvokeOnSubThread(() => Ex.Try(action, currentApp.MsgBox)), false, currentApp.MsgBox);
         }
 
         public static bool TryInvokeOnMainThread(Action action)
@@ -246,7 +246,7 @@ namespace RalvaZo.Models.Platform
             var currentApp = Current;
             if (null == currentApp || currentApp.IsInvalid) { return false; }
 
-            return Data.Ex.Try(() => currentApp.InvokeOnMainThread(() => Data.Ex.Try(action, currentApp.MsgBox)), false, currentApp.MsgBox);
+            return Ex.Try(() => currentApp.InvokeOnMainThread(() => Ex.Try(action, currentApp.MsgBox)), false, currentApp.MsgBox);
         }
 
         /// <summary>
@@ -258,12 +258,12 @@ namespace RalvaZo.Models.Platform
             var currentApp = Current;
             if (null == currentApp || currentApp.IsInvalid) { return false; }
 
-            return Data.Ex.Try(() =>
+            return Ex.Try(() =>
             {
-                currentApp.InvokeOnSubThread(() => Data.Ex.Try(() =>
+                currentApp.InvokeOnSubThread(() => Ex.Try(() =>
                 {
                     var arg = actionOnSubThread();
-                    currentApp.InvokeOnMainThread(() => Data.Ex.Try(() =>
+                    currentApp.InvokeOnMainThread(() => Ex.Try(() =>
                         actionOnMainThread.Invoke(arg)
                     ));
                 }, currentApp.MsgBox));

@@ -24,7 +24,7 @@ namespace RalvaZo.Models.Utils
         /// <summary>
         /// Midnight of the construction day; every alarm time is an offset from this fixed base.
         /// </summary>
-        private readonly DateTime DtAc0 = Extensions.GetDateTime0(DateTime.Now);
+        private readonly DateTime DtAc0 = Data.Extensions.GetDateTime0(DateTime.Now);
         long[] AlarmTicks;
         IntIndex AlarmTicksIndex = IntIndex.Invalid;
 

@@ -1,3 +1,4 @@
+using RalvaZo.Models.Data;
 using RalvaZo.Models.Items;
 using System;
 using System.Runtime.CompilerServices;

@@ -44,7 +44,7 @@ namespace RalvaZo.Models.Net.Ssl
             }
 
             // checker
-            Extensions.ThrowIfTrue(!((sslStream.SslProtocol & this.Context.Protocols) == sslStream.SslProtocol),
+            Data.Extensions.ThrowIfTrue(!((sslStream.SslProtocol & this.Context.Protocols) == sslStream.SslProtocol),
                 () => String.Format("SslProtocol.{0} is not supported", this.Context.Protocols));
         }
     }
