@@ -17,6 +17,14 @@ namespace RalvaZo.WPF.Models.Data
         }
 
         /// <summary>
+        /// Without a back handler, converting back passes the value through.
+        /// </summary>
+        public RelayValueConverter(Func<object, Type, object, CultureInfo, object> convertHandler)
+            : base(convertHandler, null)
+        {
+        }
+
+        /// <summary>
         /// Both members only forward to the base handlers.
         /// </summary>
         object IValueConverter.Convert(object value, Type targetType, object parameter, CultureInfo culture)

@@ -419,7 +419,7 @@ namespace RalvaZo.WPF.Models.Platform {
 			// The native allocation can return null. It is checked here so that every later
 			// accessor can assume a valid pointer.
 			if(IntPtr.Zero == this.ptr)
-				throw MsgCode.LABEL_EMPTY.TryGetException("WormTransactionResponse");
+				throw MsgCode.IsEmpty.TryGetException("WormTransactionResponse");
 		}
 		protected override void OnDisposing(bool isDisposingManagedResources) {
 			worm_transaction_response_free(ptr);

@@ -1,4 +1,6 @@
 using System.ComponentModel;
+using System.Reflection;
+using RalvaZo.Models.Data;
 
 namespace RalvaZo.WPF.Models.Platform
 {
@@ -258,5 +260,21 @@ namespace RalvaZo.WPF.Models.Platform
         /// <summary>Highest error code that might be raised from the TSE. </summary>
         [Description("Highest error code that might be raised from the TSE.")]
         WORM_ERROR_FROM_CARD_LAST = 0xFFFF,
+    }
+
+    public static class WormErrorExt
+    {
+        public static WormError ToWormError(this int result) => (WormError)result;
+
+        /// <summary>
+        /// Returns on WORM_ERROR_NOERROR, otherwise throws with the code and its description.
+        /// </summary>
+        public static void Throw(this WormError error)
+        {
+            if (WormError.WORM_ERROR_NOERROR == error)
+                return;
+            var desc = typeof(WormError).GetField(error.ToString())?.GetCustomAttribute<DescriptionAttribute>()?.Description ?? error.ToString();
+            MsgCode.ErrorCodeOccurred.Throw("TSE (" + desc + ")", ((int)error).ToString());
+        }
     }
 }

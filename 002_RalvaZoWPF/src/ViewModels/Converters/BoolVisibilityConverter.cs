@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows;
-using RalvaZo.Models.Conv;
+using RalvaZo.Models.Data;
 
 namespace RalvaZo.WPF.ViewModels.Converters {
     /// <summary>

@@ -15,7 +15,7 @@ namespace RalvaZo.WPF.ViewModels.UserControls {
     /// selection writes back to it.
     /// </summary>
     public class VmUcModuleSelector : VmNotifyItem, IDuHandler {
-        public ClientDbUsage Du => AppClient.Current?.Du;
+        public ClientDbUsage Du => AppClient.Current?.Du as ClientDbUsage;
         public AppDataClient AppData => AppClient.Current.Data;
         public bool IsDbConnected => Du?.IsDbConnected?.Value ?? false;
         public bool IsAuthenticated => Du?.IsAuthenticated?.Value ?? false;

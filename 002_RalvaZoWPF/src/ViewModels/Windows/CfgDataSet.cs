@@ -88,7 +88,7 @@ namespace RalvaZo.WPF.ViewModels.Windows {
         /// Renaming passes oldName: the old row is removed and the new one reinserted at its former
         /// position, keeping list order.
         /// </summary>
-        public void SetConfig(string name, string parameter, string oldName = null) {
+        public void SetConfig(string name, string parameter = null, string oldName = null) {
             int insertingRowIndex = -1;
             if (!string.IsNullOrEmpty(oldName) && TabCfg.Rows.Contains(oldName)) {
                 DataRow row = TabCfg.Rows.Find(oldName);
@@ -96,12 +96,12 @@ namespace RalvaZo.WPF.ViewModels.Windows {
                 TabCfg.Rows.Remove(row);
             }
             if (TabCfg.Rows.Contains(name)) {
-                // A null parameter deletes an existing entry and returns before saving, so the
-                // deletion is not written to the file.
+                // A null parameter deletes an existing entry.
                 if (parameter == null) {
-                    TabCfg.Rows.Remove(TabCfg.Rows.Find(name)); return;
+                    TabCfg.Rows.Remove(TabCfg.Rows.Find(name));
+                } else {
+                    TabCfg.Rows.Find(name)[1] = parameter;
                 }
-                TabCfg.Rows.Find(name)[1] = parameter;
             } else {
                 if (parameter == null) { return; }
                 // The remembered index can be past the end once the old row is gone, in which case

@@ -11,7 +11,7 @@ namespace RalvaZo.WPF.ViewModels.Windows {
     /// authenticates against the database as they change.
     /// </summary>
     public class VmWinLogin : VmNotifyItem, IDuHandler {
-        public ClientDbUsage Du => AppClient.Current?.Du;
+        public ClientDbUsage Du => AppClient.Current?.Du as ClientDbUsage;
         public AppDataClient AppData => AppClient.Current.Data;
         /// <summary>
         /// Input stays enabled when not logging in live; otherwise it waits for a database
@@ -117,7 +117,7 @@ namespace RalvaZo.WPF.ViewModels.Windows {
             } else {
                 AppClient.Current.Data.AuthenticateDb(this.WishModule, new DbAuthenticateInfo(Data1, Data2));
             }
-            MsgCodeExt.ThrowIfFalse(this.Du.HasAuthentication, MsgCode.WrongPassword);
+            MsgCodeExt.ThrowIfFalse(this.Du.HasAuthentication, MsgCode.AuthenticationInformationMissingOrInvalid);
             this.WishModule = null;
         }, ex => {
             // The error box appears only when not logging in live, so typing a wrong password does

@@ -16,6 +16,11 @@ namespace RalvaZo.WPF.Views.UserControls
             set => SetValue( CornerRadiusProperty , value );
         }
 
+        public Button()
+        {
+            this.LoadStyle();
+        }
+
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();

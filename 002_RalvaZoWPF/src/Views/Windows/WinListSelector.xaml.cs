@@ -45,7 +45,7 @@ namespace RalvaZo.WPF.Views.Windows
             {
                 Source = this,
                 Mode = System.Windows.Data.BindingMode.OneWay,
-                Converter = new RelayValueConverter( ( v, t , p , c ) => v is int index1 && index1.ToIndex().IsValidFor(ItemsSource) )
+                Converter = new RalvaZo.WPF.Models.Data.RelayValueConverter( ( v, t , p , c ) => v is int index1 && index1.ToIndex().IsValidFor(ItemsSource) )
             };
             ButtonItems.Add( ButtonItemYes );
             ButtonItems.Add( ButtonItemNo );
