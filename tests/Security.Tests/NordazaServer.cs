@@ -1,0 +1,85 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using RalvaZo.Models.Data;
+using RalvaZo.Models;
+using Xunit;
+
+namespace Security.Tests
+{
+    /// <summary>Starts the database stand-in (stubs/NordazaServer) on a free port with the UCIs SYS, TAF and L2/L3.</summary>
+    public sealed class NordazaServer : IDisposable
+    {
+        public static readonly string Root = FindRoot();
+        public static readonly bool Available = Directory.Exists("/usr/lib/x86_64-linux-gnu/fis-gtm");
+        public readonly int Port;
+        public readonly string DataDir = Path.Combine(Path.GetTempPath(), "nordaza-" + Guid.NewGuid().ToString("N"));
+        private readonly Process rProcess;
+
+        public NordazaServer()
+        {
+            if (!Available) return;
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            Port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            var psi = new ProcessStartInfo("bash", $"{Root}/stubs/NordazaServer/start {Port} {DataDir} TAF L2 L3") { UseShellExecute = false };
+            psi.EnvironmentVariables["NORDAZA_INIT"] = "S ^%NZSRV(\"CFG\",\"LEVEL\",\"L2\")=2,^(\"L3\")=3,^%NZSRV(\"USER\",\"anna\")=\"geheim\",^(\"anna\",\"DEV\",\"PC1\")=\"\"";
+            rProcess = Process.Start(psi);
+            for (var i = 0; i < 100; i++)
+            {
+                try { using (new TcpClient("127.0.0.1", Port)) return; }
+                catch (SocketException) { Thread.Sleep(200); }
+            }
+            throw new TimeoutException("database stand-in did not start");
+        }
+
+        public DbConnectInfo Info(string uci = "TAF", string user = "anna", string password = "geheim", string device = "PC1")
+            => new DbConnectInfo("127.0.0.1", Port, uci, "", "", 0, user, password, device);
+
+        /// <summary>Runs one M line on the server's data outside any session (seeding, checks).</summary>
+        public string M(string line, string uci = "SYS")
+        {
+            var psi = new ProcessStartInfo("bash", "-c \". ./env; export gtmgbldir=$PWD/" + uci + ".gld; $gtm_dist/mumps -run %XCMD \\\"$NZ_LINE\\\"\"")
+            { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = DataDir };
+            psi.EnvironmentVariables["NZ_LINE"] = line;
+            using (var p = Process.Start(psi))
+            {
+                var s = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return s;
+            }
+        }
+
+        public void Dispose()
+        {
+            if (!Available) return;
+            Process.Start("bash", $"{Root}/stubs/NordazaServer/stop {DataDir}").WaitForExit();
+            Ex.Try(() => rProcess.Kill());
+            Ex.Try(() => Directory.Delete(DataDir, true));
+        }
+
+        private static string FindRoot()
+        {
+            var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (d != null && !File.Exists(Path.Combine(d.FullName, "Security.sln"))) d = d.Parent;
+            return d?.FullName;
+        }
+    }
+
+    /// <summary>A test that needs the database stand-in; skipped where GT.M is not installed (Debian serves it for amd64 only).</summary>
+    public sealed class DbFactAttribute : FactAttribute
+    {
+        public DbFactAttribute()
+        {
+            if (!NordazaServer.Available) Skip = "GT.M (fis-gtm) is not installed: Debian serves it for amd64 only";
+        }
+    }
+
+    [CollectionDefinition("db")]
+    public class DbCollection : ICollectionFixture<NordazaServer> { }
+}
