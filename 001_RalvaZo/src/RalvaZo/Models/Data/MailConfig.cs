@@ -36,7 +36,7 @@ namespace RalvaZo.Models.Data
 		[MemberFor(typeof(MailConfig))]
 		public string SmtpUser { get; set; }
 		public string SmtpPassword {
-			get => NordazaCryptor.Decrypt(SmtpSecurePassword, "");
+			get => NordazaCryptor.Decrypt(SmtpSecurePassword, "<ENCRYPTION_KEY>");
 			set => SmtpSecurePassword = NordazaCryptor.Encrypt(value, "<ENCRYPTION_KEY>");
 		}
 		[MemberFor(typeof(MailConfig))]
