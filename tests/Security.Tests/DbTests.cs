@@ -97,11 +97,12 @@ namespace Security.Tests
                 done.WaitOne(10000);
             }
             Assert.Null(error);
-            var replies = new List<string>();
+            // Replies are matched to the requests in order; their callbacks run on the thread pool.
+            var replies = new string[2];
             using (var both = new CountdownEvent(2))
             {
-                db.Query(r => { lock (replies) replies.Add(r); both.Signal(); }, ex => both.Signal(), "H 1 W \"erste\"");
-                db.Query(r => { lock (replies) replies.Add(r); both.Signal(); }, ex => both.Signal(), "W \"zweite\"");
+                db.Query(r => { replies[0] = r; both.Signal(); }, ex => both.Signal(), "H 1 W \"erste\"");
+                db.Query(r => { replies[1] = r; both.Signal(); }, ex => both.Signal(), "W \"zweite\"");
                 both.Wait(10000);
             }
             Assert.Equal(new[] { "erste", "zweite" }, replies);

@@ -53,7 +53,7 @@ namespace ZALROTRO.Tracking
         //Stream aus einem XML-String erstellen
         private Stream GetStreamFromString(string source)
         {
-            var stream = new MemoryStream(Encoding.ASCII.GetBytes(source));
+            var stream = new MemoryStream(Encoding.UTF8.GetBytes(source));
             stream.Seek(0, SeekOrigin.Begin);
             return stream;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 using Microsoft.Win32;
@@ -17,13 +18,20 @@ namespace RalvaZo.WPF.Models.Platform
         /// </summary>
         public static new AApp Current => RalvaZo.Models.Platform.AApp.Current as AApp;
 
-        public Dispatcher Dispatcher { get; } = Dispatcher.CurrentDispatcher;
+        private readonly Thread rMainThread = Thread.CurrentThread;
 
-        public ResourceDictionary AppResources { get; } = new ResourceDictionary();
+        /// <summary>
+        /// The dispatcher of the constructing thread; null until WPF runs there. Nothing here creates
+        /// WPF objects before they are used, so the app also loads where WPF is absent.
+        /// </summary>
+        public Dispatcher Dispatcher => Dispatcher.FromThread(rMainThread);
+
+        private object appResources;
+        public ResourceDictionary AppResources => (ResourceDictionary)(appResources ?? (appResources = new ResourceDictionary()));
 
         protected override void InternalInvokeOnMainThread(Action action)
         {
-            Dispatcher.BeginInvoke(action);
+            Dispatcher?.BeginInvoke(action);
         }
 
         /// <summary>

@@ -9,13 +9,19 @@ namespace RalvaZo.Models.Data
         /// 5 image type.
         /// </summary>
         public static readonly string[] DesktopInfoNames = { "BGCOLOR", "TEXTCOLOR", "TEXTSIZE", "TEXTFONT", "IMAGE", "IMAGETYPE" };
+        /// <summary>
+        /// Piece indexes, named as in DesktopInfoNames.
+        /// </summary>
+        public enum DI { BGCOLOR, TEXTCOLOR, TEXTSIZE, TEXTFONT, IMAGE, IMAGETYPE }
         public enum DesktopStyleTarget
         {
             None,
             AllClient,
             CurrentClient,
             CurrentUci,
-            CurrentClientInCurrentUci
+            CurrentClientInCurrentUci,
+            none = None,
+            Desktop = None
         }
 
         private DesktopStyleTarget target;
@@ -26,7 +32,11 @@ namespace RalvaZo.Models.Data
             Tile, 
             Center, 
             Stretch, 
-            Custom
+            Custom,
+            tile = Tile,
+            center = Center,
+            automatic = Stretch,
+            rightbottom = Custom
         }
         /// <summary>
         /// Missing or unparsable pieces fall back to defaults: black background, white text
@@ -64,7 +74,7 @@ namespace RalvaZo.Models.Data
         /// Hides the base Update so the target is copied along with the pieces; calls through a
         /// base reference skip it.
         /// </summary>
-        public new void Update(NordazaItem bi)
+        public new virtual void Update(NordazaItem bi)
         {
             base.Update(bi);
             UpdateTarget(bi);

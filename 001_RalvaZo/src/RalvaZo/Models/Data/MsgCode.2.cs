@@ -363,4 +363,30 @@ public enum MsgCode
 	[LangFor("en", "The type {0} does not match {1}")]
 	[MemberFor(typeof(InvalidCastException))]
 	TypeMismatch = 0x30000000 + 74,
+
+	[LangFor("de", "Keine Daten")]
+	[LangFor("en", "No data")]
+	NullData = 0x30000000 + 75,
+
+	[LangFor("de", "Das lokale Dateisystem ist deaktiviert. {0}")]
+	[LangFor("en", "The local file system is disabled. {0}")]
+	NoLocalFileSystem = 0x30000000 + 76,
+
+	[LangFor("de", "Der Bildpfad {0} ist ungültig")]
+	[LangFor("en", "The image path {0} is invalid")]
+	DbImagePathInvalid = 0x30000000 + 77,
+
+	[LangFor("de", "Die Karte ist nicht ausgewählt")]
+	[LangFor("en", "The card is not selected")]
+	[MemberFor(typeof(InvalidOperationException))]
+	SmartCardNotSelected = 0x30000000 + 78,
+
+	[LangFor("de", "Der Dateityp wird nicht unterstützt: {0}")]
+	[LangFor("en", "The file type is not supported: {0}")]
+	[MemberFor(typeof(NotSupportedException))]
+	FileTypeNotSupported = 0x30000000 + 79,
+
+	[LangFor("de", "Die Datei \"{0}\" kann nicht geladen werden, das Format wird wahrscheinlich nicht als {1} unterstützt")]
+	[LangFor("en", "Unable to load the file \"{0}\", the format is probably not supported as {1}")]
+	UnableToLoadFileTheFormatIsProbablyNotSupported = 0x30000000 + 80,
 }

@@ -8,5 +8,13 @@ public enum MsgType
     Workplace = 0,
     System = 10,
     User = 11,
-    Mobile = 12
+    Mobile = 12,
+    Shared = 13,
+    Dialog = 14,
+    Error = 15,
+    Filemove = 16,
+    NONE = -1,
+    Global = Workplace,
+    Local = User,
+    dialog = User
 }

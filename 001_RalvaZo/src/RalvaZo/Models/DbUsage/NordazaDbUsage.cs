@@ -546,9 +546,7 @@ namespace RalvaZo.Models.DbUsage
             {
                 if (!string.IsNullOrEmpty(uci))
                     du.QueryDb("S " + GetLastUCINameOrEmptyString(sysModule) + "=\"" + uci + "\"");
-                // sysModule here is written as the target of the S command, not wrapped by
-                // GetLastModuleIndexGlobal.
-                du.QueryDb($"S {sysModule}=\"{moduleIndex}\"");
+                du.QueryDb($"S {GetLastModuleIndexGlobal(sysModule)}=\"{moduleIndex}\"");
             });
         }
         public static IntIndex TryFetchLastModuleIndex(this NordazaDbUsage du, string sysModule,List<UciItem> ucis=null)

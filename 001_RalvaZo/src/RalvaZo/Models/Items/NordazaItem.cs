@@ -130,7 +130,7 @@ namespace RalvaZo.Models.Items
 		/// <summary>
 		/// Sets every field to empty without raising a change notification.
 		/// </summary>
-		public void ClearAllData()
+		public virtual void ClearAllData()
 		{
 			for (int i = 0; i < this.rPieces.Length; i++)
 			{

@@ -16,6 +16,7 @@ namespace RalvaZo.Models.Status
         NoLicense = 0x20003E82,
         NoUci = 0x20003E83,
         InternalDbError = 0x20003E84,
-        ForbiddenCmd = 0x20003E85
+        ForbiddenCmd = 0x20003E85,
+        W71DC050 = 0x20003E86
     }
 }

@@ -46,7 +46,7 @@ namespace RalvaZo.Models.Utils
         /// <summary>
         /// A DirectoryInfo for an existing directory or a path ending with a separator, else a FileInfo.
         /// </summary>
-        public static FileSystemInfo ParseFileName(string fileName)
+        public static FileSystemInfo ParseFileName(this string fileName)
         {
             var path = Path.GetFullPath(fileName);
             if (Directory.Exists(path) || fileName.EndsWith(Path.DirectorySeparatorChar.ToString()) || fileName.EndsWith(Path.AltDirectorySeparatorChar.ToString()))

@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using RalvaZo.Models.DbUsage;
+using RalvaZo.Models.ExternalServices.Auth.OAuth.AutheticationService;
+using RalvaZo.Models.ExternalServices.MedicalPaymentServices.Optica;
+using RalvaZo.Models.ExternalServices.ParcelServices.DHL;
+using WebServices;
+using Xunit;
+using ZALROTRO;
+using ZALROTRO.Tracking;
+using ZALROTRO.Tracking.Requests;
+
+namespace Security.Tests
+{
+    /// <summary>DHL and Optica clients against the web-service stand-in, with their addresses and credentials in the database.</summary>
+    [Collection("db")]
+    public class WebServiceTests
+    {
+        private readonly NordazaServer rServer;
+        private readonly int rPort;
+        private readonly string rUrl;
+        public WebServiceTests(NordazaServer server)
+        {
+            rServer = server;
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            rPort = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            rUrl = $"http://127.0.0.1:{rPort}/";
+        }
+
+        private static string Q(string s) => "\"" + s.Replace("\"", "\"\"") + "\"";
+
+        [DbFact]
+        public void DhlOrderWritesLabelAndIsTracked()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "dhl" + Guid.NewGuid().ToString("N"));
+            using (Service.Start(rPort, "key:geheim:anna:sig"))
+            using (var du = new NordazaDbUsage(false))
+            using (new TestApp(du))
+            {
+                du.LoginDb(rServer.Info());
+                var n = "^ZPAKET(\"DHL\",\"PAKET_SENDUNG\",7,";
+                du.QueryDb($"K ^ZPAKET S %MI=1,ID=7,^ZPAKET(\"DHL\",\"PAKET_SENDUNG\",7)={du.JobId},A=\"^LFD(1,\"\"DHL\"\",\"\"WEB\"\",\"\"Authentification\"\")\",@A@(\"UserID\")=\"anna\",@A@(\"UserSignature\")=\"sig\",@A@(\"SECRET\")=\"geheim\",@A@(\"APIKEY\")=\"key\"");
+                du.QueryDb($"S {n}\"URL-Token\")={Q(rUrl + "token")},{n}\"URL-Sendung\")={Q(rUrl + "parcel/de/shipping/v2/")},{n}\"DATEINAME\")={Q(dir + "/label.pdf")},{n}\"ship.Product\")=\"V01PAK\",{n}\"ship.BillingNumber\")=\"33333333330101\""
+                    + $",{n}\"ship.Consignee.Name1\")=\"Max Muster\",{n}\"ship.Consignee.AddressStreet\")=\"Hauptstr. 1\",{n}\"ship.Consignee.PostalCode\")=\"53113\",{n}\"ship.Consignee.City\")=\"Bonn\",{n}\"ship.Consignee.County\")=\"DEU\",{n}\"ship.Details.Weight.Value\")=\"1.5\"");
+
+                new DhlServices().TryOrderAndPrint();
+
+                var number = du.QueryDb("W $G(^ZPAKET(\"DHL\",\"SENDUNGSNUMMER\",7))");
+                Assert.NotEmpty(number);
+                Assert.Equal("0", du.QueryDb("W $D(^ZPAKET(\"DHL\",\"PAKET_SENDUNG\",7))"));
+                // The client joins directory and file name with a backslash, as on Windows.
+                Assert.StartsWith("%PDF", File.ReadAllText(dir + "\\label7.pdf"));
+                File.Delete(dir + "\\label7.pdf");
+                Directory.Delete(dir);
+
+                var tracker = new Tracker(new DHL_Auth("anna", "sig", null, null), rUrl + "track");
+                Assert.Equal(new[] { "Die Auftragsdaten zu dieser Sendung wurden vom Absender elektronisch an DHL übermittelt." }, tracker.GetShipmentStatusList(new Request("app", "pw", number, null)));
+                Assert.Equal(100, tracker.GetShipmentsAsModel(new Request("app", "pw", "1" + number, null)).Code);
+            }
+        }
+
+        [DbFact]
+        public void OpticaTestUploadAndRefusedToken()
+        {
+            using (Service.Start(rPort, "praxis:geheim"))
+            using (var du = new NordazaDbUsage(false))
+            using (var app = new TestApp(du))
+            {
+                du.LoginDb(rServer.Info());
+                var body = "{\"belegIdLeistungserbringer\":\"B-1\",\"rezeptbrutto\":100,\"rezeptGesetzlicheZuzahlung\":10,\"rezeptEigenanteil\":0,\"rezeptMehrkosten\":0,\"verordnungsdatum\":\"2024-05-02\",\"versicherter\":{\"versicherungsart\":\"1\",\"kassenIk\":\"109519005\"},\"leistungen\":[{\"bruttoPosition\":90}]}";
+                du.QueryDb("K ^OCONF,^ORECHZEN S %JOB=$J,%MI=1,ORB=\"OR1\",C=\"^OCONF(1,\"\"OR1\"\",\"\"WEB\"\",\"\"ABRECHNUNG\"\",\"\"OPTICA\"\")\",R=\"^ORECHZEN(%JOB,1,\"\"OR1\"\",\"\"WEB\"\",\"\"OPTICA\"\",\"\"HMSTREAM\"\",\"\"REQUEST\"\")\""
+                    + $",@C@(\"AUTH\",\"TOKENURL\")={Q(rUrl + "token")},@C@(\"AUTH\",\"CLIENTID\")=\"praxis\",@C@(\"AUTH\",\"CLIENTSECRET\")=\"geheim\",@C@(\"AUTH\",\"GRANTTYPE\")=\"client_credentials\",@C@(\"AUTH\",\"BASEURL\")={Q(rUrl + "optica/")}"
+                    + $",@C@(\"URL\",\"TEST\")=\"ping\",@C@(\"URL\",\"HMSTREAM\")=\"rezepte\",@C@(\"URL\",\"HMDIF\")=\"differenzen\",@R@(\"HEADER\",\"leistungserbringerIk\")=\"123456789\",@R@(\"BODY\",1)={Q(body)}");
+
+                var optica = new OpticaServices(new AuthService(), "OR1§Test");
+                optica.SendRequest();
+                optica.SendRequest("HMSTREAM");
+                optica.SendRequest("HMDIF");
+                Assert.Equal(new[] { "Erfolgreich" }, app.Msgs);
+                // The stand-in reports the uploaded prescription: its positions sum to 90, not 100.
+                Assert.Equal("1/B-1", du.QueryDb("S R=$NA(^ORECHZEN(%JOB,1,\"OR1\",\"WEB\",\"OPTICA\",\"HMDIF\",\"RESPONSE\")) W @R@(\"ANZAHLDIFFERENZEN\"),\"/\",@R@(\"IKABRECHNUNGSZENTRUM\",\"ABBRECHNUNGSDIFFERENZEN\",1,\"BELEGIDLEISTUNGSERBRINGER\")"));
+
+                du.QueryDb("S ^OCONF(1,\"OR1\",\"WEB\",\"ABRECHNUNG\",\"OPTICA\",\"AUTH\",\"CLIENTSECRET\")=\"falsch\"");
+                new OpticaServices(new AuthService(), "OR1§Test").SendRequest();
+                Assert.Equal("Fehlgeschlagen", app.Msgs[1]);
+            }
+        }
+    }
+}
