@@ -214,20 +214,20 @@ namespace GarneNo.Views
                     var o = new ExpandoObject();
 
                     // Kept so OnDgSelected can map a row back to its entry.
-                    o.AddProperty("Item", x);
+                    ClassUtil.AddProperty(o, "Item", x);
 
                     for (var i = 0; i < item.Headers.Length; i++)
                     {
                         if (i == 0)
                         {
-                            o.AddProperty("Ii", x.Ii);
+                            ClassUtil.AddProperty(o, "Ii", x.Ii);
                         }
 
                         // Names shorter than the header count give empty cells.
-                        o.AddProperty("C" + i, x.Names.ElementAtOrDefault(i) ?? String.Empty);
+                        ClassUtil.AddProperty(o, "C" + i, x.Names.ElementAtOrDefault(i) ?? String.Empty);
                     }
 
-                    o.AddProperty("AbsIndex", x.AbsIndex);
+                    ClassUtil.AddProperty(o, "AbsIndex", x.AbsIndex);
 
                     dg.Items.Add(o);
                 }

@@ -6,7 +6,6 @@ using GarneNo.Models.Items;
 using GarneNo.Models.Platform;
 using GarneNo.Models.Utils;
 using GarneNo.Views.Controls;
-using GarneNo.Views.Tasks;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -18,10 +17,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
-using GarneNo.Converters;
-using GarneNo.Models.Items.Tasks;
 using RalvaZo.Models.DbUsage;
-using GarneNo.Views.Tasks.Uci;
 using System.Windows.Threading;
 using System.Threading;
 using System.Collections.ObjectModel;
@@ -684,7 +680,7 @@ namespace GarneNo.Views
 		}
 		private void OnLoadedUciMenu(object sender, RoutedEventArgs e)
 		{
-			if (sender is not ContextMenu menu)
+			if (sender is not System.Windows.Controls.ContextMenu menu)
 			{
 				return;
 			}
@@ -700,7 +696,7 @@ namespace GarneNo.Views
 		private void OnOpenedUciMenu(object sender, RoutedEventArgs e)
 		{
 			tbUciMenu.IsChecked = true;
-			if (sender is not ContextMenu menu)
+			if (sender is not System.Windows.Controls.ContextMenu menu)
 			{
 				return;
 			}

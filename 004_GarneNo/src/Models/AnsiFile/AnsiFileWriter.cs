@@ -108,7 +108,7 @@ namespace GarneNo.Models.AnsiFile
         string queryResultName = AApp.Current.Du.TryQueryDb($@"S Q1=$D(@""{picturePath}"") W:(10=Q1)!(11=Q1) $NA(@""{picturePath}"")");
         if (string.IsNullOrEmpty(queryResultName))
         {
-          throw MsgCodeIa.W05000028.TryGetException(picturePath);
+          throw MsgCode.IsInvalid.TryGetException(picturePath);
         }
         imgHandler = (h) =>
         {
@@ -214,13 +214,13 @@ namespace GarneNo.Models.AnsiFile
       var idxQuote = picPart.IndexOf('"');
       if (strIncludePicture.Length >= idxQuote)
       {
-        throw MsgCodeIa.W05000027.TryGetException(strIncludePicture);
+        throw MsgCode.IsEmpty.TryGetException(strIncludePicture);
       }
 
       var lenQuote = DbArray.GetDbStringLength(picPart, idxQuote, picPart.Length - idxQuote);
       if (3 > lenQuote)
       {
-        throw MsgCodeIa.W05000027.TryGetException(strIncludePicture);
+        throw MsgCode.IsEmpty.TryGetException(strIncludePicture);
       }
       ++idxQuote;
       lenQuote -= 2;

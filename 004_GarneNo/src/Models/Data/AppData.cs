@@ -2,7 +2,6 @@ using RalvaZo.Models.Data;
 using RalvaZo.WPF.Models.Data;
 using RalvaZo.Models.Items;
 using RalvaZo.Models.Platform;
-using GarneNo.Models.Status.Checker;
 using System;
 using RalvaZo.Models.Utils;
 using RalvaZo.Models.Status;

@@ -40,10 +40,10 @@ namespace GarneNo.Models.Data
       // The empty-path check comes first, so a blank path reports a missing parameter rather than
       // a disabled file system.
       if (string.IsNullOrEmpty(RelatedFilePath.Value)) {
-        throw MsgCode.BlankParameter.TryGetException("Der lokale Dateipfad");
+        throw MsgCode.IsEmpty.TryGetException("Der lokale Dateipfad");
       }
       if (NoLocalFileSystem) {
-        throw MsgCode.BlankParameter.TryGetException("Das lokale Dateisystem ist deaktiviert, weil \"" + RelatedVariableName + "\" einen Wert \"*\" hat.");
+        throw MsgCode.NoLocalFileSystem.TryGetException("\"" + RelatedVariableName + "\" hat einen Wert \"*\".");
       }
       var fetched = Source.FetchBase64Source();
       // An empty fetch throws instead of writing an empty file.

@@ -213,7 +213,7 @@ namespace GarneNo.Models.Data
             img.Save(s, imgCodec, imgEncoderParams);
         }
 
-        public static Bitmap GetPdfPageImageAt(byte[] pdfData, int pageIndex = 0)
+        public static Bitmap GetPdfPageImageAt(this byte[] pdfData, int pageIndex = 0)
         {
             lock ("pdfium.dll")
             {

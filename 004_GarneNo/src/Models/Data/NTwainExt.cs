@@ -87,7 +87,7 @@ namespace GarneNo.Models.Data
                                 using (var inputStream = new FileStream(e.FileDataPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                                     imageStreamHandler(inputStream);
                             }
-                            else throw MsgCode.DataObjectNotFound.TryGetException("ImageData");
+                            else throw MsgCode.NotFound.TryGetException("ImageData");
                         }, AApp.Current.MsgBox);
                     };
                     ThrowIfError(src.Enable(SourceEnableMode.ShowUI, true, Process.GetCurrentProcess().MainWindowHandle));

@@ -2,7 +2,6 @@ using RalvaZo.Models.Data;
 using RalvaZo.Models.Diagnostics;
 using RalvaZo.Models.Items;
 using GarneNo.Models.Platform;
-using GarneNo.Views.Wnd;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

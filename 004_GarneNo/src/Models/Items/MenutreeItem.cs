@@ -175,7 +175,7 @@ namespace GarneNo.Models.Items
     /// <summary>
     /// An item created without a parent is the root.
     /// </summary>
-    public MenutreeItem(string[] sa, MenutreeItem parent) : base(sa, parent?.AbsIndex, parent == null) {
+    public MenutreeItem(string[] sa, MenutreeItem parent = null) : base(sa, parent?.AbsIndex, parent == null) {
       Items = new ObservableCollection<MenutreeItem>();
       Parent = parent;
       isChecked = new MutableValue<bool?>(IsCheckedOrg);

@@ -199,8 +199,8 @@ namespace GarneNo.Models.Media
 			Maximum = maximum;
 			Increment = increment;
 		}
-		public SliderVideoSetting(string name, int value, Range<int> range) : this(name, value, range.Minimum, range.Maximum, range.Increment) { }
-		public SliderVideoSetting(string name, double value, Range<double> range) : this(name, value, range.Minimum, range.Maximum, range.Increment) { }
+		public SliderVideoSetting(string name, int value, uEye.Types.Range<int> range) : this(name, value, range.Minimum, range.Maximum, range.Increment) { }
+		public SliderVideoSetting(string name, double value, uEye.Types.Range<double> range) : this(name, value, range.Minimum, range.Maximum, range.Increment) { }
 	}
 
 	public class ComboBoxVideoSetting : NotifyItem, INameValue

@@ -7,15 +7,15 @@ namespace GarneNo.Models.Platform
   {
     [Description("No error")]
     Success = 0,
-    [MsgCode(MsgCodeIa.W05000022)]
+    [MsgCode(MsgCode.UnkonwnError)]
     Unknown = 1,
-    [MsgCode(MsgCodeIa.W05000039)]
+    [MsgCode(MsgCode.CannotOpenFile)]
     File = 2,
-    [MsgCode(MsgCodeIa.W05000040)]
+    [MsgCode(MsgCode.InvalidPdfFormat)]
     Format = 3,
-    [MsgCode(MsgCodeIa.W05000041)]
+    [MsgCode(MsgCode.PasswordProtected)]
     Password = 4,
-    [MsgCode(MsgCodeIa.W05000042)]
+    [MsgCode(MsgCode.UnsupportedSecurityScheme)]
     Security = 5,
     [Description("Page not found or content error")]
     Page = 6,

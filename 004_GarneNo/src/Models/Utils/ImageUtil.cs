@@ -21,7 +21,7 @@ namespace GarneNo.Models.Utils
         /// Returns Transparent for a null image, a coordinate at or past the edge, or a format
         /// under 4 bytes per pixel.
         /// </summary>
-        public Color GetPixelColor(BitmapImage img, int x = 0, int y = 0)
+        public Color GetPixelColor(BitmapSource img, int x = 0, int y = 0)
         {
             if(img is null || x >= img.PixelWidth || y >= img.PixelHeight)
                 return Color.Transparent;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Controls;
+using GarneNo.Views.Controls;
 
 namespace GarneNo.Models.Utils
 {

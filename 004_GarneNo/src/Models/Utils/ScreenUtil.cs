@@ -41,7 +41,7 @@ namespace GarneNo.Models.Utils
             }
         }
 
-        public static SysPoint ToPix(WndrPoint p)
+        public static SysPoint ToPix(this WndrPoint p)
         {
             using (var gfx = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
             {

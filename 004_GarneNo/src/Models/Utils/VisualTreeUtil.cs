@@ -3,17 +3,23 @@ using System.Windows.Media;
 
 using System.Windows.Controls;
 using System.Collections.Generic;
+using System.Windows.Interop;
 
 namespace GarneNo.Models.Utils
 {
-    public class VisualTreeUtil
+    public static class VisualTreeUtil
     {
+        /// <summary>
+        /// The handle of the window the visual is shown in; zero while it is not shown.
+        /// </summary>
+        public static System.IntPtr GetHwnd(this Visual v) => (PresentationSource.FromVisual(v) as HwndSource)?.Handle ?? System.IntPtr.Zero;
+
         /// <summary>
         /// Returns the nearest ancestor of type T and never depObj itself. It walks up through
         /// VisualTreeHelper.GetParent and returns null once it passes the root. Recursion depth
         /// grows with tree depth.
         /// </summary>
-        public static T FindAncestorOfType<T>(DependencyObject depObj) where T : DependencyObject
+        public static T FindAncestorOfType<T>(this DependencyObject depObj) where T : DependencyObject
         {
             if (depObj == null) return null;
 
@@ -27,7 +33,7 @@ namespace GarneNo.Models.Utils
         /// <summary>
         /// Like FindAncestorOfType, but depObj itself counts when it is already a T.
         /// </summary>
-        public static T FindSelfOrAncestorOfType<T>(DependencyObject depObj) where T : DependencyObject
+        public static T FindSelfOrAncestorOfType<T>(this DependencyObject depObj) where T : DependencyObject
         {
             if (depObj is T) return (T)depObj;
 
@@ -130,7 +136,7 @@ namespace GarneNo.Models.Utils
         /// <summary>
         /// Pre-order traversal that also collects matches nested inside other matches.
         /// </summary>
-        public static List<T> FindOffspringsOfType<T>(DependencyObject depObj, List<T> ts = null) where T : DependencyObject
+        public static List<T> FindOffspringsOfType<T>(this DependencyObject depObj, List<T> ts = null) where T : DependencyObject
         {
             if (ts == null) ts = new List<T>();
 
@@ -202,7 +208,7 @@ namespace GarneNo.Models.Utils
         /// container of type T. Containers not of type T are not searched into. Items whose
         /// containers have not been generated yield null.
         /// </summary>
-        public static T ContainerFromItem<T>(ItemContainerGenerator containerGenerator, object item) where T : ItemsControl
+        public static T ContainerFromItem<T>(this ItemContainerGenerator containerGenerator, object item) where T : ItemsControl
         {
             T container = containerGenerator.ContainerFromItem(item) as T;
             if (container != null) return container;

@@ -52,7 +52,7 @@ namespace GarneNo.ViewModels.Data
 			loadingCts = null;
 		}
 
-		public void TryLoadImage(Func<CancellationToken, BitmapSource> bitmapSourceGetter, bool shouldAdjustDpi, Func<bool> preChecker)
+		public void TryLoadImage(Func<CancellationToken, BitmapSource> bitmapSourceGetter, bool shouldAdjustDpi = false, Func<bool> preChecker = null)
 		{
 			Ex.Try
 			(
@@ -106,7 +106,7 @@ namespace GarneNo.ViewModels.Data
 			);
 		}
 
-		public void TryLoadImage(string filePath, System.Drawing.Size imageSize, bool shouldAdjustDpi)
+		public void TryLoadImage(string filePath, System.Drawing.Size imageSize, bool shouldAdjustDpi = false)
 		{
 			TryLoadImage(
 				(ct) => TryGetBitmapSourceFromFile(filePath, imageSize, ct),

@@ -6,6 +6,9 @@ using RalvaZo.Models.Data;
 using System.IO;
 using GarneNo.ViewModels.Data;
 using RalvaZo.Models.Diagnostics;
+using RalvaZo.Models;
+using System.Threading;
+using System.Windows.Media.Imaging;
 
 namespace GarneNo.ViewModels.Views
 {
@@ -15,7 +18,7 @@ namespace GarneNo.ViewModels.Views
         public DbBase64Data DbData { get; }
         public string ThumbnailFilePath { get; protected set; }
         public string RelatedFilePath { get => DbData.RelatedFilePath.Value; }
-        public string MsgLoadingThumbnail { get => ThumbnailLoader.IsLoading ? MsgCode.LoadingPreview.GetMessage() : string.Empty; }
+        public string MsgLoadingThumbnail { get => ThumbnailLoader.IsLoading ? MsgCode.ImageIsLoading.GetMessage() : string.Empty; }
 
         public FileImageLoader ThumbnailLoader { get; } = new FileImageLoader();
 
@@ -56,6 +59,17 @@ namespace GarneNo.ViewModels.Views
             else
                 TryLoadThumbnail(RelatedFilePath);
         }
+        /// <summary>
+        /// The image stored in the database; null when there is none or the load was cancelled.
+        /// </summary>
+        BitmapSource TryLoadImage(CancellationToken ct) => Ex.Try(() =>
+        {
+            var buf = DbData.Source.FetchBase64Source();
+            if (ct.IsCancellationRequested || buf.Length < 1)
+                return null;
+            using (var ms = new MemoryStream(buf))
+                return (BitmapSource)BitmapFrame.Create(ms, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+        });
         protected void TryCancelLoadingThumbnail() => ThumbnailLoader.TryCancel();
 
         /// <summary>

@@ -36,10 +36,10 @@ namespace GarneNo.ViewModels.Views
                 NotifyPropertyChanged(nameof(CanImportImage));
                 NotifyPropertyChanged(nameof(CanScanImage));
             };
-            this.CmdAddOrChangeImage = new RelayCommand(TryOpenOneImageFile);
-            this.CmdImportFromSource = new RelayCommand(TryImportImageFromSource);
-            this.CmdPlayVideo = new RelayCommand(TryPlayVideo);
-            this.CmdDeleteFromDb = new RelayCommand(TryDeleteImageFromDb);
+            this.CmdAddOrChangeImage = new RalvaZo.WPF.Models.Data.RelayCommand(TryOpenOneImageFile);
+            this.CmdImportFromSource = new RalvaZo.WPF.Models.Data.RelayCommand(TryImportImageFromSource);
+            this.CmdPlayVideo = new RalvaZo.WPF.Models.Data.RelayCommand(TryPlayVideo);
+            this.CmdDeleteFromDb = new RalvaZo.WPF.Models.Data.RelayCommand(TryDeleteImageFromDb);
         }
 
 
@@ -149,13 +149,13 @@ namespace GarneNo.ViewModels.Views
                 var exs = new System.Collections.Generic.List<Exception>();
                 // The first path whose image info can be read wins, and each rejected path adds
                 // its exception so the error can say why.
-                var trgImageFilePath = imageFilePaths.FirstOrDefault(x => Ex.Try(() => { ImageExt.GetImageInfo(new FileInfo(x)); }, exs.Add));
+                var trgImageFilePath = imageFilePaths.FirstOrDefault(x => Ex.Try(() => { RalvaZo.WPF.Models.Data.ImageExt.GetImageInfo(new FileInfo(x)); }, exs.Add));
                 // An empty array or no readable file ends here.
-                if (string.IsNullOrEmpty(trgImageFilePath)) throw MsgCode._805306428.TryGetException(new AggregateException(exs));
+                if (string.IsNullOrEmpty(trgImageFilePath)) throw MsgCode.NoImageFound.TryGetException(new AggregateException(exs));
                 ChangeImage(trgImageFilePath);
             }
             ,
-            ex => ((AApp)App.Current).MsgBox(MsgCode._805306413.TryGetException(ex))
+            ex => ((AApp)App.Current).MsgBox(MsgCode.CannotAddImage.TryGetException(ex))
             );
         }
 
@@ -201,6 +201,14 @@ namespace GarneNo.ViewModels.Views
             }
             // An empty path clears the shown thumbnail.
             ThumbnailLoader.TryLoadImage(string.Empty, default(Size), false);
+        }
+
+        private void TryOpenOneImageFile()
+        {
+            var ss = App.Current.ShowDialogFileOpen(false, "Bilddateien|*.bmp;*.jpg;*.jpeg;*.gif;*.png;*.tif;*.tiff|Alle Dateien|*.*");
+            // Null means the dialog was cancelled.
+            if (ss == null) return;
+            TryChangeImage(ss);
         }
 
         private void TryImportImageFromSource()

@@ -6,7 +6,6 @@ using System.IO;
 using GarneNo.Models.Data;
 using GarneNo.Models.Platform;
 using RalvaZo.Models.Platform;
-using GarneNo.Models.Adapters;
 using System.Windows.Input;
 using RalvaZo.WPF.Models.Platform;
 using RalvaZo.Models.Data;
@@ -19,8 +18,8 @@ namespace GarneNo.ViewModels.Views
         public ICommand CmdImportFromSource { get; }
         public VmPdfImageViewer(string fullSource, Func<IntPtr> hwndGetter) : base(fullSource, true, hwndGetter)
         {
-            CmdAddOrChangeImage = new RelayCommand(TryOpenOneImageFile);
-            CmdImportFromSource = new RelayCommand(TryImportPdfFromSource);
+            CmdAddOrChangeImage = new RalvaZo.WPF.Models.Data.RelayCommand(TryOpenOneImageFile);
+            CmdImportFromSource = new RalvaZo.WPF.Models.Data.RelayCommand(TryImportPdfFromSource);
         }
 
         /// <summary>
@@ -44,15 +43,15 @@ namespace GarneNo.ViewModels.Views
                    {
                        // PdfSharp returns 0 when the file cannot be read as a PDF.
                        if (PdfReader.TestPdfFile(x) == 0)
-                           throw MsgCode.PdfFormatUnsupported.TryGetException();
+                           throw MsgCode.InvalidPdfFormat.TryGetException();
                    }, exs.Add));
 
                   // Reached when every path failed, or when none was given. The error carries all
                   // the collected failures.
                   if (string.IsNullOrEmpty(imageFilePath))
-                      throw MsgCode.PdfImageNotFound.TryGetException(new AggregateException(exs));
+                      throw MsgCode.NoPdfFound.TryGetException(new AggregateException(exs));
                   ChangeImage(imageFilePath);
-              }, ex => App.Current.MsgBox(MsgCode.PdfCoverLoadingFailed.TryGetException(ex)));
+              }, ex => App.Current.MsgBox(MsgCode.CannotAddFile.TryGetException(ex)));
         }
         public void Stop()
         {

@@ -76,7 +76,7 @@ namespace GarneNo.ViewModels.Views {
 		private string ImageFilePath => DbImage.Base64Data.RelatedFilePath;
 		private FileInfo GetImageFileInfo() {
 			if (String.IsNullOrEmpty(ImageFilePath)) {
-				throw MsgCodeExt.TryGetException(MsgCode.NotSet, "\"CAM\"");
+				throw MsgCodeExt.TryGetException(MsgCode.NotSpecified, "\"CAM\"");
 			}
 			return new FileInfo(ImageFilePath);
 		}
@@ -165,7 +165,7 @@ namespace GarneNo.ViewModels.Views {
 					return;
 				}
 				// Only reached when no peak or uEye camera is available.
-				MsgCodeExt.ThrowIfTrue(1 > VideoInputDevices.Count, MsgCode.IdxOutOfRange);
+				MsgCodeExt.ThrowIfTrue(1 > VideoInputDevices.Count, MsgCode.NoCamera);
 				VideoInputDeviceMoniker = VideoInputDevices.Cast<AForge.Video.DirectShow.FilterInfo>().First().MonikerString;
 				StartPreview();
 				SendException(null);
@@ -173,7 +173,7 @@ namespace GarneNo.ViewModels.Views {
 				Ex.Try(StopPreview);
 				// The outer exception goes first, followed by the collected enumeration failures.
 				exs.Insert(0, ex);
-				ex = new AggregateException(MsgCode.InitFailed.GetMessage(), exs);
+				ex = new AggregateException(MsgCode.CannotStartCamera.GetMessage(), exs);
 				SendException(ex);
 			});
 		}

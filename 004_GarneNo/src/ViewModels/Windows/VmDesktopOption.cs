@@ -134,7 +134,7 @@ namespace GarneNo.ViewModels.Windows
                 }).ToArray();
             }
             StyleTarget = WillBeStyleTarget;
-            CmdRemoveStyle = new RelayCommand(OnRemove, OnCanRemove);
+            CmdRemoveStyle = new RalvaZo.WPF.Models.Data.RelayCommand(OnRemove, OnCanRemove);
         }
         /// <summary>
         /// Returns -1 when obj is not a DesktopStyleTarget or no info has that target.

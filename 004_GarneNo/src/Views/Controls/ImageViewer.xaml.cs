@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interop;
-using GarneNo.Models.Binding;
 using GarneNo.Models.Interface;
 using GarneNo.Models.Platform;
 using GarneNo.Models.Utils;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Interop;
 
-using RalvaZo.Models.Ext;
 using GarneNo.Models.Utils;
 
 namespace GarneNo.Views.Controls

@@ -20,7 +20,7 @@ namespace GarneNo.Views.Windows
             InitializeComponent();
         }
 
-        public bool Show(string content, string title = "", MsgLevel msgLvl = FMsgLevel.MB_YESNO)
+        public bool Show(string content, string title = "", MsgLevel msgLvl = MsgLevel.RY)
         {
             Vm.Content = content;
             // A null or empty title falls back to the application title.

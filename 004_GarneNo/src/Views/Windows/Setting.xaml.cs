@@ -1,7 +1,7 @@
 using System.Windows;
 using RalvaZo.Models.Data;
 using GarneNo.ViewModels.Windows;
-using GarneNo.Views.Controls;
+using RalvaZo.WPF.Views.Windows;
 using System.Windows.Controls;
 
 namespace GarneNo.Views.Windows
@@ -27,7 +27,6 @@ namespace GarneNo.Views.Windows
             // the button matching the combined state.
             Vm.General.IsChanged.Changed += () => ButtonItemApply.IsEnabled = Vm.General.IsChanged.Value || Vm.Server.IsChanged.Value;
             Vm.Server.IsChanged.Changed += () => ButtonItemApply.IsEnabled = Vm.General.IsChanged.Value || Vm.Server.IsChanged.Value;
-            ButtonItemApply.Click = OnApply;
             ButtonItems.Add(ButtonItemApply);
         }
 
@@ -35,6 +34,7 @@ namespace GarneNo.Views.Windows
         protected override void OnApply(object sender, RoutedEventArgs e)
         {
             Vm.Save();
+            base.OnApply(sender, e);
         }
 
         private void OnUpdateTarget(object sender, System.Windows.Data.DataTransferEventArgs e)

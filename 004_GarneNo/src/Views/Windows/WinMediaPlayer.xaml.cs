@@ -3,7 +3,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using RalvaZo.WPF.Views.Windows;
-using RalvaZo.WPF.Models.Utils;
 using RalvaZo.Models;
 using RalvaZo.Models.Utils;
 using RalvaZo.Models.Platform;

@@ -1,9 +1,8 @@
 using RalvaZo.Models.Data;
 using RalvaZo.Models.Platform;
-using RalvaZo.WPF.Models.Utils;
 using GarneNo.Models.Platform;
 using GarneNo.ViewModels.Windows;
-using GarneNo.Views.Controls;
+using RalvaZo.WPF.Views.Windows;
 using System;
 using System.Linq;
 using System.Windows;
@@ -49,7 +48,7 @@ namespace GarneNo.Views.Windows {
                     App.Current?.MsgBox("Kein Kartenleser erkannt!", RalvaZo.Models.Data.MsgLevel.Error);
                     return;
                 }
-                if (Vm.Cards.Count > 1 && !DoModal())
+                if (Vm.Cards.Count > 1 && true != ShowDialog())
                     return;
                 Vm.ReadSelectedCardInfo();
             } catch (Exception e) {

@@ -38,7 +38,7 @@ namespace GarneNo.Models.Media.PELRIMEX
 
         public int FramesReceived { get; private set; }
 
-        public long BytesReceived => throw MsgCode.NotSupported.TryGetException();
+        public long BytesReceived => throw MsgCode.OperationNotSupported.TryGetException();
 
         public VideoSetting Setting { get; private set; }
 
@@ -476,7 +476,7 @@ namespace GarneNo.Models.Media.PELRIMEX
                     }
 
                 default:
-                    throw MsgCode.NotSupported.TryGetException();
+                    throw MsgCode.OperationNotSupported.TryGetException();
             }
         }
 

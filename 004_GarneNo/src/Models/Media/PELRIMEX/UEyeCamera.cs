@@ -43,8 +43,8 @@ namespace GarneNo.Models.Media.PELRIMEX
 
         public static void ThrowIfNoUEyeApi() => HasUEyeApi().ThrowIfFalse("Can not load \"ueye_api.dll\"");
 
-        private Range<int> RangeWidth;
-        private Range<int> RangeHeight;
+        private uEye.Types.Range<int> RangeWidth;
+        private uEye.Types.Range<int> RangeHeight;
         private CameraInformation CameraInfo { get; }
 
         public UEyeCamera(CameraInformation cameraInfo)
@@ -101,8 +101,8 @@ namespace GarneNo.Models.Media.PELRIMEX
 
         public string Source => CameraInfo.Model;
 
-        public int FramesReceived => throw MsgCodeExt.TryGetException(MsgCode.NotSupportOperation);
-        public long BytesReceived => throw MsgCodeExt.TryGetException(MsgCode.NotSupportOperation);
+        public int FramesReceived => throw MsgCodeExt.TryGetException(MsgCode.OperationNotSupported);
+        public long BytesReceived => throw MsgCodeExt.TryGetException(MsgCode.OperationNotSupported);
         public bool IsRunning => IsOpened && this.HasStarted();
 
         /// <summary>
