@@ -1,4 +1,4 @@
-// Stand-in for the outside web services the client calls: DHL Parcel DE REST (OAuth token, version, orders with label PDFs, labels by URL, tracking XML) and Optica billing REST (OAuth token, ping, prescription upload, billings, differences, deductions).
+// Stand-in for the outside web services the client calls: DHL Parcel DE REST (OAuth token, version, orders with label PDFs, labels by URL, tracking XML), DHL business-customer SOAP (getVersion, createShipmentOrder) and Optica billing REST (OAuth token, ping, prescription upload, billings, differences, deductions).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -24,6 +24,7 @@ namespace WebServices
     {
         private const int cTokenSeconds = 1799;
         private const string cIkZentrum = "330000000";
+        private static readonly XNamespace rSoap = "http://schemas.xmlsoap.org/soap/envelope/", rBcs = "http://dhl.de/webservices/businesscustomershipping", rCis = "http://dhl.de/webservice/cisbase";
         private readonly HttpListener rListener = new HttpListener();
         private readonly string[][] rAccounts;
         private readonly Dictionary<string, (string Account, DateTime Until)> rTokens = new Dictionary<string, (string, DateTime)>();
@@ -64,6 +65,7 @@ namespace WebServices
             try { lock (rParcels) a = Answer(c.Request); }
             catch (Exception ex) { a = Json(400, new { status = new { title = "Bad Request", statusCode = 400, detail = ex.Message } }); }
             c.Response.StatusCode = a.Status;
+            if (a.Status == 401 && c.Request.Headers["SOAPAction"] != null) c.Response.AddHeader("WWW-Authenticate", "Basic realm=\"DHL\"");
             c.Response.ContentType = a.Type;
             c.Response.OutputStream.Write(a.Body, 0, a.Body.Length);
             c.Response.Close();
@@ -77,6 +79,7 @@ namespace WebServices
             var q = HttpUtility.ParseQueryString(req.Url.Query);
             var body = new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd();
             var get = req.HttpMethod == "GET";
+            if (req.Headers["SOAPAction"] != null) return Soap(req, XElement.Parse(body));
             var token = req.Headers["Authorization"]?.StartsWith("Bearer ") == true ? req.Headers["Authorization"].Substring(7) : q["token"];
             var account = token != null && rTokens.TryGetValue(token, out var t) && t.Until > DateTime.UtcNow ? t.Account : null;
             if (last == "token" && req.HttpMethod == "POST") return IssueToken(HttpUtility.ParseQueryString(body));
@@ -160,6 +163,48 @@ namespace WebServices
             var code = ok == items.Count ? 200 : ok == 0 ? 400 : 207;
             return Json(code, new JObject { ["status"] = Status(code), ["items"] = items });
         }
+
+        /// <summary>Basic auth carries the application's id and secret, the Authentification header the user and signature.</summary>
+        private (int, string, byte[]) Soap(HttpListenerRequest req, XElement env)
+        {
+            var h = req.Headers["Authorization"];
+            var up = h?.StartsWith("Basic ") == true ? Encoding.ASCII.GetString(Convert.FromBase64String(h.Substring(6))).Split(new[] { ':' }, 2) : new string[0];
+            var a = rAccounts.FirstOrDefault(x => x[0] == up.ElementAtOrDefault(0) && x[1] == up.ElementAtOrDefault(1));
+            if (a == null) return (401, "text/plain", Encoding.UTF8.GetBytes("Unauthorized"));
+            var call = env.Element(rSoap + "Body").Elements().First();
+            var version = new XElement(rBcs + "Version", new XElement("majorRelease", "2"), new XElement("minorRelease", "2"), new XElement("build", "14"));
+            XElement reply;
+            if (call.Name.LocalName == "Version") reply = new XElement(rBcs + "GetVersionResponse", version);
+            else if (a.Length < 4 || X(env, "Header/Authentification/user") != a[2] || X(env, "Header/Authentification/signature") != a[3])
+                reply = new XElement(rBcs + "CreateShipmentOrderResponse", version, SoapStatus("1001", "login failed"));
+            else
+            {
+                var token = Guid.NewGuid().ToString("N");
+                rTokens[token] = (a[0], DateTime.UtcNow.AddSeconds(cTokenSeconds));
+                reply = new XElement(rBcs + "CreateShipmentOrderResponse", version, SoapStatus("0", "ok"), call.Elements("ShipmentOrder").Select(o =>
+                {
+                    // Kept in the REST form, so the label and the tracking are made as for REST orders.
+                    Func<string, string> v = p => X(o, "Shipment/" + p);
+                    var s = new JObject
+                    {
+                        ["product"] = v("ShipmentDetails/product"),
+                        ["refNo"] = v("ShipmentDetails/customerReference"),
+                        ["shipper"] = new JObject { ["name1"] = v("Shipper/Name/name1"), ["addressStreet"] = v("Shipper/Address/streetName"), ["addressHouse"] = v("Shipper/Address/streetNumber"), ["postalCode"] = v("Shipper/Address/zip"), ["city"] = v("Shipper/Address/city") },
+                        ["consignee"] = new JObject { ["name1"] = v("Receiver/name1"), ["addressStreet"] = v("Receiver/Address/streetName") + " " + v("Receiver/Address/streetNumber"), ["postalCode"] = v("Receiver/Address/zip"), ["city"] = v("Receiver/Address/city"), ["country"] = v("Receiver/Address/Origin/countryISOCode") },
+                        ["details"] = new JObject { ["weight"] = new JObject { ["value"] = double.Parse(v("ShipmentDetails/ShipmentItem/weightInKG"), System.Globalization.CultureInfo.InvariantCulture) } },
+                    };
+                    var no = $"00340434{++mNumber:D10}";
+                    rParcels.Add((no, a[0], s, DateTime.Now, Label(no, s)));
+                    return new XElement("CreationState", new XElement("sequenceNumber", X(o, "sequenceNumber")), new XElement("LabelData", SoapStatus("0", "ok"),
+                        new XElement(rCis + "shipmentNumber", no), new XElement("labelUrl", $"http://{req.Url.Authority}/soap/labels/{no}?token={token}")));
+                }).ToList());
+            }
+            return (200, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(new XElement(rSoap + "Envelope", new XElement(rSoap + "Body", reply)).ToString(SaveOptions.DisableFormatting)));
+        }
+
+        private static XElement SoapStatus(string code, string text) => new XElement("Status", new XElement("statusCode", code), new XElement("statusText", text), new XElement("statusMessage", text));
+
+        private static string X(XElement e, string path) => path.Split('/').Aggregate(e, (x, n) => x?.Elements().FirstOrDefault(c => c.Name.LocalName == n))?.Value;
 
         private (int, string, byte[]) Delete(string account, string[] numbers)
         {

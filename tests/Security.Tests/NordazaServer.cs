@@ -65,7 +65,7 @@ namespace Security.Tests
 
         private static string FindRoot()
         {
-            var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            var d = new DirectoryInfo(Path.GetDirectoryName(typeof(NordazaServer).Assembly.Location));
             while (d != null && !File.Exists(Path.Combine(d.FullName, "Security.sln"))) d = d.Parent;
             return d?.FullName;
         }

@@ -1,11 +1,15 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using GarneNo.Models.Platform;
+using GarneNo.Models.WebRef;
 using RalvaZo.Models.DbUsage;
 using RalvaZo.Models.ExternalServices.Auth.OAuth.AutheticationService;
 using RalvaZo.Models.ExternalServices.MedicalPaymentServices.Optica;
 using RalvaZo.Models.ExternalServices.ParcelServices.DHL;
+using RalvaZo.Models.Platform;
 using WebServices;
 using Xunit;
 using ZALROTRO;
@@ -61,6 +65,37 @@ namespace Security.Tests
                 Assert.Equal(new[] { "Die Auftragsdaten zu dieser Sendung wurden vom Absender elektronisch an DHL übermittelt." }, tracker.GetShipmentStatusList(new Request("app", "pw", number, null)));
                 Assert.Equal(100, tracker.GetShipmentsAsModel(new Request("app", "pw", "1" + number, null)).Code);
             }
+        }
+
+        [DbFact]
+        public void DhlSoapOrderStoresShipmentNumberAndFetchesLabel()
+        {
+            using (Service.Start(rPort, "app:geheim:anna:sig"))
+            using (var app = new App($"/ip 127.0.0.1 /port {rServer.Port} /s TAF"))
+            {
+                var du = app.DbUsage;
+                du.LoginDb(rServer.Info());
+                du.QueryDb($"K ^LFD,^LVP,^LAL,%FF S %MI=1,%WM=1,A=\"^LFD(1,\"\"DHL\"\",\"\"WEB\"\")\",@A@(\"URL\")={Q(rUrl + "soap")},A=$NA(@A@(\"Authentification\")),@A@(\"DeveloperID\")=\"app\",@A@(\"EportalPassword\")=\"geheim\",@A@(\"UserID\")=\"anna\",@A@(\"UserSignature\")=\"sig\""
+                    + ",^LVP(1,\"LS\",4711,\"AN\")=\"Max Muster§§§Hauptstr. 1§53113§Bonn\",A=$NA(^LVP(1,\"LS\",4711,\"VI\",\"P1\",\"Shipment\",\"ShipmentDetails\")),@A@(\"product\")=\"V01PAK\",@A@(\"ShipmentItem\",\"weightInKG\")=\"1.5\"");
+                var before = Directory.GetFiles(Env.DirTemp, "*.pdf");
+
+                DhlShipmentOrderer.TryCreateAndPrint("4711");
+
+                var number = du.QueryDb("W $P(^LVP(1,\"LS\",4711,\"ID\",\"P1\"),\"§\",1)");
+                Assert.StartsWith("00340434", number);
+                Assert.Equal(number, du.QueryDb("W $P(^LAL(1,4711,0,\"VERSAND\",\"P1\"),\"§\",4)"));
+                var label = Directory.GetFiles(Env.DirTemp, "*.pdf").Except(before).Single();
+                Assert.StartsWith("%PDF", File.ReadAllText(label));
+                File.Delete(label);
+                // Mono knows no "print" verb and finds no shell handler (xdg-open) here: the code reports the failed print in %FF.
+                Assert.Equal("Exception:\nAccess denied", du.QueryDb("W $G(%FF)"));
+
+                du.QueryDb("K %FF S ^LFD(1,\"DHL\",\"WEB\",\"Authentification\",\"UserSignature\")=\"falsch\"");
+                DhlShipmentOrderer.TryCreateAndPrint("4711");
+                Assert.Equal("DHL response:\n\tStatusCode:\t1001\n\tStatusText:\tlogin failed\n\tStatusMessage:\tlogin failed", du.QueryDb("W $G(%FF)"));
+                Assert.Equal(number, du.QueryDb("W $P(^LVP(1,\"LS\",4711,\"ID\",\"P1\"),\"§\",1)"));
+            }
+            AApp.Clear();
         }
 
         [DbFact]

@@ -111,7 +111,8 @@ public class DhlShipmentOrderer {
             "W $G(^LFD(%MI,\"DHL\",\"WEB\",\"Shipper\",\"Address\",\"country\",\"name\"))",
             "W $G(^LFD(%MI,\"DHL\",\"WEB\",\"Shipper\",\"Name\",\"name1\"))",
             "W $G(^LFD(%MI,\"DHL\",\"WEB\",\"Shipper\",\"Name\",\"name2\"))",
-            "W $G(^LFD(%MI,\"DHL\",\"WEB\",\"Shipper\",\"Name\",\"name3\"))" };
+            "W $G(^LFD(%MI,\"DHL\",\"WEB\",\"Shipper\",\"Name\",\"name3\"))",
+            "W $G(^LFD(%MI,\"DHL\",\"WEB\",\"URL\"))" };
         // Results are positional. output[i] answers queryParts[i], so inserting or reordering a
         // query shifts every index used below.
         var output = App.Current.DbUsage.QueryDb(queryParts, '\b');
@@ -120,6 +121,8 @@ public class DhlShipmentOrderer {
         }
         Api = new DhlApi(output[0], output[1],
             output[2], output[3]);
+        // An address stored beside the credentials replaces the generated production address.
+        if (!string.IsNullOrEmpty(output[31])) Api.Api.Url = output[31];
         CustomerId = output[4];
         ParticipationId = output[5];
         ProcedureId = output[6];
