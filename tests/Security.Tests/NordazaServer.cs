@@ -30,7 +30,7 @@ namespace Security.Tests
             var psi = new ProcessStartInfo("bash", $"{Root}/stubs/NordazaServer/start {Port} {DataDir} TAF L2 L3") { UseShellExecute = false };
             psi.EnvironmentVariables["NORDAZA_INIT"] = "S ^%NZSRV(\"CFG\",\"LEVEL\",\"L2\")=2,^(\"L3\")=3,^%NZSRV(\"USER\",\"anna\")=\"geheim\",^(\"anna\",\"DEV\",\"PC1\")=\"\"";
             rProcess = Process.Start(psi);
-            for (var i = 0; i < 100; i++)
+            for (var i = 0; i < 300; i++)
             {
                 try { using (new TcpClient("127.0.0.1", Port)) return; }
                 catch (SocketException) { Thread.Sleep(200); }

@@ -8,6 +8,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
@@ -218,9 +219,11 @@ namespace GarneNo.Models.Data
             lock ("pdfium.dll")
             {
                 Pdfium.FPDF_AddRef();
+                // PDFium reads the buffer until the document is closed, so it must not move.
+                var pin = GCHandle.Alloc(pdfData, GCHandleType.Pinned);
                 try
                 {
-                    var doc = Pdfium.FPDF_LoadMemDocument(pdfData, pdfData.Length, string.Empty);
+                    var doc = Pdfium.FPDF_LoadMemDocument(pin.AddrOfPinnedObject(), pdfData.Length, string.Empty);
                     if (IntPtr.Zero == doc) Pdfium.ThrowLastError();
                     try
                     {
@@ -261,6 +264,7 @@ namespace GarneNo.Models.Data
 
                                     // render page to target bitmap
                                     Pdfium.FPDF_RenderPageBitmap(pdfBitmap, page, 0, 0, width, height, 0, 0);
+                                    Pdfium.FPDF_ClosePage(page);
                                     bitmapDisposer = null;
                                     return bitmap;
                                 }
@@ -287,6 +291,7 @@ namespace GarneNo.Models.Data
                 finally
                 {
                     Pdfium.FPDF_Release();
+                    pin.Free();
                 }
             }
         }

@@ -93,6 +93,7 @@ namespace GarneNo.Models.Platform
             Data.SetSysUciVg(CmdLineArgs.szSysUCI);
             Data.Config = CmdLineArgs.GetDuDataCfg();
             AddDuHandler(Data);
+            DbUsage.ExecuteFailed += OnExecuteFailed;
 
             CurrentUciIndex.Changed += OnCurrentUciIndexChanged;
             DbUsage.IsAuthenticated.Changed += () =>
@@ -200,6 +201,32 @@ namespace GarneNo.Models.Platform
             else
                 isYes = (bool)Dispatcher.Invoke(new Func<bool>(() => ShowMsgBox(msg, caption, isQuestion ? MsgLevel.RY : level)));
             return isQuestion ? (isYes ? MsgResult.Yes : MsgResult.No) : (isYes || null == MainFrame ? MsgResult.OK : MsgResult.Cancel);
+        }
+
+        private bool isShowingDbError;
+
+        /// <summary>
+        /// A failed command goes to the trace and, with a main frame, to the database error
+        /// dialog; one dialog at a time, so the queries the dialog makes cannot open another.
+        /// </summary>
+        private void OnExecuteFailed(string cmd, Exception ex)
+        {
+            Trace.WriteLine(cmd + ": " + ex.Message);
+            if (null != MainFrame)
+                TryInvokeOnMainThread(() =>
+                {
+                    if (isShowingDbError)
+                        return;
+                    isShowingDbError = true;
+                    try
+                    {
+                        new Views.Windows.DbErrorDialog(cmd, ex.Message).DoModal();
+                    }
+                    finally
+                    {
+                        isShowingDbError = false;
+                    }
+                });
         }
 
         private static bool ShowMsgBox(string msg, string caption, MsgLevel level) => new Views.Windows.MsgBox().Show(msg, caption, level);

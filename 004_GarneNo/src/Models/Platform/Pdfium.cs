@@ -24,7 +24,7 @@ namespace GarneNo.Models.Platform
         private static extern uint FPDF_GetLastError();
 
         [DllImport(cDll, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-        public static extern IntPtr FPDF_LoadMemDocument(byte[] data, int size, string password);
+        public static extern IntPtr FPDF_LoadMemDocument(IntPtr data, int size, string password);
 
         [DllImport(cDll, CallingConvention = CallingConvention.Cdecl)]
         public static extern void FPDF_CloseDocument(IntPtr document);
@@ -36,13 +36,16 @@ namespace GarneNo.Models.Platform
         public static extern IntPtr FPDF_LoadPage(IntPtr document, int pageIndex);
 
         [DllImport(cDll, CallingConvention = CallingConvention.Cdecl)]
+        public static extern void FPDF_ClosePage(IntPtr page);
+
+        [DllImport(cDll, CallingConvention = CallingConvention.Cdecl)]
         public static extern void FPDF_RenderPageBitmap(IntPtr bitmap, IntPtr page, int startX, int startY, int sizeX, int sizeY, int rotate, int flags);
 
         [DllImport(cDll, CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr FPDFBitmap_CreateEx(int width, int height, int format, IntPtr firstScan, int stride);
 
         [DllImport(cDll, CallingConvention = CallingConvention.Cdecl)]
-        public static extern void FPDFBitmap_FillRect(IntPtr bitmap, int left, int top, int width, int height, uint color);
+        public static extern int FPDFBitmap_FillRect(IntPtr bitmap, int left, int top, int width, int height, uint color);
 
         [DllImport(cDll, CallingConvention = CallingConvention.Cdecl)]
         public static extern void FPDFBitmap_Destroy(IntPtr bitmap);

@@ -16,7 +16,7 @@ namespace GarneNo.Models.Platform
     public static class Worm
     {
         private static WormAccess access;
-        private static readonly HashSet<string> rDns = new HashSet<string>();
+        private static readonly List<string> rDns = new List<string>();
 
         private static string Escape(string s) => (s ?? string.Empty).Replace("\"", "\"\"");
 
@@ -63,11 +63,13 @@ namespace GarneNo.Models.Platform
 
         /// <summary>
         /// Signs the transaction of job TSE_WORM (CLIENTID, TYPE, START, UPDATE, FINISH, TIMEPIN)
-        /// after setting the TSE clock, and answers number, times, counter and signature in %TSE.
+        /// after the self test a newly opened TSE needs and setting the TSE clock, and answers
+        /// number, times, counter and signature in %TSE.
         /// </summary>
         public static void Transact()
         {
             var a = FetchJob("TSE_WORM", "CLIENTID", "TYPE", "START", "UPDATE", "FINISH", "TIMEPIN");
+            access.TseRunSelfTest(a[0]);
             access.UserLogin(WormAccess.WormUserId.TimeAdmin, a[5]);
             access.TseUpdateTime();
             var ti = access.Transaction(a[0], a[1], a[2], a[3], a[4]);

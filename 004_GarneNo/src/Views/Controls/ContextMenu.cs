@@ -56,6 +56,6 @@ namespace GarneNo.Views.Controls {
 
         public static readonly DependencyProperty IsDropDownProperty=
                 DependencyProperty.Register("IsDropDown", typeof(bool), typeof(ContextMenu), 
-                        new FrameworkPropertyMetadata(null));
+                        new FrameworkPropertyMetadata(false));
     }
 }

@@ -14,8 +14,8 @@ namespace GarneNo.Views.Controls
         public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(ImageButton), new FrameworkPropertyMetadata(null));
         public static readonly DependencyProperty IsDropDownProperty = DependencyProperty.Register("IsDropDown", typeof(bool), typeof(ImageButton), new FrameworkPropertyMetadata(default(bool)));
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(ImageButton), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty ImageWidthProperty = DependencyProperty.Register("ImageWidth", typeof(int), typeof(ImageButton), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty ImageHeightProperty = DependencyProperty.Register("ImageHeight", typeof(int), typeof(ImageButton), new FrameworkPropertyMetadata(null));
+        public static readonly DependencyProperty ImageWidthProperty = DependencyProperty.Register("ImageWidth", typeof(int), typeof(ImageButton), new FrameworkPropertyMetadata(0));
+        public static readonly DependencyProperty ImageHeightProperty = DependencyProperty.Register("ImageHeight", typeof(int), typeof(ImageButton), new FrameworkPropertyMetadata(0));
 
         /// <summary>
         /// The context menu is outside the visual tree, so it takes this button as DataContext to

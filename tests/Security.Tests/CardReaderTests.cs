@@ -1,0 +1,118 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using GarneNo.Models.Platform;
+using GarneNo.ViewModels.Windows;
+using RalvaZo.Models.Data;
+using RalvaZo.Models.Platform;
+using RalvaZo.Models.SmartCard;
+using Xunit;
+
+namespace Security.Tests
+{
+    /// <summary>Reads an eGK through the native WinSCard stand-in, whose card is the image file named by WINSCARD_CARD_IMAGE.</summary>
+    [Collection("db")]
+    public class CardReaderTests
+    {
+        private readonly NordazaServer rServer;
+        public CardReaderTests(NordazaServer server) { rServer = server; }
+
+        /// <summary>20 GUIDs keep the gzip of each file over 256 bytes, as ScReader's block arithmetic for VD/GVD needs.</summary>
+        private static string Xml(string tag) => "<?xml version=\"1.0\" encoding=\"ISO-8859-15\"?>\r\n<" + tag + ">"
+            + string.Concat(Enumerable.Range(0, 20).Select(i => $"<F{i}>{Guid.NewGuid():N}</F{i}>")) + "</" + tag + ">";
+
+        private static byte[] Gzip(string s)
+        {
+            var ms = new MemoryStream();
+            using (var gz = new GZipStream(ms, CompressionMode.Compress))
+                gz.Write(Encoding.ASCII.GetBytes(s), 0, s.Length);
+            return ms.ToArray();
+        }
+
+        private static byte[] Be(params int[] offsets) => offsets.SelectMany(x => new[] { (byte)(x >> 8), (byte)x }).ToArray();
+
+        /// <summary>DF.HCA with EF.PD (SFI 1: end offset, then the gzip XML) and, unless left out, EF.VD (SFI 2: start/end of VD and GVD, then both).</summary>
+        private static string Card(string pd, string vd = null, string gvd = null)
+        {
+            var p = Gzip(pd);
+            var ef = $"AID D27600000102\nEF D001 01 {Hex(Be(2 + p.Length).Concat(p))}\n";
+            if (null != vd)
+            {
+                byte[] v = Gzip(vd), g = Gzip(gvd);
+                ef += $"EF D002 02 {Hex(Be(8, 8 + v.Length, 8 + v.Length, 8 + v.Length + g.Length).Concat(v).Concat(g))}\n";
+            }
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, ef);
+            Environment.SetEnvironmentVariable("WINSCARD_CARD_IMAGE", file);
+            return file;
+        }
+
+        private static string Hex(System.Collections.Generic.IEnumerable<byte> data) => BitConverter.ToString(data.Concat(new byte[256]).ToArray()).Replace("-", "");
+
+        private App NewApp()
+        {
+            rServer.M("K ^Z,^MV,^QSYS,^TEMPEGK S ^Z(\"PC\",\"anna\",4)=\"geheim\",^QSYS(\"QREL\")=\"4.8\",^MV(\"MP\",1)=\"Taf\"_$C(167)_\"TAF\"");
+            AApp.Clear();
+            var app = new App($"/ip 127.0.0.1 /port {rServer.Port} /s SYS /api 1");
+            app.Login("anna", "geheim");
+            return app;
+        }
+
+        private static string Stored(App app, string ef) => app.DbUsage.QueryDb($"S N=\"\" F  S N=$O(^TEMPEGK(%JOB,\"EGK-EF-{ef}\",N)) Q:N=\"\"  W ^(N)");
+
+        [DbFact]
+        public void HealthCardIsReadIntoTempEgk()
+        {
+            string pd = Xml("PD"), vd = Xml("VD"), gvd = Xml("GVD");
+            var card = Card(pd, vd, gvd);
+            using (var app = NewApp())
+            {
+                var vm = new VmWinSCardSelector();
+                vm.UpdateCardReader();
+                Assert.Equal(new[] { "Virtual eGK Reader 0" }, vm.Cards.Select(x => x.DisplayingName));
+                Assert.True(vm.IsSelectedCardValid);
+
+                vm.ReadSelectedCardInfo();
+                Assert.Equal("EGK", app.DbUsage.QueryDb("W %WIN(\"READCARD\",\"CARD\")"));
+                Assert.Equal(pd.Replace("\r\n", ""), Stored(app, "PD"));
+                Assert.Equal(vd.Replace("\r\n", ""), Stored(app, "VD"));
+                Assert.Equal(gvd.Replace("\r\n", ""), Stored(app, "GVD"));
+                Assert.Equal("4", app.DbUsage.QueryDb("W $O(^TEMPEGK(%JOB,\"EGK-EF-PD\",\"\"),-1)"));
+            }
+            AApp.Clear();
+            File.Delete(card);
+        }
+
+        [DbFact]
+        public void EmptyReaderIsNotValidAndCannotBeRead()
+        {
+            Environment.SetEnvironmentVariable("WINSCARD_CARD_IMAGE", "/nonexistent/egk");
+            using (var app = NewApp())
+            {
+                var vm = new VmWinSCardSelector();
+                vm.UpdateCardReader();
+                Assert.Equal("Virtual eGK Reader 0 (nicht vorhanden)", vm.Cards.Single().DisplayingName);
+                Assert.False(vm.IsSelectedCardValid);
+                Assert.Equal(ScError.RemovedCard, Assert.Throws<EnumException<ScError>>(() => vm.ReadSelectedCardInfo()).HResult);
+            }
+            AApp.Clear();
+        }
+
+        [DbFact]
+        public void CardWithoutInsuranceFileStoresNothing()
+        {
+            var card = Card(Xml("PD"));
+            using (var app = NewApp())
+            {
+                var vm = new VmWinSCardSelector();
+                vm.UpdateCardReader();
+                Assert.Equal(0x6A82, Assert.Throws<ScStatusWordException>(() => vm.ReadSelectedCardInfo()).HResult.Status);
+                Assert.Equal("0", app.DbUsage.QueryDb("W $D(^TEMPEGK(%JOB))"));
+            }
+            AApp.Clear();
+            File.Delete(card);
+        }
+    }
+}
