@@ -27,14 +27,19 @@ namespace Security.Tests
         /// </summary>
         private App LoginApp()
         {
+            var app = NewApp();
+            app.Login("anna", "geheim");
+            app.ChangeUci(app.Ucis[0]);
+            return app;
+        }
+
+        private App NewApp()
+        {
             const string cSeed = "S D=$C(167),^Z(\"PC\",\"anna\",4)=\"geheim\",^QSYS(\"QREL\")=\"4.8\",^QME(\"ME\",998)=\"\"";
             rServer.M("K ^Z,^MV,^QSYS,^QME,^ZINFO " + cSeed + ",^MV(\"MP\",1)=\"Taf\"_D_\"TAF\"");
             rServer.M("K ^Z,^ZDA,^QSYS,^QME,^QTEMP " + cSeed + ",^Z(\"MP\",5)=\"S ^QTEMP(%JOB,\"\"MD5\"\")=1\",^Z(\"BDR\",\"KASSE\")=\"\""
                 + ",^ZDA(\"MI\",101)=\"Haupt\",^ZDA(\"MI\",102)=\"Filiale\",^ZDA(\"WJ\",101,2024)=\"\",^ZDA(\"WJ\",102,2024)=\"\",^(2025)=\"\",^ZDA(\"MD\",\"anna\")=102_D_2024", "TAF");
-            var app = new App($"/ip 127.0.0.1 /port {rServer.Port} /s SYS /api 1");
-            app.Login("anna", "geheim");
-            app.ChangeUci(app.Ucis[0]);
-            return app;
+            return new App($"/ip 127.0.0.1 /port {rServer.Port} /s SYS /api 1");
         }
 
         /// <summary>What Login.Ok does with workstation KASSE, client 102 and year 2025 chosen.</summary>
@@ -45,6 +50,24 @@ namespace Security.Tests
             app.Data.Client.Value = "102";
             app.CurrentUciIndex.Value = 0;
             return app;
+        }
+
+        [DbFact]
+        public void WinLoginModelSignsInToTheWishedModule()
+        {
+            using (var app = NewApp())
+            using (var vm = new RalvaZo.WPF.ViewModels.Windows.VmWinLogin())
+            {
+                vm.UpdateData12("anna", "geheim", "TAF");
+                Assert.True(vm.TryLoginDb());
+                Assert.Equal("TAF", app.DbUsage.Module.Value.Uci);
+                Assert.True(app.DbUsage.HasAuthentication);
+
+                vm.ShouldTryLogin = true;
+                vm.UpdateData12("anna", "falsch", "TAF");
+                Assert.False(vm.TryLoginDb());
+                Assert.False(vm.IsAuthenticated);
+            }
         }
 
         [DbFact]
