@@ -19,9 +19,9 @@ namespace Security.Tests
         private readonly NordazaServer rServer;
         public CardReaderTests(NordazaServer server) { rServer = server; }
 
-        /// <summary>20 GUIDs keep the gzip of each file over 256 bytes, as ScReader's block arithmetic for VD/GVD needs.</summary>
+        /// <summary>20 GUIDs keep the gzip of each file over 256 bytes, as ScReader's block arithmetic for VD/GVD needs; the quotes fall on the 256-character cuts.</summary>
         private static string Xml(string tag) => "<?xml version=\"1.0\" encoding=\"ISO-8859-15\"?>\r\n<" + tag + ">"
-            + string.Concat(Enumerable.Range(0, 20).Select(i => $"<F{i}>{Guid.NewGuid():N}</F{i}>")) + "</" + tag + ">";
+            + string.Concat(Enumerable.Range(0, 20).Select(i => $"<F{i} a=\"12\">{Guid.NewGuid():N}</F{i}>")) + "</" + tag + ">";
 
         private static byte[] Gzip(string s)
         {
@@ -79,7 +79,7 @@ namespace Security.Tests
                 Assert.Equal(pd.Replace("\r\n", ""), Stored(app, "PD"));
                 Assert.Equal(vd.Replace("\r\n", ""), Stored(app, "VD"));
                 Assert.Equal(gvd.Replace("\r\n", ""), Stored(app, "GVD"));
-                Assert.Equal("4", app.DbUsage.QueryDb("W $O(^TEMPEGK(%JOB,\"EGK-EF-PD\",\"\"),-1)"));
+                Assert.Equal("5", app.DbUsage.QueryDb("W $O(^TEMPEGK(%JOB,\"EGK-EF-PD\",\"\"),-1)"));
             }
             AApp.Clear();
             File.Delete(card);

@@ -100,9 +100,8 @@ namespace GarneNo.ViewModels.Windows
         {
             return cardInfoXml.Replace("\r", string.Empty)
                               .Replace("\n", string.Empty)
-                              .Replace("\"", "\"\"")
                               .Split(256)
-                              .Select((x, i) => $"S ^TEMPEGK(%JOB,\"EGK-EF-{infoType}\",{i + 1})=\"{x}\"")
+                              .Select((x, i) => $"S ^TEMPEGK(%JOB,\"EGK-EF-{infoType}\",{i + 1})=\"{x.Replace("\"", "\"\"")}\"")
                               .ToList();
         }
     }
