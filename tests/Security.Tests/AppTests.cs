@@ -25,21 +25,21 @@ namespace Security.Tests
         /// The host's App with anna signed in on the system UCI SYS and the module TAF (clients 101 and 102) opened,
         /// as the Login window's handlers do it.
         /// </summary>
-        private App LoginApp()
+        private App LoginApp(string args = "")
         {
-            var app = NewApp();
+            var app = NewApp(args);
             app.Login("anna", "geheim");
             app.ChangeUci(app.Ucis[0]);
             return app;
         }
 
-        private App NewApp()
+        private App NewApp(string args = "")
         {
             const string cSeed = "S D=$C(167),^Z(\"PC\",\"anna\",4)=\"geheim\",^QSYS(\"QREL\")=\"4.8\",^QME(\"ME\",998)=\"\"";
             rServer.M("K ^Z,^MV,^QSYS,^QME,^ZINFO " + cSeed + ",^MV(\"MP\",1)=\"Taf\"_D_\"TAF\"");
             rServer.M("K ^Z,^ZDA,^QSYS,^QME,^QTEMP " + cSeed + ",^Z(\"MP\",5)=\"S ^QTEMP(%JOB,\"\"MD5\"\")=1\",^Z(\"BDR\",\"KASSE\")=\"\""
                 + ",^ZDA(\"MI\",101)=\"Haupt\",^ZDA(\"MI\",102)=\"Filiale\",^ZDA(\"WJ\",101,2024)=\"\",^ZDA(\"WJ\",102,2024)=\"\",^(2025)=\"\",^ZDA(\"MD\",\"anna\")=102_D_2024", "TAF");
-            return new App($"/ip 127.0.0.1 /port {rServer.Port} /s SYS /api 1");
+            return new App($"/ip 127.0.0.1 /port {rServer.Port} /s SYS /api 1 {args}");
         }
 
         /// <summary>What Login.Ok does with workstation KASSE, client 102 and year 2025 chosen.</summary>
@@ -94,6 +94,24 @@ namespace Security.Tests
                 Assert.ThrowsAny<Exception>(() => app.Login("anna", "falsch"));
                 Assert.False(app.IsUserOnline.Value);
                 Assert.Null(app.CurrentUci);
+            }
+        }
+
+        [DbFact]
+        public void NoActivationKeyTakesTheOnlySeatUntilTheAppEnds()
+        {
+            rServer.M("K ^%NORDAZA S ^%BRUNIEA(\"USR\")=1,^%NORDAZA(7)=\"\"");
+            var first = LoginApp("/nak");
+            Assert.Equal("0/1", rServer.M("W $D(^%NORDAZA(7)),\"/\",$D(^%NORDAZA(1))").Trim());
+            AApp.Clear();
+            using (var second = NewApp("/nak"))
+            {
+                var ex = Assert.ThrowsAny<Exception>(() => second.Login("anna", "geheim"));
+                Assert.Equal(MsgCode.LicenceCheckFailed.GetMessage(), ex.Message);
+                Assert.False(second.DbUsage.IsDbConnected.Value);
+                first.Dispose();
+                second.Login("anna", "geheim");
+                Assert.True(second.DbUsage.HasAuthentication);
             }
         }
 

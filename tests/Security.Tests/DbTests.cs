@@ -46,6 +46,7 @@ namespace Security.Tests
             {
                 var ex = Assert.Throws<NordazaException>(() => db.Connect(rServer.Info("NOSUCH")));
                 Assert.Equal(NordazaStatus.NoUci, ex.Status);
+                Assert.Equal(NordazaStatus.NoActivation, Assert.Throws<NordazaException>(() => db.Connect(new DbConnectInfo("127.0.0.1", rServer.Port, "TAF", "", "CODE", 0))).Status);
             }
         }
 

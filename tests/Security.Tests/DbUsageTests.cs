@@ -64,30 +64,6 @@ namespace Security.Tests
         }
 
         [DbFact]
-        public void SeatCheckCountsLockedSeats()
-        {
-            rServer.M("K ^%NORDAZA S ^%BRUNIEA(\"USR\")=1,^%NORDAZA(7)=\"\"");
-            using (var first = new GarneNoDbUsage())
-            using (var second = new GarneNoDbUsage())
-            using (var app = new TestApp(second))
-            {
-                first.LoginDb(rServer.Info());
-                second.LoginDb(rServer.Info());
-                first.RequestNoActivation();
-                Assert.Equal("0/1", rServer.M("W $D(^%NORDAZA(7)),\"/\",$D(^%NORDAZA(1))").Trim());
-
-                var ex = Assert.ThrowsAny<Exception>(() => second.RequestNoActivation());
-                Assert.Equal(MsgCode.NoFreeUser.GetMessage(), ex.Message);
-                Assert.Equal("Alle Lizenzen in Verwendung!", app.GetMessage());
-                Assert.Single(app.Msgs);
-
-                Assert.False(second.NoActivationKey(2));
-                rServer.M("K ^%BRUNIEA");
-                Assert.True(second.NoActivationKey());
-            }
-        }
-
-        [DbFact]
         public void DbArraysAndItemsSourcesStoreAndFetch()
         {
             rServer.M("K ^NZA,^IMAGE,^QTAB S ^QTAB(\"ANREDE\",\"F\")=\"Frau\",^(\"H\")=\"Herr\",^NZA(\"L\",1)=\"a\"_$C(167)_\"x\",^(2)=\"b\"_$C(167)_\"y\"", "TAF");

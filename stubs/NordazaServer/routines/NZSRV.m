@@ -13,7 +13,7 @@ REQ() ; one request: len_lo, len_hi (base 0x100, 0x80 for UTF-8), op char, paylo
  R H#N Q:$L(H)<N "" Q H
 CON(P) ; Connect uci[,vg]/code: info "job/$ZV/level/charset" or '0',1,reason (1 activation, 2 licence, 3 UCI)
  N U,C,L S U=$P($P(P,"/"),","),C=$P(P,"/",2),L=$G(^%NZSRV("CFG","LICENSES"))
- I $D(^%NZSRV("ACT"))>9,$S(C="":1,1:'$D(^%NZSRV("ACT",C))) Q "0"_$C(1)_1
+ I C'="" Q "0"_$C(1)_1
  I L'="",$$LIVE()'<L Q "0"_$C(1)_2
  I '$$UCI(U) Q "0"_$C(1)_3
  K ^%NZSRV("JOB",$J) D USE(U)

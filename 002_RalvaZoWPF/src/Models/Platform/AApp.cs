@@ -35,11 +35,18 @@ namespace RalvaZo.WPF.Models.Platform
         }
 
         /// <summary>
+        /// Fills AppResources before they are merged; no WPF type in its signature, so an override
+        /// still loads where WPF is absent.
+        /// </summary>
+        protected virtual void LoadAppResources() { }
+
+        /// <summary>
         /// Adds the application resources to rd once, so lookups in rd find the application strings.
         /// </summary>
         public bool TryMergeAppResoures(ResourceDictionary rd)
             => Ex.Try(() =>
             {
+                LoadAppResources();
                 if (!rd.MergedDictionaries.Contains(AppResources))
                     rd.MergedDictionaries.Add(AppResources);
             });

@@ -94,6 +94,9 @@ namespace GarneNo.Models.Platform
             Data.Config = CmdLineArgs.GetDuDataCfg();
             AddDuHandler(Data);
             DbUsage.ExecuteFailed += OnExecuteFailed;
+            // Without an activation key (/nak) every connect and module change takes a seat.
+            if (CmdLineArgs.bNoActivationKey)
+                DbUsage.LicenceChecking += x => DbUsage.RequestNoActivation();
 
             CurrentUciIndex.Changed += OnCurrentUciIndexChanged;
             DbUsage.IsAuthenticated.Changed += () =>
@@ -231,19 +234,13 @@ namespace GarneNo.Models.Platform
 
         private static bool ShowMsgBox(string msg, string caption, MsgLevel level) => new Views.Windows.MsgBox().Show(msg, caption, level);
 
-        private void LoadStrings()
+        /// <summary>
+        /// Loads the application strings into the resources on first use.
+        /// </summary>
+        protected override void LoadAppResources()
         {
             if (!hasStrings)
                 hasStrings = Ex.Try(() => AppResources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri(ResrcCfg.RescrPathString + "/Strings.xaml") }));
-        }
-
-        /// <summary>
-        /// Also loads the application strings into the resources on first use.
-        /// </summary>
-        public new bool TryMergeAppResoures(ResourceDictionary rd)
-        {
-            LoadStrings();
-            return base.TryMergeAppResoures(rd);
         }
 
         /// <summary>
@@ -251,7 +248,7 @@ namespace GarneNo.Models.Platform
         /// </summary>
         public string TryGetString(string key)
         {
-            LoadStrings();
+            LoadAppResources();
             return GetString(key);
         }
 
