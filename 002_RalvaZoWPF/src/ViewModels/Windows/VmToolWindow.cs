@@ -29,9 +29,6 @@ namespace RalvaZo.WPF.ViewModels.Windows
         public bool IsDefault { get; }
         public bool IsCancel { get; }
             
-        /// <summary>
-        /// Starts empty rather than null so a bound caption never receives null.
-        /// </summary>
         string text = string.Empty;
         public string Text
         {

@@ -203,13 +203,7 @@ namespace GarneNo.ViewModels.Views
             ThumbnailLoader.TryLoadImage(string.Empty, default(Size), false);
         }
 
-        private void TryOpenOneImageFile()
-        {
-            var ss = App.Current.ShowDialogFileOpen(false, "Bilddateien|*.bmp;*.jpg;*.jpeg;*.gif;*.png;*.tif;*.tiff|Alle Dateien|*.*");
-            // Null means the dialog was cancelled.
-            if (ss == null) return;
-            TryChangeImage(ss);
-        }
+        private void TryOpenOneImageFile() => TryImportImageFromSource();
 
         private void TryImportImageFromSource()
         {

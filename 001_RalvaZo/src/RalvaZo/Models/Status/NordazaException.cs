@@ -92,7 +92,6 @@ namespace RalvaZo.Models.Status
 					
 				case NordazaStatus.NoUci: return "NORDAZA konnte sich nicht am Server anmelden.\n\n  Bitte stellen Sie sicher, dass die Einstellungen korrekt sind.";
 				case NordazaStatus.InternalDbError: return string.Empty;
-				case NordazaStatus.W71DC050: return "Die Einstellung konnte nicht in der Registrierung gespeichert werden.";
 					
 				// Shows the numeric value in hex for members without a fixed text.
 				default: return "0x" + status.ToString("X") + " unknown error";
