@@ -212,21 +212,9 @@ namespace GarneNo.WsDhl
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://dhl.de/webservices/businesscustomershipping")]
     public partial class CreateShipmentOrderResponse {
         
-        private Version versionField;
-        
         private Statusinformation statusField;
         
         private CreationState[] creationStateField;
-        
-        /// <remarks/>
-        public Version Version {
-            get {
-                return this.versionField;
-            }
-            set {
-                this.versionField = value;
-            }
-        }
         
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
@@ -257,31 +245,6 @@ namespace GarneNo.WsDhl
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://dhl.de/webservices/businesscustomershipping")]
     public partial class ValidateShipmentResponse {
-        
-        private Version versionField;
-        
-        private Statusinformation statusField;
-        
-        /// <remarks/>
-        public Version Version {
-            get {
-                return this.versionField;
-            }
-            set {
-                this.versionField = value;
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
-        public Statusinformation Status {
-            get {
-                return this.statusField;
-            }
-            set {
-                this.statusField = value;
-            }
-        }
     }
 
     [System.SerializableAttribute()]
@@ -290,31 +253,6 @@ namespace GarneNo.WsDhl
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://dhl.de/webservices/businesscustomershipping")]
     public partial class DeleteShipmentOrderResponse {
-        
-        private Version versionField;
-        
-        private Statusinformation statusField;
-        
-        /// <remarks/>
-        public Version Version {
-            get {
-                return this.versionField;
-            }
-            set {
-                this.versionField = value;
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
-        public Statusinformation Status {
-            get {
-                return this.statusField;
-            }
-            set {
-                this.statusField = value;
-            }
-        }
     }
 
     [System.SerializableAttribute()]
@@ -323,31 +261,6 @@ namespace GarneNo.WsDhl
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://dhl.de/webservices/businesscustomershipping")]
     public partial class DoManifestResponse {
-        
-        private Version versionField;
-        
-        private Statusinformation statusField;
-        
-        /// <remarks/>
-        public Version Version {
-            get {
-                return this.versionField;
-            }
-            set {
-                this.versionField = value;
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
-        public Statusinformation Status {
-            get {
-                return this.statusField;
-            }
-            set {
-                this.statusField = value;
-            }
-        }
     }
 
     [System.SerializableAttribute()]
@@ -438,70 +351,18 @@ namespace GarneNo.WsDhl
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dhl.de/webservices/businesscustomershipping")]
     public partial class ExportDocData {
-        
-        private Statusinformation statusField;
-        
-        private string shipmentNumberField;
-        
-        private object itemField;
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
-        public Statusinformation Status {
-            get {
-                return this.statusField;
-            }
-            set {
-                this.statusField = value;
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute(Namespace="http://dhl.de/webservice/cisbase")]
-        public string shipmentNumber {
-            get {
-                return this.shipmentNumberField;
-            }
-            set {
-                this.shipmentNumberField = value;
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute("exportDocURL", typeof(string), Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
-        [System.Xml.Serialization.XmlElementAttribute("exportDocData", typeof(byte[]), Form=System.Xml.Schema.XmlSchemaForm.Unqualified, DataType="base64Binary")]
-        public object Item {
-            get {
-                return this.itemField;
-            }
-            set {
-                this.itemField = value;
-            }
-        }
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://dhl.de/webservices/businesscustomershipping")]
     public enum GetLabelRequestLabelResponseType {
-        
-        /// <remarks/>
-        URL,
-        
-        /// <remarks/>
-        B64,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.7.3056.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://dhl.de/webservices/businesscustomershipping")]
     public enum GetExportDocRequestExportDocResponseType {
-        
-        /// <remarks/>
-        URL,
-        
-        /// <remarks/>
-        B64,
     }
 
     [System.SerializableAttribute()]
@@ -1089,8 +950,6 @@ namespace GarneNo.WsDhl
         
         private string streetNumberField;
         
-        private string addressAdditionField;
-        
         private string zipField;
         
         private string cityField;
@@ -1138,17 +997,6 @@ namespace GarneNo.WsDhl
             }
             set {
                 this.streetNumberField = value;
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
-        public string addressAddition {
-            get {
-                return this.addressAdditionField;
-            }
-            set {
-                this.addressAdditionField = value;
             }
         }
         
