@@ -35,7 +35,7 @@ namespace GarneNo.Views.Windows {
 			this.rFilePath= fpath;
 			InitializeComponent();
 			if (!IsCreating) {
-				this.Title = this.FindResource("str_edit_icon_set") as string;
+				this.Title = App.Current.TryGetString("str_edit_icon_set");
 				tbFilePath.Text = this.rFilePath;
 				tbFilePath.ToolTip = this.rFilePath;
 				tbFilePath.Visibility = Visibility.Visible;
