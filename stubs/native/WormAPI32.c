@@ -11,9 +11,9 @@
 #include <sys/stat.h>
 
 #define API __attribute__((visibility("default")))
-enum { NOERROR, INVALID_PARAMETER, NO_WORM_CARD, IO_ERROR, OUTOFMEM = 5, EXPORT_FAILED = 10, E = 0x1000,
+enum { NOERROR, INVALID_PARAMETER, NO_WORM_CARD, IO_ERROR, OUTOFMEM = 5, E = 0x1000,
 	NO_TIME_SET = E + 2, TSE_INVALID_PARAMETER = E + 7, TRANSACTION_NOT_STARTED, MAX_PARALLEL_TRANSACTIONS,
-	MAX_REGISTERED_CLIENTS = E + 16, CLIENT_NOT_REGISTERED, CLIENT_HAS_UNFINISHED = E + 19, TSE_HAS_UNFINISHED,
+	MAX_REGISTERED_CLIENTS = E + 16, CLIENT_NOT_REGISTERED,
 	NEEDS_PUK_CHANGE = E + 80, NEEDS_SELF_TEST = E + 84, ALREADY_INITIALIZED = E + 253, DECOMMISSIONED, NOT_INITIALIZED,
 	AUTHENTICATION_FAILED, PIN_BLOCKED = E + 513, USER_NOT_LOGGED_IN };
 enum { NCLIENT = 16, NOPEN = 64 };
@@ -30,11 +30,8 @@ typedef struct {
 	unsigned long long open[NOPEN];
 } Tse;
 typedef struct { char dir[4096]; int selftest, login, timeset; long long toff; } Ctx;
-typedef struct { unsigned long long time, txno, sigs; uint8_t serial[32], sig[32]; } Rsp;
+typedef struct { unsigned long long time, txno, sigs; uint8_t sig[32]; } Rsp;
 typedef struct { Ctx *c; Tse t; } Info;
-typedef struct { Ctx *c; long pos; char *line; } Entry;
-typedef struct __attribute__((packed)) { int32_t amount; char id[NCLIENT][31]; } Clients;
-typedef int (*TarCallback)(const uint8_t *chunk, unsigned int len, void *data);
 
 static const uint32_t rK[64] = {
 	0x428a2f98, 0x71374491, 0xb5c0fbcf, 0xe9b5dba5, 0x3956c25b, 0x59f111f1, 0x923f82a4, 0xab1c5ed5, 0xd807aa98, 0x12835b01,
@@ -198,8 +195,6 @@ static int setcred(Tse *t, int k, const uint8_t *s, int n)
 	return NOERROR;
 }
 
-API const char *worm_getVersion(void) { return "WormAPI32 stand-in 1.0"; }
-
 API int worm_init(Ctx **pc, const char *mount)
 {
 	Tse t;
@@ -216,17 +211,6 @@ API int worm_init(Ctx **pc, const char *mount)
 }
 
 API int worm_cleanup(Ctx *c) { free(c); return NOERROR; }
-
-API int worm_tse_factoryReset(Ctx *c)
-{
-	Tse t;
-	char p[4200];
-	int rc = load(c, &t);
-	if (rc || (rc = factory(&t))) return rc;
-	path(c, "worm_tse.log", p), remove(p);
-	c->selftest = c->login = c->timeset = 0;
-	return save(c, &t);
-}
 
 API int worm_tse_runSelfTest(Ctx *c, const char *clientId)
 {
@@ -256,30 +240,6 @@ API int worm_tse_setup(Ctx *c, const uint8_t *seed, int seedLen, const uint8_t *
 	return save(c, &t);
 }
 
-API int worm_tse_decommission(Ctx *c)
-{
-	Tse t;
-	int rc = load(c, &t);
-	if (rc) return rc;
-	if (!(c->login & 2)) return USER_NOT_LOGGED_IN;
-	if (t.state != 1) return t.state ? DECOMMISSIONED : NOT_INITIALIZED;
-	if (t.nopen) return TSE_HAS_UNFINISHED;
-	t.state = 2;
-	return save(c, &t);
-}
-
-API int worm_tse_initialize(Ctx *c)
-{
-	Tse t;
-	int rc = load(c, &t);
-	if (rc) return rc;
-	if (!c->selftest) return NEEDS_SELF_TEST;
-	if (!(c->login & 2)) return USER_NOT_LOGGED_IN;
-	if (t.state) return t.state == 1 ? ALREADY_INITIALIZED : DECOMMISSIONED;
-	t.state = 1;
-	return save(c, &t);
-}
-
 API int worm_tse_updateTime(Ctx *c, unsigned long long ts)
 {
 	Tse t;
@@ -290,19 +250,6 @@ API int worm_tse_updateTime(Ctx *c, unsigned long long ts)
 	if (!(c->login & 4)) return USER_NOT_LOGGED_IN;
 	if (!ts) return INVALID_PARAMETER;
 	c->toff = (long long)ts - time(NULL), c->timeset = 1;
-	return NOERROR;
-}
-
-API int worm_user_deriveInitialCredentials(Ctx *c, const uint8_t *seed, int seedLen, char *puk, int pukLen, char *pin, int pinLen, char *timePin, int timePinLen)
-{
-	Tse t;
-	char cred[3][17], *out[3] = { puk, pin, timePin };
-	int len[3] = { pukLen, pinLen, timePinLen }, rc = load(c, &t);
-	if (rc) return rc;
-	if (!seed || seedLen < 1) return INVALID_PARAMETER;
-	derive(&t, seed, seedLen, cred);
-	for (int k = 0; k < 3; k++) if (!out[k] || len[k] < (k ? 5 : 6)) return INVALID_PARAMETER;
-	for (int k = 0; k < 3; k++) memcpy(out[k], cred[k], strlen(cred[k]) + (len[k] > (int)strlen(cred[k])));
 	return NOERROR;
 }
 
@@ -317,87 +264,11 @@ API int worm_user_login(Ctx *c, int id, const uint8_t *pin, int pinLen, int *rem
 	return rc;
 }
 
-API int worm_user_logout(Ctx *c, int id)
-{
-	if (id != 1 && id != 2) return INVALID_PARAMETER;
-	if (!(c->login & 1 << id)) return USER_NOT_LOGGED_IN;
-	c->login &= ~(1 << id);
-	return NOERROR;
-}
-
-API int worm_user_change_puk(Ctx *c, const uint8_t *puk, int pukLen, const uint8_t *newPuk, int newPukLen, int *rem)
-{
-	Tse t;
-	int rc = load(c, &t);
-	if (rc || (rc = verify(c, &t, 0, puk, pukLen, rem)) || (rc = setcred(&t, 0, newPuk, newPukLen))) return rc;
-	t.fresh = 0;
-	return save(c, &t);
-}
-
-API int worm_user_change_pin(Ctx *c, int id, const uint8_t *pin, int pinLen, const uint8_t *newPin, int newPinLen, int *rem)
-{
-	Tse t;
-	int rc = load(c, &t);
-	if (rc) return rc;
-	if (id != 1 && id != 2) return INVALID_PARAMETER;
-	if (t.fresh) return NEEDS_PUK_CHANGE;
-	if ((rc = verify(c, &t, id, pin, pinLen, rem)) || (rc = setcred(&t, id, newPin, newPinLen))) return rc;
-	return save(c, &t);
-}
-
-API int worm_user_unblock(Ctx *c, int id, const uint8_t *puk, int pukLen, const uint8_t *newPin, int newPinLen, int *rem)
-{
-	Tse t;
-	int rc = load(c, &t);
-	if (rc) return rc;
-	if (id != 1 && id != 2) return INVALID_PARAMETER;
-	if ((rc = verify(c, &t, 0, puk, pukLen, rem)) || (rc = setcred(&t, id, newPin, newPinLen))) return rc;
-	return save(c, &t);
-}
-
-API int worm_tse_registerClient(Ctx *c, const char *clientId)
-{
-	Tse t;
-	int rc = load(c, &t);
-	if (rc) return rc;
-	if (!(c->login & 2)) return USER_NOT_LOGGED_IN;
-	if (t.state == 2) return DECOMMISSIONED;
-	if (badid(clientId)) return INVALID_PARAMETER;
-	if (findclient(&t, clientId) >= 0) return NOERROR;
-	if (t.nclient == NCLIENT) return MAX_REGISTERED_CLIENTS;
-	strcpy(t.client[t.nclient++], clientId);
-	return save(c, &t);
-}
-
-API int worm_tse_deregisterClient(Ctx *c, const char *clientId)
-{
-	Tse t;
-	int rc = load(c, &t), i;
-	if (rc) return rc;
-	if (!(c->login & 2)) return USER_NOT_LOGGED_IN;
-	if ((i = findclient(&t, clientId)) < 0) return CLIENT_NOT_REGISTERED;
-	for (int k = 0; k < t.nopen; k++) if (!strcmp(t.openby[k], clientId)) return CLIENT_HAS_UNFINISHED;
-	memmove(t.client[i], t.client[i + 1], (--t.nclient - i) * 31);
-	return save(c, &t);
-}
-
-API int worm_tse_listRegisteredClients(Ctx *c, int toSkip, Clients *out)
-{
-	Tse t;
-	int rc = load(c, &t);
-	if (rc) return rc;
-	if (!out || toSkip < 0) return INVALID_PARAMETER;
-	memset(out, 0, sizeof *out);
-	for (int i = toSkip; i < t.nclient; i++) strcpy(out->id[out->amount++], t.client[i]);
-	return NOERROR;
-}
-
 API Rsp *worm_transaction_response_new(Ctx *c) { return c ? calloc(1, sizeof(Rsp)) : NULL; }
 API void worm_transaction_response_free(Rsp *r) { free(r); }
 API unsigned long long worm_transaction_response_logTime(const Rsp *r) { return r->time; }
 API unsigned long long worm_transaction_response_signatureCounter(const Rsp *r) { return r->sigs; }
 API unsigned long long worm_transaction_response_transactionNumber(const Rsp *r) { return r->txno; }
-API void worm_transaction_response_serialNumber(const Rsp *r, const uint8_t **p, unsigned long long *n) { *p = r->serial, *n = 32; }
 API void worm_transaction_response_signature(const Rsp *r, const uint8_t **p, unsigned long long *n) { *p = r->sig, *n = 32; }
 
 /* Signs one log message "<sigCounter> <time> <txNo> <op> <client> <processType> <processData>" (strings in hex, '-'
@@ -411,7 +282,7 @@ static int logtx(Ctx *c, Tse *t, int op, unsigned long long txno, const char *cl
 	hex(client, strlen(client), line + k), k += strlen(line + k);
 	line[k++] = ' ', hex(type, strlen(type), line + k), k += strlen(line + k);
 	line[k++] = ' ', hex(data, n, line + k), k += strlen(line + k);
-	hmac(t->key, 32, line, k, r->sig), sha256(t->key, 32, r->serial);
+	hmac(t->key, 32, line, k, r->sig);
 	line[k++] = ' ', hex(r->sig, 32, line + k);
 	path(c, "worm_tse.log", p);
 	FILE *f = fopen(p, "a");
@@ -466,97 +337,3 @@ API Info *worm_info_new(Ctx *c)
 }
 API void worm_info_free(Info *i) { free(i); }
 API int worm_info_read(Info *i) { return i ? load(i->c, &i->t) : INVALID_PARAMETER; }
-
-/* The store line at e->pos (NULL past the end). */
-static int fetch(Entry *e)
-{
-	char p[4200];
-	size_t cap = 0;
-	free(e->line), e->line = NULL;
-	path(e->c, "worm_tse.log", p);
-	FILE *f = fopen(p, "r");
-	if (!f) return isdir(e->c->dir) ? NOERROR : NO_WORM_CARD;
-	for (long i = 0; i <= e->pos; i++)
-		if (getline(&e->line, &cap, f) < 0) { free(e->line), e->line = NULL; break; }
-	if (e->line) e->line[strcspn(e->line, "\n")] = 0;
-	fclose(f);
-	return NOERROR;
-}
-
-/* Field k (0-based) of the entry's line and its length. */
-static const char *field(const Entry *e, int k, size_t *n)
-{
-	const char *s = e->line;
-	while (k-- && (s = strchr(s, ' '))) s++;
-	*n = strcspn(s, " ");
-	return s;
-}
-
-API Entry *worm_entry_new(Ctx *c)
-{
-	Entry *e = c ? calloc(1, sizeof *e) : NULL;
-	if (e) e->c = c;
-	return e;
-}
-API void worm_entry_free(Entry *e) { if (e) free(e->line), free(e); }
-API int worm_entry_iterate_first(Entry *e) { return e->pos = 0, fetch(e); }
-API int worm_entry_iterate_next(Entry *e) { return e->line ? (e->pos++, fetch(e)) : NOERROR; }
-API int worm_entry_isValid(const Entry *e) { return e->line != NULL; }
-API uint32_t worm_entry_id(const Entry *e) { return e->line ? e->pos + 1 : 0; }
-API unsigned long long worm_entry_logMessageLength(const Entry *e) { return e->line ? strlen(e->line) : 0; }
-
-API int worm_entry_readLogMessage(const Entry *e, uint8_t *buf, unsigned long long n)
-{
-	if (!e->line || n < strlen(e->line) || (!buf && n)) return INVALID_PARAMETER;
-	memcpy(buf, e->line, strlen(e->line));
-	return NOERROR;
-}
-
-API unsigned long long worm_entry_processDataLength(const Entry *e)
-{
-	size_t n;
-	const char *s = e->line ? field(e, 6, &n) : "-";
-	return *s == '-' ? 0 : n / 2;
-}
-
-API int worm_entry_readProcessData(const Entry *e, unsigned long long off, uint8_t *buf, unsigned long long n)
-{
-	size_t len;
-	if (!e->line || off + n > worm_entry_processDataLength(e) || (!buf && n)) return INVALID_PARAMETER;
-	unhex(field(e, 6, &len) + 2 * off, 2 * n, buf);
-	return NOERROR;
-}
-
-/* The store as a ustar archive, one TR-03151-named .log file per log message, handed out in 512-byte blocks. */
-API int worm_export_tar(Ctx *c, TarCallback cb, void *data)
-{
-	Entry e = { c, 0, NULL };
-	uint8_t b[512];
-	int rc = cb ? worm_entry_iterate_first(&e) : INVALID_PARAMETER;
-	static const char *ops[] = { "Start", "Update", "Finish" };
-	for (; !rc && e.line; rc = rc ? rc : worm_entry_iterate_next(&e)) {
-		unsigned long long sig, tm, tx;
-		int op;
-		size_t n, len = strlen(e.line), sum = 0;
-		char client[31] = { 0 };
-		sscanf(e.line, "%llu %llu %llu %d", &sig, &tm, &tx, &op);
-		const char *cl = field(&e, 4, &n);
-		unhex(cl, n < 60 ? n : 60, (uint8_t *)client);
-		memset(b, 0, 512);
-		snprintf((char *)b, 100, "Unixt_%llu_Sig-%llu_Log-Tra_No-%llu_%s_Client-%s.log", tm, sig, tx, ops[op % 3], client);
-		sprintf((char *)b + 100, "%07o", 0644), sprintf((char *)b + 108, "%07o", 0), sprintf((char *)b + 116, "%07o", 0);
-		sprintf((char *)b + 124, "%011zo", len), sprintf((char *)b + 136, "%011llo", tm);
-		memset(b + 148, ' ', 8), b[156] = '0', memcpy(b + 257, "ustar", 6), memcpy(b + 263, "00", 2);
-		for (int i = 0; i < 512; i++) sum += b[i];
-		sprintf((char *)b + 148, "%06zo", sum);
-		if (cb(b, 512, data)) rc = EXPORT_FAILED;
-		for (size_t o = 0; !rc && o < len; o += 512) {
-			memset(b, 0, 512), memcpy(b, e.line + o, len - o < 512 ? len - o : 512);
-			if (cb(b, 512, data)) rc = EXPORT_FAILED;
-		}
-	}
-	free(e.line);
-	memset(b, 0, 512);
-	for (int i = 0; !rc && i < 2; i++) if (cb(b, 512, data)) rc = EXPORT_FAILED;
-	return rc;
-}

@@ -33,7 +33,7 @@ namespace RalvaZo.WPF.Models.Platform
     }
 
     /// <summary>
-    /// One entry of the TSE store, read out completely. The native iterator passes from an entry to
+    /// One entry of the TSE store. The native iterator passes from an entry to
     /// the next one and is freed at the end of the store or on an error.
     /// </summary>
     public class WormEntry
@@ -53,36 +53,9 @@ namespace RalvaZo.WPF.Models.Platform
         [DllImport(WormApi32.cDll, CallingConvention = CallingConvention.Cdecl, EntryPoint = "worm_entry_isValid")]
         private static extern int worm_entry_isValid(IntPtr entry);
 
-        [DllImport(WormApi32.cDll, CallingConvention = CallingConvention.Cdecl, EntryPoint = "worm_entry_id")]
-        private static extern uint worm_entry_id(IntPtr entry);
-
-        [DllImport(WormApi32.cDll, CallingConvention = CallingConvention.Cdecl, EntryPoint = "worm_entry_logMessageLength")]
-        private static extern ulong worm_entry_logMessageLength(IntPtr entry);
-
-        [DllImport(WormApi32.cDll, CallingConvention = CallingConvention.Cdecl, EntryPoint = "worm_entry_readLogMessage")]
-        private static extern int worm_entry_readLogMessage(IntPtr entry, byte[] msg, ulong msgLength);
-
-        [DllImport(WormApi32.cDll, CallingConvention = CallingConvention.Cdecl, EntryPoint = "worm_entry_processDataLength")]
-        private static extern ulong worm_entry_processDataLength(IntPtr entry);
-
-        [DllImport(WormApi32.cDll, CallingConvention = CallingConvention.Cdecl, EntryPoint = "worm_entry_readProcessData")]
-        private static extern int worm_entry_readProcessData(IntPtr entry, ulong offset, byte[] data, ulong dataLength);
-
         private readonly IntPtr rEntry;
 
-        public uint Id { get; }
-        public byte[] LogMessage { get; }
-        public byte[] ProcessData { get; }
-
-        private WormEntry(IntPtr entry)
-        {
-            rEntry = entry;
-            Id = worm_entry_id(entry);
-            LogMessage = new byte[worm_entry_logMessageLength(entry)];
-            worm_entry_readLogMessage(entry, LogMessage, (ulong)LogMessage.Length).ToWormError().Throw();
-            ProcessData = new byte[worm_entry_processDataLength(entry)];
-            worm_entry_readProcessData(entry, 0, ProcessData, (ulong)ProcessData.Length).ToWormError().Throw();
-        }
+        private WormEntry(IntPtr entry) => rEntry = entry;
 
         /// <summary>
         /// Null when the store is empty.
@@ -119,18 +92,16 @@ namespace RalvaZo.WPF.Models.Platform
     }
 
     /// <summary>
-    /// Responses of one transaction; Update is null when no update was sent.
+    /// Responses of the start and finish of one transaction.
     /// </summary>
     public class WormTransactionInfo
     {
         public WormTransactionResponseInfo Start { get; }
-        public WormTransactionResponseInfo Update { get; }
         public WormTransactionResponseInfo Finish { get; }
 
         public WormTransactionInfo(WormTransactionResponseInfo start, WormTransactionResponseInfo update, WormTransactionResponseInfo finish)
         {
             Start = start;
-            Update = update;
             Finish = finish;
         }
     }

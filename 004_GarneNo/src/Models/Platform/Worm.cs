@@ -18,9 +18,7 @@ namespace GarneNo.Models.Platform
         private static WormAccess access;
         private static readonly List<string> rDns = new List<string>();
 
-        private static string Escape(string s) => (s ?? string.Empty).Replace("\"", "\"\"");
-
-        private static string FetchDrive(string dn) => App.Current.DbUsage.Execute($"W $E($G(^Z(\"TSE\",\"{Escape(dn)}\")))", false);
+        private static string FetchDrive(string dn) => App.Current.DbUsage.Execute($"W $E($G(^Z(\"TSE\",\"{dn.ReplaceQuotationMarks()}\")))", false);
 
         /// <summary>
         /// Fields of a job, in the order asked, empty where missing.
