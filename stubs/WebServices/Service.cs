@@ -1,4 +1,4 @@
-// Stand-in for the outside web services the client calls: DHL Parcel DE REST (OAuth token, version, orders with label PDFs, labels by URL, tracking XML), DHL business-customer SOAP (getVersion, createShipmentOrder) and Optica billing REST (OAuth token, ping, prescription upload, billings, differences, deductions).
+// Stand-in for the outside web services the client calls: DHL Parcel DE REST (OAuth token, version, orders with label PDFs, labels by URL, tracking and signature XML), DHL business-customer SOAP (getVersion, createShipmentOrder) and Optica billing REST (OAuth token, ping, prescription upload, billings, differences, deductions).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -219,13 +219,19 @@ namespace WebServices
             var kind = (string)request.Attribute("request");
             var p = rParcels.FirstOrDefault(x => x.No == (string)request.Attribute("piece-code") && x.Account == account);
             var reply = new XElement("data", new XAttribute("name", kind), new XAttribute("request-id", Guid.NewGuid()));
-            // Only the electronic announcement is known here: no signature before delivery.
-            if (p.No == null || kind != "d-get-piece-detail")
+            if (p.No == null || kind != "d-get-piece-detail" && kind != "d-get-signature")
             {
                 reply.Add(new XAttribute("code", 100), new XAttribute("error", "Keine Daten gefunden"));
                 return (200, "text/xml; charset=UTF-8", Encoding.UTF8.GetBytes(reply.ToString()));
             }
             var d = p.Data;
+            // The signature is the consignee's name as written at the door, a GIF as DHL sends it.
+            if (kind == "d-get-signature")
+            {
+                reply.Add(new XAttribute("code", 0), new XElement("data", new XAttribute("name", "signature"), new XAttribute("searched-piece-code", p.No),
+                    new XAttribute("event-date", p.Created.ToString("dd.MM.yyyy")), new XAttribute("mime-type", "image/gif"), new XAttribute("image", Convert.ToBase64String(Signature((string)d.SelectToken("consignee.name1"))))));
+                return (200, "text/xml; charset=UTF-8", Encoding.UTF8.GetBytes(reply.ToString()));
+            }
             const string cText = "Die Auftragsdaten zu dieser Sendung wurden vom Absender elektronisch an DHL übermittelt.";
             reply.Add(new XAttribute("code", 0), new XElement("data", new XAttribute("name", "pieceshipment"),
                 new XAttribute("piece-code", p.No), new XAttribute("searched-piece-code", p.No), new XAttribute("shipment-code", p.No),
@@ -239,6 +245,20 @@ namespace WebServices
                     new XAttribute("event-timestamp", p.Created.ToString("dd.MM.yyyy HH:mm")), new XAttribute("event-status", cText), new XAttribute("event-text", cText),
                     new XAttribute("event-short-status", "Elektronisch angekündigt"), new XAttribute("ice", "SHRCU"), new XAttribute("ric", "NRQRD")))));
             return (200, "text/xml; charset=UTF-8", Encoding.UTF8.GetBytes(reply.ToString()));
+        }
+
+        private static byte[] Signature(string name)
+        {
+            using (var bmp = new System.Drawing.Bitmap(240, 60))
+            using (var g = System.Drawing.Graphics.FromImage(bmp))
+            using (var font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSerif, 18, System.Drawing.FontStyle.Italic))
+            using (var ms = new MemoryStream())
+            {
+                g.Clear(System.Drawing.Color.White);
+                g.DrawString(name, font, System.Drawing.Brushes.Navy, 8, 14);
+                bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Gif);
+                return ms.ToArray();
+            }
         }
 
         private (int, string, byte[]) Upload(string account, string ik, JToken body)

@@ -1,8 +1,10 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using GarneNo.Models.Platform;
 using GarneNo.Models.WebRef;
 using RalvaZo.Models.DbUsage;
@@ -64,6 +66,9 @@ namespace Security.Tests
                 var tracker = new Tracker(new DHL_Auth("anna", "sig", null, null), rUrl + "track");
                 Assert.Equal(new[] { "Die Auftragsdaten zu dieser Sendung wurden vom Absender elektronisch an DHL übermittelt." }, tracker.GetShipmentStatusList(new Request("app", "pw", number, null)));
                 Assert.Equal(100, tracker.GetShipmentsAsModel(new Request("app", "pw", "1" + number, null)).Code);
+                tracker.SaveSignature(new Request("app", "pw", number, null), dir, "unterschrift");
+                Assert.StartsWith("GIF8", File.ReadAllText(Path.Combine(dir, "unterschrift.gif")));
+                Directory.Delete(dir, true);
             }
         }
 
@@ -106,7 +111,7 @@ namespace Security.Tests
             using (var app = new TestApp(du))
             {
                 du.LoginDb(rServer.Info());
-                var body = "{\"belegIdLeistungserbringer\":\"B-1\",\"rezeptbrutto\":100,\"rezeptGesetzlicheZuzahlung\":10,\"rezeptEigenanteil\":0,\"rezeptMehrkosten\":0,\"verordnungsdatum\":\"2024-05-02\",\"versicherter\":{\"versicherungsart\":\"1\",\"kassenIk\":\"109519005\"},\"leistungen\":[{\"bruttoPosition\":90}]}";
+                var body = "{\"belegIdLeistungserbringer\":\"B-1\",\"rezeptbrutto\":100.5,\"rezeptGesetzlicheZuzahlung\":10,\"rezeptEigenanteil\":0,\"rezeptMehrkosten\":0,\"verordnungsdatum\":\"2024-05-02\",\"versicherter\":{\"versicherungsart\":\"1\",\"kassenIk\":\"109519005\"},\"leistungen\":[{\"bruttoPosition\":90}]}";
                 du.QueryDb("K ^OCONF,^ORECHZEN S %JOB=$J,%MI=1,ORB=\"OR1\",C=\"^OCONF(1,\"\"OR1\"\",\"\"WEB\"\",\"\"ABRECHNUNG\"\",\"\"OPTICA\"\")\",R=\"^ORECHZEN(%JOB,1,\"\"OR1\"\",\"\"WEB\"\",\"\"OPTICA\"\",\"\"HMSTREAM\"\",\"\"REQUEST\"\")\""
                     + $",@C@(\"AUTH\",\"TOKENURL\")={Q(rUrl + "token")},@C@(\"AUTH\",\"CLIENTID\")=\"praxis\",@C@(\"AUTH\",\"CLIENTSECRET\")=\"geheim\",@C@(\"AUTH\",\"GRANTTYPE\")=\"client_credentials\",@C@(\"AUTH\",\"BASEURL\")={Q(rUrl + "optica/")}"
                     + $",@C@(\"URL\",\"TEST\")=\"ping\",@C@(\"URL\",\"HMSTREAM\")=\"rezepte\",@C@(\"URL\",\"HMDIF\")=\"differenzen\",@R@(\"HEADER\",\"leistungserbringerIk\")=\"123456789\",@R@(\"BODY\",1)={Q(body)}");
@@ -114,10 +119,14 @@ namespace Security.Tests
                 var optica = new OpticaServices(new AuthService(), "OR1§Test");
                 optica.SendRequest();
                 optica.SendRequest("HMSTREAM");
-                optica.SendRequest("HMDIF");
+                Assert.Equal("OK/B-1", du.QueryDb("S R=$NA(^ORECHZEN(%JOB,1,\"OR1\",\"WEB\",\"OPTICA\",\"HMREZ\",\"RESPONSE\")) W $G(@R@(\"STATUS\")),\"/\",$G(@R@(\"BELEGIDLEISTUNGSERBRINGER\"))"));
+                // Amounts reach M with a decimal point also on a German Windows.
+                var culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                try { optica.SendRequest("HMDIF"); } finally { Thread.CurrentThread.CurrentCulture = culture; }
                 Assert.Equal(new[] { "Erfolgreich" }, app.Msgs);
-                // The stand-in reports the uploaded prescription: its positions sum to 90, not 100.
-                Assert.Equal("1/B-1", du.QueryDb("S R=$NA(^ORECHZEN(%JOB,1,\"OR1\",\"WEB\",\"OPTICA\",\"HMDIF\",\"RESPONSE\")) W @R@(\"ANZAHLDIFFERENZEN\"),\"/\",@R@(\"IKABRECHNUNGSZENTRUM\",\"ABBRECHNUNGSDIFFERENZEN\",1,\"BELEGIDLEISTUNGSERBRINGER\")"));
+                // The stand-in reports the uploaded prescription: its positions sum to 90, not 100.5.
+                Assert.Equal("1/B-1/-10.5", du.QueryDb("S R=$NA(^ORECHZEN(%JOB,1,\"OR1\",\"WEB\",\"OPTICA\",\"HMDIF\",\"RESPONSE\")) W @R@(\"ANZAHLDIFFERENZEN\"),\"/\",@R@(\"IKABRECHNUNGSZENTRUM\",\"ABBRECHNUNGSDIFFERENZEN\",1,\"BELEGIDLEISTUNGSERBRINGER\"),\"/\",@R@(\"IKABRECHNUNGSZENTRUM\",\"ABBRECHNUNGSDIFFERENZEN\",1,\"DIFFERENZBETRAG\")"));
 
                 du.QueryDb("S ^OCONF(1,\"OR1\",\"WEB\",\"ABRECHNUNG\",\"OPTICA\",\"AUTH\",\"CLIENTSECRET\")=\"falsch\"");
                 new OpticaServices(new AuthService(), "OR1§Test").SendRequest();

@@ -137,7 +137,7 @@ namespace ZALROTRO.Tracking
             return "";
         }
 
-        //Legt das Zielverzeichnis für die Signatur an
+        //Legt das Zielverzeichnis an und speichert die Signatur darin
         public void SaveSignature(Request signatureRequest, string path, string fileName)
         {
             var hexSignature = GetHexSignatureString(signatureRequest);
@@ -156,6 +156,7 @@ namespace ZALROTRO.Tracking
                 // Create also makes any missing parent folders of the path.
                 directory.Create();
             }
+            File.WriteAllBytes(Path.Combine(path, fileName), Convert.FromBase64String(hexSignature));
         }
     }
 }

@@ -29,7 +29,7 @@ namespace RalvaZo.Models.ExternalServices.MedicalPaymentServices.Optica.Services
         /// </summary>
         private static string Escape(object value)
         {
-            return Convert.ToString(value)?.Replace("\"", "\"\"");
+            return (value is decimal d ? d.ToString(System.Globalization.CultureInfo.InvariantCulture) : Convert.ToString(value))?.Replace("\"", "\"\"");
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace RalvaZo.Models.ExternalServices.MedicalPaymentServices.Optica.Services
         /// response's values remain. The errors of all responses are kept because they share one
         /// counter.
         /// </summary>
-        private string[] CreateDbCmds(AbrechnungszeileResponse[] data)
+        internal static string[] CreateDbCmds(AbrechnungszeileResponse[] data)
         {
             // The error counter is not reset per response. With two responses of 2 and 1 errors,
             // the nodes are ERROR,1 and ERROR,2, then ERROR,3.

@@ -63,14 +63,9 @@ namespace RalvaZo.Models.ExternalServices.MedicalPaymentServices.Optica.Services
             return message;
         }
 
-        /// <summary>
-        /// Builds no commands, so save always receives an empty array.
-        /// </summary>
         private string [] DbCmds(AbrechnungszeileResponse response)
         {
-            var list = new List<string>();
-
-            return list.ToArray();
+            return RezeptService.CreateDbCmds(new[] { response });
         }
 
         public async Task PostRezepte(
