@@ -143,9 +143,9 @@ namespace Security.Tests
         public void ImageResizeEventShrinksImageIntoFolder()
         {
             var dir = Path.Combine(Path.GetTempPath(), "nz-" + Guid.NewGuid().ToString("N"));
-            var source = Path.Combine(Directory.CreateDirectory(dir).FullName, "bild.png");
+            var source = Path.Combine(Directory.CreateDirectory(dir).FullName, "bild.jpg");
             using (var bmp = new Bitmap(40, 30))
-                bmp.Save(source);
+                bmp.Save(source, System.Drawing.Imaging.ImageFormat.Jpeg);
             using (var app = Ok(LoginApp()))
             {
                 var job = app.DbUsage.JobId;
@@ -154,8 +154,8 @@ namespace Security.Tests
                 dialog.CheckDbEvents();
                 dialog.Destroy();
 
-                using (var small = Image.FromFile(Path.Combine(dir, "klein", "bild.png")))
-                    Assert.Equal(new Size(20, 15), small.Size);
+                using (var small = Image.FromFile(Path.Combine(dir, "klein", "bild.jpg")))
+                    Assert.Equal((new Size(20, 15), System.Drawing.Imaging.ImageFormat.Jpeg), (small.Size, small.RawFormat));
                 Assert.False(File.Exists(source));
                 Assert.Equal("0", rServer.M($"W $D(^QTEMP({job},\"IMAGE_RESIZE\"))", "TAF").Trim());
             }

@@ -19,9 +19,9 @@ namespace Security.Tests
         private readonly NordazaServer rServer;
         public CardReaderTests(NordazaServer server) { rServer = server; }
 
-        /// <summary>20 GUIDs keep the gzip of each file over 256 bytes, as ScReader's block arithmetic for VD/GVD needs; the quotes fall on the 256-character cuts.</summary>
-        private static string Xml(string tag) => "<?xml version=\"1.0\" encoding=\"ISO-8859-15\"?>\r\n<" + tag + ">"
-            + string.Concat(Enumerable.Range(0, 20).Select(i => $"<F{i} a=\"12\">{Guid.NewGuid():N}</F{i}>")) + "</" + tag + ">";
+        /// <summary>20 GUIDs keep the gzip of PD and VD over 256 bytes, as ScReader's block arithmetic needs; one GUID keeps a GVD within the VD's last block. The quotes fall on the 256-character cuts.</summary>
+        private static string Xml(string tag, int guids = 20) => "<?xml version=\"1.0\" encoding=\"ISO-8859-15\"?>\r\n<" + tag + ">"
+            + string.Concat(Enumerable.Range(0, guids).Select(i => $"<F{i} a=\"12\">{Guid.NewGuid():N}</F{i}>")) + "</" + tag + ">";
 
         private static byte[] Gzip(string s)
         {
@@ -65,7 +65,7 @@ namespace Security.Tests
         [DbFact]
         public void HealthCardIsReadIntoTempEgk()
         {
-            string pd = Xml("PD"), vd = Xml("VD"), gvd = Xml("GVD");
+            string pd = Xml("PD"), vd = Xml("VD"), gvd = Xml("GVD", 1);
             var card = Card(pd, vd, gvd);
             using (var app = NewApp())
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using RalvaZo.Models.Items;
 using RalvaZo.Models.Platform;
@@ -22,16 +23,22 @@ namespace Security.Tests
             {
                 var du = app.DbUsage;
                 Assert.Empty(du.FetchDesktopItems());
-                du.SaveDesktopItems(new List<DesktopBaseItem>
+                var culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                try
                 {
-                    new DesktopBaseItem(12, 40) { Memo = "KU", Name = "Kunden \"A\"", Iimage = "5", Para = "P1" },
-                    new DesktopBaseItem(0, 80) { Memo = "RE", Name = "Rechnungen" },
-                });
+                    du.SaveDesktopItems(new List<DesktopBaseItem>
+                    {
+                        new DesktopBaseItem(37.6, 40) { Memo = "KU", Name = "Kunden \"A\"", Iimage = "5", Para = "P1" },
+                        new DesktopBaseItem(0, 80) { Memo = "RE", Name = "Rechnungen" },
+                    });
+                }
+                finally { CultureInfo.CurrentCulture = culture; }
                 // One item saved alone replaces the item with its memo; a memo not on the desktop is not added.
                 du.SaveDesktopItem(new DesktopBaseItem(1, 2) { Memo = "RE", Name = "Belege", Iimage = "3" });
                 du.SaveDesktopItem(new DesktopBaseItem(3, 4) { Memo = "LI", Name = "Liste" });
 
-                Assert.Equal(new[] { "KU|Kunden \"A\"|5|P1|12|40", "RE|Belege|3||1|2" },
+                Assert.Equal(new[] { "KU|Kunden \"A\"|5|P1|37.6|40", "RE|Belege|3||1|2" },
                     du.FetchDesktopItems().Select(x => string.Join("|", x.Memo, x.Name, x.Iimage, x.Para, x.X, x.Y)));
                 du.SaveDesktopItems(new List<DesktopBaseItem>());
                 Assert.Empty(du.FetchDesktopItems());

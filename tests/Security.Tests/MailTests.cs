@@ -22,7 +22,7 @@ namespace Security.Tests
             var file = Path.GetTempFileName();
             File.WriteAllText(file, "Befund 42");
             rServer.M("K ^ZMAIL S ^ZMAIL(\"ID\")=3"
-                + ",^ZMAIL(1,\"ABSE\")=\"praxis@example.org\",^(\"EMPF\")=\"a@example.org; b@example.org\",^(\"BETR\")=\"Termin\",^(\"STATUS\")=\"Neu\",^(\"DATEI\")=\"" + file + "\",^(\"MSGE\")=\"Guten Tag\",^(\"MSGE\",1)=\"bis morgen\""
+                + ",^ZMAIL(1,\"ABSE\")=\"praxis@example.org\",^(\"EMPF\")=\"a@example.org; b@example.org\",^(\"BETR\")=\"Termin\",^(\"STATUS\")=\"Neu\",^(\"NOTSHOWING\")=1,^(\"DATEI\")=\"" + file + "\",^(\"MSGE\")=\"Guten Tag\",^(\"MSGE\",1)=\"bis morgen\""
                 + ",^ZMAIL(2,\"ABSE\")=\"praxis@example.org\",^(\"EMPF\")=\"c@example.org\",^(\"BETR\")=\"Rechnung\",^(\"STATUS\")=\"Neu\",^(\"MSGE\")=\"Anbei\""
                 + ",^ZMAIL(3,\"ABSE\")=\"praxis@example.org\",^(\"EMPF\")=\"d@example.org\",^(\"BETR\")=\"Alt\",^(\"STATUS\")=\"Gesendet\"", "TAF");
 
@@ -47,6 +47,7 @@ namespace Security.Tests
                     mi.SentDate = DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss");
                     mi.Error = "";
                     du.CommitMail(mi);
+                    du.CommitDisableShowing(mi);
                 }
             }
 
@@ -57,7 +58,7 @@ namespace Security.Tests
             Assert.Contains("Guten Tag\nbis morgen", got[0].Replace("\r", ""));
             Assert.Contains(Convert.ToBase64String(File.ReadAllBytes(file)), got[0]);
             Assert.Contains("To: c@example.org", got[1]);
-            Assert.Equal("Gesendet,Gesendet,Gesendet", rServer.M("W ^ZMAIL(1,\"STATUS\"),\",\",^ZMAIL(2,\"STATUS\"),\",\",^ZMAIL(3,\"STATUS\")", "TAF").Trim());
+            Assert.Equal("Gesendet,Gesendet,Gesendet,1", rServer.M("W ^ZMAIL(1,\"STATUS\"),\",\",^ZMAIL(2,\"STATUS\"),\",\",^ZMAIL(3,\"STATUS\"),\",\",^ZMAIL(1,\"NOTSHOWING\")", "TAF").Trim());
             File.Delete(file);
             File.Delete(cfg.CfgFilePath);
         }

@@ -204,7 +204,7 @@ namespace Security.Tests
 
                 var writer = new AnsiFileWriter(F("brief.rtf"));
                 writer.WriteContent("Größe {€}\r", null);
-                writer.WriteContent("rtf:{\\field{\\*\\fldinst {INCLUDEPICTURE \"^IMAGE(101,\"\"R1\"\")\"}}}", null);
+                writer.WriteContent("rtf:{\\b Anlage:} {\\field{\\*\\fldinst {INCLUDEPICTURE \"^IMAGE(101,\"\"R1\"\")\"}}} Ende", null);
                 writer.Close();
 
                 var text = new StringBuilder();
@@ -213,7 +213,7 @@ namespace Security.Tests
                     text.Append(c);
                 reader.Close();
                 var nl = Environment.NewLine;
-                Assert.Equal("Größe \\{\\u8364?\\}\\par {\\pict\\picscalex100\\picscaley100\\pngblip" + nl + png.ToHexString().Insert(nl) + "}", text.ToString());
+                Assert.Equal("Größe \\{\\u8364?\\}\\par {\\b Anlage:} {\\field{ {\\pict\\picscalex100\\picscaley100\\pngblip" + nl + png.ToHexString().Insert(nl) + "} }} Ende", text.ToString());
                 Assert.Equal(File.ReadAllBytes(F("brief.rtf")), File.ReadAllBytes(F("kopie/brief.rtf")));
             }
         }

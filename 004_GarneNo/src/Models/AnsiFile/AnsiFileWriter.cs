@@ -227,13 +227,8 @@ namespace GarneNo.Models.AnsiFile
       var picturePath = picPart.Substring(idxQuote, lenQuote);
 
       StringBuilder rtfPictureSb;
-      if (picturePath.StartsWith("^IMAGE"))
       {
-        rtfPictureSb = createRtfPicture(picturePath, paramters);
-      }
-      else
-      {
-        if (!File.Exists(picturePath))
+        if (!picturePath.StartsWith("^IMAGE") && !File.Exists(picturePath))
         {
           return "";
         }

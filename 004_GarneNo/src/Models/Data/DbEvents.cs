@@ -125,7 +125,7 @@ namespace GarneNo.Models.Data
         Action<Image> SaveLoadImage = img =>
         {
             saveto1.Directory.Create();
-            img.Save(saveto1.FullName);
+            img.Save(saveto1.FullName, image.RawFormat);
 
             if(shouldRmSource && !source.FullName.Equals(saveto1.FullName))
             {

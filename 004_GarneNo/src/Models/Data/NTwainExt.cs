@@ -127,9 +127,9 @@ namespace GarneNo.Models.Data
                         var ratioY = img.Size.Height / pageImgSize.Height;
 
                         if (ratioX > ratioY)
-                            pageImgSize.Height = pageImgSize.Height / ratioX;
+                            pageImgSize.Height = img.Size.Height / ratioX;
                         else
-                            pageImgSize.Width = pageImgSize.Width / ratioY;
+                            pageImgSize.Width = img.Size.Width / ratioY;
                     }
                     gfx.DrawImage(img, new XRect(new XPoint((pageSize.Width - pageImgSize.Width) / 2, (pageSize.Height - pageImgSize.Height) / 2), pageImgSize));
                 }

@@ -242,8 +242,8 @@ namespace RalvaZo.Models.DbUsage
 			commands.Add(query+",\""+DesktopBaseItem.Fields[(int)DesktopBaseItem.FieldIndex.Name]+"\")=\""+dis.Name.ReplaceQuotationMarks()+"\"");
 			commands.Add(query+",\""+DesktopBaseItem.Fields[(int)DesktopBaseItem.FieldIndex.IimageNumber]+"\")=\""+(dis.IimageNumber+1)+"\"");
 			commands.Add(query+",\""+DesktopBaseItem.Fields[(int)DesktopBaseItem.FieldIndex.Para]+"\")=\""+EscapeQuotes($"{dis.Para}")+"\"");
-			commands.Add(query+",\""+DesktopBaseItem.Fields[(int)DesktopBaseItem.FieldIndex.X]+"\")=\""+dis.X+"\"");
-			commands.Add(query+",\""+DesktopBaseItem.Fields[(int)DesktopBaseItem.FieldIndex.Y]+"\")=\""+dis.Y+"\"");
+			commands.Add(query+",\""+DesktopBaseItem.Fields[(int)DesktopBaseItem.FieldIndex.X]+"\")=\""+dis.X.ToString(System.Globalization.CultureInfo.InvariantCulture)+"\"");
+			commands.Add(query+",\""+DesktopBaseItem.Fields[(int)DesktopBaseItem.FieldIndex.Y]+"\")=\""+dis.Y.ToString(System.Globalization.CultureInfo.InvariantCulture)+"\"");
 			Execute(commands, false);
 		}
 

@@ -80,10 +80,7 @@ namespace RalvaZo.Models.Items {
 		private bool? isDisabledShowing;
 		public bool IsDisabledShowing { get { return isDisabledShowing ?? (isDisabledShowing = this[13].Trim().Equals("1")).Value; } set { this.SetProperty(ref isDisabledShowing, value); } }
 
-		/// <summary>
-		/// Thirteen slots are requested, yet the getters read up to slot 13.
-		/// </summary>
-		public MailItem(string s) : base(s, 13, '\x7f') { }
+		public MailItem(string s) : base(s, 14, '\x7f') { }
 
 		public bool IsNew { get { return cStatusNew.Equals(Status); } }
 

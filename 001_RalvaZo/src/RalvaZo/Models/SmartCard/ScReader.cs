@@ -204,7 +204,6 @@ namespace RalvaZo.Models.SmartCard
 				protectedInsuredDataLastBytes = 0;
 			}
 			
-			var protectedInsuredDataCount = (dataCount - insuredDataCount);
 			var protectedInsuredData = new System.Collections.Generic.List<byte>();
 
 			// The counter is the zero-based block number and is raised after each block.
@@ -225,12 +224,12 @@ namespace RalvaZo.Models.SmartCard
 					}
 					// The protected part starts inside the last insured block and may run through
 					// later blocks; only its first and last blocks are cut.
-					if (protectedInsuredDataCount > 0 && i + 1 >= insuredDataCount)
+					if (i + 1 >= insuredDataCount)
 					{
 						if ((i + 1 == insuredDataCount) || (i + 1 == dataCount))
 						{
 							var begin = (i + 1 == insuredDataCount) ? protectedInsuredDataBegin : 0;
-							var len = (i + 1 == dataCount) ? protectedInsuredDataLastBytes : (x.Length - begin);
+							var len = (i + 1 == dataCount) ? protectedInsuredDataLastBytes - begin : (x.Length - begin);
 							protectedInsuredData.AddRange(x.ToList().GetRange(begin, len));
 						}
 						else
