@@ -46,6 +46,16 @@ namespace Host
                     if (!NewLogin(app).DoModal())
                         return;
                     PlacePanes(frame, mainFrame);
+                    SetFocusHandlers(mainFrame);
+                    // While the panes still have their windows: the desktop's moved, dropped and
+                    // deleted items, and the desktop's and the screen's sizes in pixels.
+                    frame.Closing += (s, e) => Ex.Try(() =>
+                    {
+                        mainFrame.Desktop.SaveDesktopInfo();
+                        var desktop = new Point(mainFrame.Desktop.ActualWidth, mainFrame.Desktop.ActualHeight).ToPix();
+                        var screen = new Point(SystemParameters.PrimaryScreenWidth, SystemParameters.PrimaryScreenHeight).ToPix();
+                        mainFrame.Desktop.SaveDesktopAndScreenSizes(desktop.X, desktop.Y, screen.X, screen.Y);
+                    }, app.MsgBox);
                     frame.Closed += (s, e) =>
                     {
                         Ex.Try(mainFrame.SearchBox.SaveUserHistory);
@@ -194,6 +204,33 @@ namespace Host
             var client = (FrameworkElement)frame.Content;
             client.SizeChanged += (s, e) => Layout(new Point(e.NewSize.Width, e.NewSize.Height).ToPix());
             Layout(new Point(client.ActualWidth, client.ActualHeight).ToPix());
+        }
+
+        /// <summary>
+        /// The focus handlers the panes declare: Tab goes between the search box and the menu tree
+        /// (from the desktop to the tree), a letter typed in the tree or on the desktop starts a
+        /// search with it, Esc in the search box clears it and goes back to the tree.
+        /// </summary>
+        private static void SetFocusHandlers(MainFrame mainFrame)
+        {
+            var search = mainFrame.SearchBox;
+            var menutree = mainFrame.Menutree;
+            void FocusSearchBox(string letter, bool shift)
+            {
+                var tb = search.SearchBoxTextBox;
+                if (letter.Length > 0)
+                    tb.Text = shift ? letter : letter.ToLowerInvariant();
+                search.Focus();
+                // After the focus (which selects the whole text), so the next letter is added.
+                search.Dispatcher.BeginInvoke(DispatcherPriority.Input, new Action(() => tb.CaretIndex = tb.Text.Length));
+            }
+            menutree.FocusSearchBoxHandler = mainFrame.Desktop.FocusSearchBoxHandler = FocusSearchBox;
+            search.FocusMenutreeHandler = mainFrame.Desktop.FocusMenutreeHandler = menutree.Focus;
+            search.EscKeyPressedHandler = () =>
+            {
+                search.Text = string.Empty;
+                menutree.Focus();
+            };
         }
 
         /// <summary>
