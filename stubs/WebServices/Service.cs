@@ -19,7 +19,7 @@ using PdfSharp.Snippets.Font;
 
 namespace WebServices
 {
-    /// <summary>Usage: WebServices PORT clientId:clientSecret[:user:password] ...; the accounts are the only credentials it accepts.</summary>
+    /// <summary>Usage: Service.Start(port, "clientId:clientSecret[:user:password]", ...); the accounts are the only credentials it accepts.</summary>
     public sealed class Service : IDisposable
     {
         private const int cTokenSeconds = 1799;
@@ -31,11 +31,6 @@ namespace WebServices
         private readonly List<(string No, string Account, JObject Data, DateTime Created, byte[] Pdf)> rParcels = new List<(string, string, JObject, DateTime, byte[])>();
         private readonly List<(string Beleg, string Account, string Ik, JObject Data)> rRezepte = new List<(string, string, string, JObject)>();
         private int mNumber;
-
-        public static void Main(string[] args)
-        {
-            using (Start(int.Parse(args[0]), args.Skip(1).ToArray())) Thread.Sleep(Timeout.Infinite);
-        }
 
         // The label text uses the fonts PDFsharp carries, so no system fonts are needed.
         static Service() => GlobalFontSettings.FontResolver = new FailsafeFontResolver();

@@ -22,10 +22,9 @@ typedef struct { const uint16_t *szReader; void *pvUserData; DWORD dwCurrentStat
 
 enum { OK = 0, E_CANCELLED = 0x80100002, E_INVALID_HANDLE, E_INVALID_PARAMETER, E_NO_MEMORY = 0x80100006,
 	E_INSUFFICIENT_BUFFER = 0x80100008, E_UNKNOWN_READER, E_TIMEOUT, E_SHARING_VIOLATION, E_PROTO_MISMATCH = 0x8010000F,
-	E_INVALID_VALUE = 0x80100011, E_NO_READERS = 0x8010002E, E_UNSUPPORTED_FEATURE = 0x80100022,
+	E_INVALID_VALUE = 0x80100011, E_NO_READERS = 0x8010002E,
 	W_UNRESPONSIVE_CARD = 0x80100066, W_REMOVED_CARD = 0x80100069 };
 enum { ST_IGNORE = 1, ST_CHANGED = 2, ST_UNKNOWN = 4, ST_EMPTY = 0x10, ST_PRESENT = 0x20, ST_EXCLUSIVE = 0x80, ST_INUSE = 0x100 };
-#define AUTOALLOCATE 0xFFFFFFFFu
 #define NCTX 16
 #define NCARD 16
 #define CTXBASE 0xC7000000u
@@ -51,8 +50,7 @@ static LONG putmsz(const char *s, void *buf, DWORD *pcch)
 	DWORD need = strlen(s) + 2;
 	if (!pcch) return E_INVALID_PARAMETER;
 	uint16_t *w = buf;
-	if (buf && *pcch == AUTOALLOCATE) *(uint16_t **)buf = w = malloc(need * 2);
-	else if (buf && *pcch < need) { *pcch = need; return E_INSUFFICIENT_BUFFER; }
+	if (buf && *pcch < need) { *pcch = need; return E_INSUFFICIENT_BUFFER; }
 	*pcch = need;
 	if (w) { for (DWORD i = 0; i < need - 2; i++) w[i] = (uint8_t)s[i]; w[need - 2] = w[need - 1] = 0; }
 	return OK;
@@ -181,8 +179,6 @@ API LONG SCardReleaseContext(HND h)
 
 API LONG SCardCancel(HND h) { if (!ctxok(h)) return E_INVALID_HANDLE; C[h - CTXBASE].cancel = 1; return OK; }
 API LONG SCardIsValidContext(HND h) { return ctxok(h) ? OK : E_INVALID_HANDLE; }
-API LONG SCardFreeMemory(HND h, void *p) { if (!ctxok(h)) return E_INVALID_HANDLE; free(p); return OK; }
-API LONG SCardListReaderGroupsW(HND h, void *groups, DWORD *pcch) { return ctxok(h) ? putmsz("SCard$DefaultReaders", groups, pcch) : E_INVALID_HANDLE; }
 
 API LONG SCardListReadersW(HND h, const uint16_t *groups, void *readers, DWORD *pcch)
 {
@@ -254,31 +250,11 @@ API LONG SCardConnectW(HND h, const uint16_t *name, DWORD share, DWORD protos, H
 	return E_NO_MEMORY;
 }
 
-API LONG SCardReconnect(HND h, DWORD share, DWORD protos, DWORD init, DWORD *active)
-{
-	CARD *c = card(h);
-	if (!c) return E_INVALID_HANDLE;
-	if (init > 3) return E_INVALID_VALUE;
-	if (!init && !swapped(c)) { c->share = share; if (active) *active = c->proto; return OK; }
-	return power(c, share, protos, active);
-}
-
 /* A connected card handle whose card is still the one inserted at connect. */
 static LONG live(HND h, CARD **pc)
 {
 	if (!(*pc = card(h))) return E_INVALID_HANDLE;
 	return (*pc)->share != 3 && swapped(*pc) ? W_REMOVED_CARD : OK;
-}
-
-API LONG SCardBeginTransaction(HND h) { CARD *c; return live(h, &c); }
-
-API LONG SCardEndTransaction(HND h, DWORD disp)
-{
-	CARD *c;
-	LONG rc = live(h, &c);
-	if (!rc && disp > 3) rc = E_INVALID_VALUE;
-	if (!rc && disp) c->curdf = 0, c->curef = -1;
-	return rc;
 }
 
 API LONG SCardTransmit(HND h, const IOREQ *spci, const uint8_t *sb, DWORD slen, IOREQ *rpci, uint8_t *rb, DWORD *prlen)
@@ -296,48 +272,3 @@ API LONG SCardTransmit(HND h, const IOREQ *spci, const uint8_t *sb, DWORD slen, 
 	if (rpci) rpci->dwProtocol = c->proto, rpci->cbPciLength = sizeof *rpci;
 	return OK;
 }
-
-API LONG SCardControl(HND h, DWORD code, const void *in, DWORD inlen, void *out, DWORD outlen, DWORD *ret)
-{
-	CARD *c;
-	LONG rc = live(h, &c);
-	if (rc) return rc;
-	if (!ret) return E_INVALID_PARAMETER;
-	*ret = 0;
-	return code == 0x313520 ? OK : 1; /* GET_FEATURE_REQUEST: a plain reader has no features; others: ERROR_INVALID_FUNCTION */
-}
-
-API LONG SCardStatusW(HND h, void *names, DWORD *pcch, DWORD *state, DWORD *proto, uint8_t *atr, DWORD *pcbAtr)
-{
-	CARD *c;
-	LONG rc = live(h, &c);
-	if (rc || (pcch && (rc = putmsz(reader(), names, pcch)))) return rc;
-	if (state) *state = c->proto ? 6 : present(NULL) ? 2 : 1;
-	if (proto) *proto = c->proto;
-	if (!pcbAtr) return OK;
-	DWORD len = present(NULL) ? sizeof rAtr : 0;
-	if (atr && *pcbAtr < len) { *pcbAtr = len; return E_INSUFFICIENT_BUFFER; }
-	*pcbAtr = len;
-	if (atr) memcpy(atr, rAtr, len);
-	return OK;
-}
-
-API LONG SCardGetAttrib(HND h, DWORD id, uint8_t *buf, DWORD *plen)
-{
-	CARD *c;
-	LONG rc = live(h, &c);
-	uint8_t v[256];
-	DWORD len;
-	if (rc) return rc;
-	if (!plen) return E_INVALID_PARAMETER;
-	if (id == 0x90303) memcpy(v, rAtr, len = sizeof rAtr);
-	else if (id == 0x80201) memcpy(v, &c->proto, len = 4);
-	else if (id == 0x7FFF0005) len = 2 * (strlen(reader()) + 2) - 2, putmsz(reader(), v, &(DWORD){ 128 });
-	else return E_UNSUPPORTED_FEATURE;
-	if (buf && *plen < len) { *plen = len; return E_INSUFFICIENT_BUFFER; }
-	*plen = len;
-	if (buf) memcpy(buf, v, len);
-	return OK;
-}
-
-API LONG SCardSetAttrib(HND h, DWORD id, const uint8_t *buf, DWORD len) { CARD *c; LONG rc = live(h, &c); return rc ? rc : E_UNSUPPORTED_FEATURE; }

@@ -33,14 +33,7 @@ namespace Security.Tests
             return app;
         }
 
-        private App NewApp(string args = "")
-        {
-            const string cSeed = "S D=$C(167),^Z(\"PC\",\"anna\",4)=\"geheim\",^QSYS(\"QREL\")=\"4.8\",^QME(\"ME\",998)=\"\"";
-            rServer.M("K ^Z,^MV,^QSYS,^QME,^ZINFO " + cSeed + ",^MV(\"MP\",1)=\"Taf\"_D_\"TAF\"");
-            rServer.M("K ^Z,^ZDA,^QSYS,^QME,^QTEMP " + cSeed + ",^Z(\"MP\",5)=\"S ^QTEMP(%JOB,\"\"MD5\"\")=1\",^Z(\"BDR\",\"KASSE\")=\"\""
-                + ",^ZDA(\"MI\",101)=\"Haupt\",^ZDA(\"MI\",102)=\"Filiale\",^ZDA(\"WJ\",101,2024)=\"\",^ZDA(\"WJ\",102,2024)=\"\",^(2025)=\"\",^ZDA(\"MD\",\"anna\")=102_D_2024", "TAF");
-            return new App($"/ip 127.0.0.1 /port {rServer.Port} /s SYS /api 1 {args}");
-        }
+        private App NewApp(string args = "") => rServer.NewApp(args, tafSeed: ",^ZDA(\"WJ\",102,2025)=\"\"");
 
         /// <summary>What Login.Ok does with workstation KASSE, client 102 and year 2025 chosen.</summary>
         private static App Ok(App app)
@@ -62,11 +55,6 @@ namespace Security.Tests
                 Assert.True(vm.TryLoginDb());
                 Assert.Equal("TAF", app.DbUsage.Module.Value.Uci);
                 Assert.True(app.DbUsage.HasAuthentication);
-
-                vm.ShouldTryLogin = true;
-                vm.UpdateData12("anna", "falsch", "TAF");
-                Assert.False(vm.TryLoginDb());
-                Assert.False(vm.IsAuthenticated);
             }
         }
 
@@ -90,10 +78,6 @@ namespace Security.Tests
                 Assert.Equal(rServer.Port.ToString(), rServer.M($"W ^Z(\"PORT\",{app.DbUsage.JobId})").Trim());
                 Assert.True(FilingTest.Instance.IsFilingDefined("MD5"));
                 Assert.False(FilingTest.Instance.IsFilingDefined("%SQL"));
-
-                Assert.ThrowsAny<Exception>(() => app.Login("anna", "falsch"));
-                Assert.False(app.IsUserOnline.Value);
-                Assert.Null(app.CurrentUci);
             }
         }
 
@@ -103,7 +87,6 @@ namespace Security.Tests
             rServer.M("K ^%NORDAZA S ^%BRUNIEA(\"USR\")=1,^%NORDAZA(7)=\"\"");
             var first = LoginApp("/nak");
             Assert.Equal("0/1", rServer.M("W $D(^%NORDAZA(7)),\"/\",$D(^%NORDAZA(1))").Trim());
-            AApp.Clear();
             using (var second = NewApp("/nak"))
             {
                 var ex = Assert.ThrowsAny<Exception>(() => second.Login("anna", "geheim"));

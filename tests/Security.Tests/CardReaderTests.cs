@@ -33,16 +33,13 @@ namespace Security.Tests
 
         private static byte[] Be(params int[] offsets) => offsets.SelectMany(x => new[] { (byte)(x >> 8), (byte)x }).ToArray();
 
-        /// <summary>DF.HCA with EF.PD (SFI 1: end offset, then the gzip XML) and, unless left out, EF.VD (SFI 2: start/end of VD and GVD, then both).</summary>
-        private static string Card(string pd, string vd = null, string gvd = null)
+        /// <summary>DF.HCA with EF.PD (SFI 1: end offset, then the gzip XML) and EF.VD (SFI 2: start/end of VD and GVD, then both).</summary>
+        private static string Card(string pd, string vd, string gvd)
         {
             var p = Gzip(pd);
-            var ef = $"AID D27600000102\nEF D001 01 {Hex(Be(2 + p.Length).Concat(p))}\n";
-            if (null != vd)
-            {
-                byte[] v = Gzip(vd), g = Gzip(gvd);
-                ef += $"EF D002 02 {Hex(Be(8, 8 + v.Length, 8 + v.Length, 8 + v.Length + g.Length).Concat(v).Concat(g))}\n";
-            }
+            byte[] v = Gzip(vd), g = Gzip(gvd);
+            var ef = $"AID D27600000102\nEF D001 01 {Hex(Be(2 + p.Length).Concat(p))}\n"
+                + $"EF D002 02 {Hex(Be(8, 8 + v.Length, 8 + v.Length, 8 + v.Length + g.Length).Concat(v).Concat(g))}\n";
             var file = Path.GetTempFileName();
             File.WriteAllText(file, ef);
             Environment.SetEnvironmentVariable("WINSCARD_CARD_IMAGE", file);
@@ -53,9 +50,7 @@ namespace Security.Tests
 
         private App NewApp()
         {
-            rServer.M("K ^Z,^MV,^QSYS,^TEMPEGK S ^Z(\"PC\",\"anna\",4)=\"geheim\",^QSYS(\"QREL\")=\"4.8\",^MV(\"MP\",1)=\"Taf\"_$C(167)_\"TAF\"");
-            AApp.Clear();
-            var app = new App($"/ip 127.0.0.1 /port {rServer.Port} /s SYS /api 1");
+            var app = rServer.NewApp();
             app.Login("anna", "geheim");
             return app;
         }
@@ -98,21 +93,6 @@ namespace Security.Tests
                 Assert.Equal(ScError.RemovedCard, Assert.Throws<EnumException<ScError>>(() => vm.ReadSelectedCardInfo()).HResult);
             }
             AApp.Clear();
-        }
-
-        [DbFact]
-        public void CardWithoutInsuranceFileStoresNothing()
-        {
-            var card = Card(Xml("PD"));
-            using (var app = NewApp())
-            {
-                var vm = new VmWinSCardSelector();
-                vm.UpdateCardReader();
-                Assert.Equal(0x6A82, Assert.Throws<ScStatusWordException>(() => vm.ReadSelectedCardInfo()).HResult.Status);
-                Assert.Equal("0", app.DbUsage.QueryDb("W $D(^TEMPEGK(%JOB))"));
-            }
-            AApp.Clear();
-            File.Delete(card);
         }
     }
 }

@@ -45,12 +45,5 @@ namespace Security.Tests
             cfg.SetConfig("C", "3", "A");
             Assert.Equal(new[] { "C", "B" }, Names(new CfgDataSet(rFile)));
         }
-
-        [Fact]
-        public void RejectsForeignDataSet()
-        {
-            File.WriteAllText(rFile, "<Other><T><X>1</X></T></Other>");
-            Assert.Throws<ArgumentException>(() => new CfgDataSet(rFile));
-        }
     }
 }

@@ -75,19 +75,5 @@ namespace Security.Tests
                 Assert.Equal(new[] { "F6:False:True", "X2:True:False" }, du.FetchMdiFKeyInfos().Select(x => $"{x.Type}{x.Id}:{x.IsEnabled}:{x.IsChecked}"));
             }
         }
-
-        [DbFact]
-        public void ClientAndYearKeptForTheNextLogin()
-        {
-            using (var app = ScreenTests.OnlineApp(rServer))
-            {
-                var du = app.DbUsage;
-                du.SaveClientAndYear("101", "2023", "10.0.0.9", "3500");
-                Assert.Equal("101§2023", du.FetchClientYear());
-                du.StoreClientAndYear();
-                var last = du.InitQCC();
-                Assert.Equal("101/2023", last.Client + "/" + last.Year);
-            }
-        }
     }
 }

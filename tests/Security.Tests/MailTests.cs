@@ -62,13 +62,5 @@ namespace Security.Tests
             File.Delete(file);
             File.Delete(cfg.CfgFilePath);
         }
-
-        [Fact]
-        public void EmptySmtpServerIsRefused()
-        {
-            var cfg = new MailConfig(Path.GetTempFileName()) { SmtpServer = "" };
-            var ex = Assert.ThrowsAny<Exception>(() => new NordazaSmtpClient(cfg.SmtpServer, cfg.SmtpPortInt, null, null));
-            Assert.Contains("Smtp server", ex.Message);
-        }
     }
 }

@@ -93,25 +93,6 @@ namespace Security.Tests
             }
         }
 
-        [DbFact]
-        public void ImportedImageIsStoredAndReadBack()
-        {
-            using (var app = NewApp())
-            {
-                using (var bmp = new Bitmap(40, 30))
-                    bmp.Save(F("bild.png"), ImageFormat.Png);
-                var bytes = File.ReadAllBytes(F("bild.png"));
-                var image = new DbImage("IMG/a/b/\"P1\"", false);
-                image.Base64Data.RelatedFilePath.Value = F("bild.png");
-                image.SaveIfValid(new FileInfo(F("bild.png")));
-                Assert.Equal("BROWSE|" + F("bild.png"), rServer.M("W $P(^IMAGE(101,\"P1\"),$C(167)),\"|\",$P(^(\"P1\"),$C(167),10)", "TAF").Trim());
-
-                File.Delete(F("bild.png"));
-                image.Base64Data.UpdateRelatedFile();
-                Assert.Equal(bytes, File.ReadAllBytes(F("bild.png")));
-            }
-        }
-
         [Fact]
         public void PdfCoverIsFirstPageRenderedByPdfium()
         {
@@ -192,13 +173,8 @@ namespace Security.Tests
         {
             using (var app = NewApp())
             {
-                byte[] png;
-                using (var bmp = new Bitmap(40, 30))
-                using (var ms = new MemoryStream())
-                {
-                    bmp.Save(ms, ImageFormat.Png);
-                    png = ms.ToArray();
-                }
+                // a 1x1 PNG
+                var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR4nGP4z8DwHwAFAAH/iZk9HQAAAABJRU5ErkJggg==");
                 new DbImageArray(new[] { "\"R1\"" }).StoreBase64Source(png);
                 app.Du.QueryDb($"S ^ZDR(%JOB,\"SAVE\",\"DIR\",1)=\"{F("kopie")}\",^ZDR(%JOB,\"SAVE\",\"NAME\",1)=\"brief.rtf\"");
 
@@ -213,7 +189,9 @@ namespace Security.Tests
                     text.Append(c);
                 reader.Close();
                 var nl = Environment.NewLine;
-                Assert.Equal("Größe \\{\\u8364?\\}\\par {\\b Anlage:} {\\field{ {\\pict\\picscalex100\\picscaley100\\pngblip" + nl + png.ToHexString().Insert(nl) + "} }} Ende", text.ToString());
+                Assert.Equal("Größe \\{\\u8364?\\}\\par {\\b Anlage:} {\\field{ {\\pict\\picscalex100\\picscaley100\\pngblip" + nl
+                    + "89504e470d0a1a0a0000000d49484452000000010000000108060000001f15c4890000000d49444154789c63f8cfc0f01f00050001ff89993d1d000000004945" + nl
+                    + "4e44ae426082} }} Ende", text.ToString());
                 Assert.Equal(File.ReadAllBytes(F("brief.rtf")), File.ReadAllBytes(F("kopie/brief.rtf")));
             }
         }

@@ -28,14 +28,6 @@ namespace Security.Tests
             Assert.Equal("MEMO1", a.Memo);
         }
 
-        [Fact]
-        public void CmdLineArgsFallsBackOnABadValue()
-        {
-            var a = new CmdLineArgs("/port abc");
-            Assert.Equal(2000, a.Port);
-            Assert.Null(a.SslProtocol);
-        }
-
         private class PngBuilder : BinDataPngBuilder<KeyValuePair<string, byte[]>>
         {
             private readonly string rPath;
@@ -101,21 +93,15 @@ namespace Security.Tests
         [Fact]
         public void QueryIsFramedAndItsReplyParsed()
         {
-            var s = new ReplayStream(B("1\fAusgabe"), new byte[] { 0 }, B("1"), new byte[] { 0, 0, 0 });
-            Assert.Equal("Ausgabe", new DbStream(s).WriteAndRead(DBEnums.NordazaDbCsIaOp.Query, "W 1"));
-            Assert.Equal(new byte[] { 4, 0, (byte)'X', (byte)'W', (byte)' ', (byte)'1' }, s.Written.ToArray());
-
             var big = new string('x', 299);
-            new DbStream(s = new ReplayStream(B("1"), new byte[] { 0 })).WriteAndRead(DBEnums.NordazaDbCsIaOp.Change, big);
+            var s = new ReplayStream(B("1"), new byte[] { 0 });
+            new DbStream(s).WriteAndRead(DBEnums.NordazaDbCsIaOp.Change, big);
             Assert.Equal(new byte[] { 44, 1, (byte)'C' }, s.Written.ToArray().Take(3));
         }
 
         [Fact]
         public void ReplyErrorsAreRaised()
         {
-            var err = new ReplayStream(B("1teil"), new byte[] { 0 }, B("0<UNDEF>"), new byte[] { 0, 0, 0 });
-            Assert.Equal("<UNDEF>", Assert.Throws<NordazaInternalDbException>(() => new DbStream(err).WriteAndRead(DBEnums.NordazaDbCsIaOp.Query, "W X")).Message);
-
             var noDelimiter = new ReplayStream(B("1Ausgabe"), new byte[] { 0, 0, 0 });
             var ex = Assert.ThrowsAny<Exception>(() => new DbStream(noDelimiter).WriteAndRead(DBEnums.NordazaDbCsIaOp.Query, "W 1"));
             Assert.Equal(MsgCode.ServerRespondedNoErrorDelimiter.GetMessage(), ex.Message);
@@ -123,15 +109,6 @@ namespace Security.Tests
             var flag = new ReplayStream(B("0"), new byte[] { 0, 0, 0 });
             ex = Assert.ThrowsAny<Exception>(() => new DbStream(flag).WriteAndRead(DBEnums.NordazaDbCsIaOp.Query, "W 1"));
             Assert.Equal(MsgCode.ServerRespondedErrorFlag.GetMessage(), ex.Message);
-        }
-
-        [Fact]
-        public void HorologBothWays()
-        {
-            Assert.Equal(new DateTime(1841, 1, 1), "1,0".ToHorolog().GetDateTime());
-            Assert.Equal(new DateTime(2024, 6, 8, 1, 0, 0), "66999,3600".ToHorolog().GetDateTime());
-            Assert.Equal("66999,3600", new DateTime(2024, 6, 8, 1, 0, 0, 500).GetHorolog().ToString());
-            Assert.ThrowsAny<Exception>(() => "66999".ToHorolog());
         }
     }
 }

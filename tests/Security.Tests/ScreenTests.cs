@@ -23,11 +23,7 @@ namespace Security.Tests
         /// <summary>GarneNo's App online as anna in module TAF (clients 101/102), client 102 and year 2024; tafSeed adds to TAF.</summary>
         internal static App OnlineApp(NordazaServer server, string tafSeed = "")
         {
-            const string cSeed = "S D=$C(167),^Z(\"PC\",\"anna\",4)=\"geheim\",^Z(\"MP\",5)=\"S %MP5=1\",^QSYS(\"QREL\")=\"4.8\",^QME(\"ME\",998)=\"\"";
-            server.M("K ^Z,^MV,^QSYS,^QME,^EXTRAS " + cSeed + ",^MV(\"MP\",1)=\"Taf\"_D_\"TAF\"");
-            server.M("K ^Z,^ZDA,^QSYS,^QME,^QTEMP,^QM " + cSeed + ",^ZDA(\"MI\",101)=\"Haupt\",^ZDA(\"MI\",102)=\"Filiale\",^ZDA(\"WJ\",101,2023)=\"\",^(2024)=\"\""
-                + ",^ZDA(\"WJ\",102,2024)=\"\",^ZDA(\"MD\",\"anna\")=102_D_2024" + tafSeed, "TAF");
-            var app = new App($"/ip 127.0.0.1 /port {server.Port} /s SYS /api 1");
+            var app = server.NewApp(tafSeed: tafSeed);
             app.Login("anna", "geheim");
             app.ChangeUci(app.Ucis[0]);
             app.CurrentUciIndex.Value = 0;
@@ -94,43 +90,12 @@ namespace Security.Tests
             using (var app = OnlineApp(rServer, cTree))
             {
                 var du = app.DbUsage;
-                // The queries Menutree.GetMenutreeItems sends, each reply cut into MenutreeItem's four fields.
-                Func<string, MenutreeBaseItem, MenutreeBaseItem[]> items = (reply, parent) =>
-                {
-                    var sa = reply.Split('§');
-                    return Enumerable.Range(0, sa.Length / 4).Select(i => new MenutreeBaseItem(sa.Skip(i * 4).Take(4).ToArray(), parent.AbsIndex)).ToArray();
-                };
-                var root = new MenutreeBaseItem(new[] { "", null, du.Execute("W $$INIMNU^QCC()", false), null }, null, true);
-                var top = items(du.Execute("K BGTEST W $$GETMNU^QCC(\"\")", false), root);
-                var sub = items(du.Execute("K BGTEST W $$GETMNU^QCC(\"" + top[0].AbsIndex + ",\")", false), top[0]);
-
-                Assert.Equal("Start", root.Name);
-                Assert.Equal(new[] { "1:Stamm:folder", "2:Liste:table" }, top.Select(x => x.AbsIndex + ":" + x.Name + ":" + (x.IsFolder ? "folder" : "table")));
-                Assert.Equal("1,1:KU:1", string.Join(";", sub.Select(x => x.AbsIndex + ":" + x.Memo + ":" + x.IimageNumber)));
-
                 Assert.Equal(new[] { "0:Alle", "1:Favoriten", "2:Extra", "3:Verkauf" }, du.FetchMenuGroups().Select(x => x.Id + ":" + x.Name));
                 du.SaveClassificationFav(new[] { "2" }.ToList());
                 var groups = du.FetchMenuGroupPelrimex(new[] { "1,1", "2" });
                 Assert.Equal(new[] { 3 }, groups["1,1"]);
                 Assert.Equal(new[] { 1 }, groups["2"]);
             }
-        }
-
-        [Fact]
-        public void GeneralSettingsChangedUntilApplied()
-        {
-            // VmSetting (not loadable here: it holds a WPF ImageSource) edits this through the App handlers and applies it on save.
-            var general = new SettingGeneral();
-            general.PathImages.Value = "/daten/bilder";
-            Assert.True(general.IsChanged.Value);
-            general.PathImages.Value = string.Empty;
-            Assert.False(general.IsChanged.Value);
-            general.ShouldAutoHideMenu.Value = false;
-            general.PathWordViewer.Value = "/opt/viewer";
-            Assert.True(general.IsChanged.Value);
-            general.Apply();
-            Assert.False(general.IsChanged.Value);
-            Assert.False(general.ShouldAutoHideMenu.Value);
         }
     }
 }

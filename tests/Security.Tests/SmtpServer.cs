@@ -1,9 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using RalvaZo.Models;
 
 namespace Security.Tests
@@ -17,18 +14,10 @@ namespace Security.Tests
 
         public SmtpServer()
         {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            Port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            Port = Ports.Free();
             rProcess = Process.Start(new ProcessStartInfo("/usr/bin/python3",
                 $"-m aiosmtpd -n -l 127.0.0.1:{Port} -c aiosmtpd.handlers.Mailbox {MailDir}") { UseShellExecute = false });
-            for (var i = 0; i < 100; i++)
-            {
-                try { using (new TcpClient("127.0.0.1", Port)) return; }
-                catch (SocketException) { Thread.Sleep(100); }
-            }
-            throw new TimeoutException("aiosmtpd did not start");
+            Ports.WaitListening(Port, 10, "aiosmtpd");
         }
 
         public string[] Mails => Directory.Exists(MailDir + "/new") ? Directory.GetFiles(MailDir + "/new") : new string[0];

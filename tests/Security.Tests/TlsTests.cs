@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Authentication;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
@@ -49,10 +47,7 @@ namespace Security.Tests
         public void QueryRunsThroughSslProxyServer()
         {
             var cert = MakeCertificate();
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            var port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            var port = Ports.Free();
 
             var errors = new List<Exception>();
             using (var cts = new CancellationTokenSource())

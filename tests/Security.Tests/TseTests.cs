@@ -24,9 +24,7 @@ namespace Security.Tests
         {
             rServer = server;
             Environment.SetEnvironmentVariable("WORM_TSE_DIR", rDir);
-            rServer.M("K ^Z,^MV,^QSYS S ^Z(\"PC\",\"anna\",4)=\"geheim\",^Z(\"TSE\",\"KASSE\")=\"E\",^QSYS(\"QREL\")=\"4.8\",^MV(\"MP\",1)=\"Taf\"_$C(167)_\"TAF\"");
-            AApp.Clear();
-            rApp = new App($"/ip 127.0.0.1 /port {rServer.Port} /s SYS /api 1");
+            rApp = rServer.NewApp(sysSeed: ",^Z(\"TSE\",\"KASSE\")=\"E\"");
             rApp.Login("anna", "geheim");
         }
 

@@ -2,8 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using GarneNo.Models.Platform;
 using GarneNo.Models.WebRef;
@@ -30,10 +28,7 @@ namespace Security.Tests
         public WebServiceTests(NordazaServer server)
         {
             rServer = server;
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            rPort = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            rPort = Ports.Free();
             rUrl = $"http://127.0.0.1:{rPort}/";
         }
 
