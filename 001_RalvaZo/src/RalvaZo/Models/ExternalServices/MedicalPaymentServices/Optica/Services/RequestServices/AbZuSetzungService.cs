@@ -39,7 +39,7 @@ namespace RalvaZo.Models.ExternalServices.MedicalPaymentServices.Optica.Services
             return request;
         }
 
-        private static string Escape(object value) => (value is decimal d ? d.ToString(System.Globalization.CultureInfo.InvariantCulture) : value?.ToString())?.Replace("\"", "\"\"");
+        private static string Escape(object value) => RezeptService.Escape(value);
 
         /// <summary>
         /// Builds the commands in order. The kill comes first so that no nodes left from an

@@ -37,7 +37,7 @@ namespace RalvaZo.Models.ExternalServices.MedicalPaymentServices.Optica.Services
             };
         }
 
-        private static string Escape(object value) => (value is decimal d ? d.ToString(System.Globalization.CultureInfo.InvariantCulture) : value?.ToString())?.Replace("\"", "\"\"");
+        private static string Escape(object value) => RezeptService.Escape(value);
 
         private string[] GetDbCmds(MetadatenDifferenzen data)
         {

@@ -27,7 +27,7 @@ namespace RalvaZo.Models.ExternalServices.MedicalPaymentServices.Optica.Services
         /// generated command. A null value yields null, which the interpolation writes as an empty
         /// string.
         /// </summary>
-        private static string Escape(object value)
+        internal static string Escape(object value)
         {
             return (value is decimal d ? d.ToString(System.Globalization.CultureInfo.InvariantCulture) : Convert.ToString(value))?.Replace("\"", "\"\"");
         }
