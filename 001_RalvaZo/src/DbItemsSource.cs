@@ -69,6 +69,7 @@ namespace RalvaZo . Models . Data
 		public bool IsIndexableOrder { get; set; }
 
 		string LastQ = string.Empty;
+		int PendingAddCount;
 		string AdditinalWriting { get; } = string.Empty;
 
 		public bool FetchMore(Action<Action> mainThreadInvoker, int maxCount = 8000)
@@ -102,8 +103,8 @@ namespace RalvaZo . Models . Data
 				string splitter = idRes[0];
 				// The key of the last row becomes the resume point for the next call.
 				this.LastQ = idRes[idRes.Length - 1].Split(splitter, 2).ElementAt(0);
-				var index = this.Count;
-				// Indexes continue from the current Count. The array is built immediately so
+				var index = this.Count + this.PendingAddCount;
+				// Indexes continue from the current Count plus any batches still waiting to be added. The array is built immediately so
 				// index++ runs before the items are handed to another thread.
 				var items = idRes.Skip(1).Select(y => this.NewItem(index ++ , y, splitter)).ToArray();
 				if (mainThreadInvoker == null)
@@ -117,10 +118,12 @@ namespace RalvaZo . Models . Data
 				{
 					// The add can be posted to the UI thread, so Count may not yet include this
 					// batch when FetchMore returns.
+					this.PendingAddCount += items.Length;
 					mainThreadInvoker(() =>
 					{
 						lock (this)
 						{
+							this.PendingAddCount -= items.Length;
 							this.AddRange(items);
 						}
 					});

@@ -100,6 +100,13 @@ namespace Security.Tests
                 var rows = DbItemsSource<string>.New((i, s, sp, n) => i + ":" + s.Replace(sp, "|"), "^NZA(\"L\")", 1, null, new[] { "\"!\"" });
                 Assert.True(rows.FetchAll());
                 Assert.Equal(new[] { "0:1|a|!", "1:2|b|!" }, rows);
+                // A UI thread that adds the batches later still gets indexes that go on.
+                var posted = new List<Action>();
+                var later = DbItemsSource<string>.New((i, s, sp, n) => i + ":" + s.Replace(sp, "|"), "^NZA(\"L\")", 1, null, new[] { "\"!\"" });
+                Assert.True(later.FetchMore(posted.Add, 1));
+                Assert.True(later.FetchMore(posted.Add, 1));
+                posted.ForEach(x => x());
+                Assert.Equal(rows, later);
             }
         }
 
