@@ -57,6 +57,7 @@ namespace RalvaZo.Models.AnsiFile
 
         public void Reset() => Ex.Try(delegate () {
             rAnsiStreamReader.BaseStream.Seek(0, SeekOrigin.Begin);
+            rAnsiStreamReader.DiscardBufferedData();
             Position = 0; Length = 0;
         });
 
@@ -92,7 +93,7 @@ namespace RalvaZo.Models.AnsiFile
         /// Only the low byte of c is used; a conversion error gives '?'.
         /// </summary>
         public static char AnsiCharToUnicodeChar(int c) => Ex.Try(delegate () { return Encoding.Unicode.GetChars(Encoding.Convert(NordazaDbCsIa.cEncodingCp1252, Encoding.Unicode, new byte[] { (byte)(c & 0xff) }))[0]; }, '?');
-        public static int UnicodeCharToAnsiChar(char c) => Ex.Try(delegate () { return NordazaDbCsIa.cEncodingCp1252.GetChars(Encoding.Convert(Encoding.Unicode, NordazaDbCsIa.cEncodingCp1252, Encoding.Unicode.GetBytes(new char[] { c })))[0]; }, '?');
+        public static int UnicodeCharToAnsiChar(char c) => Ex.Try(delegate () { return (int)Encoding.Convert(Encoding.Unicode, NordazaDbCsIa.cEncodingCp1252, Encoding.Unicode.GetBytes(new char[] { c }))[0]; }, '?');
 
     }
 }
