@@ -99,11 +99,11 @@ namespace RalvaZo.Models.Data
         protected override void OnDisposing(bool isDisposingManagedResources)
         {
             Ex.Try(Flush);
-            // A buffer this class created is disposed here; the underlying stream stays with its
+            // A buffer this class created is flushed here; the underlying stream stays with its
             // owner.
             if (rBs != rStream)
             {
-                rBs?.Dispose();
+                rBs?.Flush();
             }
         }
         private void Flush()
