@@ -85,6 +85,7 @@ namespace RalvaZo.Models.Data
             var nowTicks = DateTime.Now.Ticks;
             lock (this)
             {
+                if (TicksDict == null) return;
                 foreach (var key in TicksDict.Where(x => x.Value < nowTicks).Select(x => x.Key).ToArray())
                 {
                     Dict.Remove(key);
@@ -106,14 +107,17 @@ namespace RalvaZo.Models.Data
         }
 
         /// <summary>
-        /// Returns the live collection without taking the lock, so it may change while a caller
-        /// reads it.
+        /// Returns a snapshot of the values taken under the lock, so later changes do not affect
+        /// a caller reading it.
         /// </summary>
         public System.Collections.Generic.ICollection<TValue> Values
         {
             get
             {
-                return Dict.Values;
+                lock (this)
+                {
+                    return Dict.Values.ToArray();
+                }
             }
         }
 
