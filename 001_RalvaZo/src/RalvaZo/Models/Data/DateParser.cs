@@ -30,7 +30,7 @@ namespace RalvaZo.Models.Data
             DateTime dt;
             // A bare day uses the current month and year; for example "31" in a 30-day month
             // cannot be built and the parsed date is returned instead.
-            if (TryParseExact(s, new[] { "dd" }, out dt))
+            if (TryParseExact(s, new[] { "%d", "dd" }, out dt))
             {
                 return Ex.Try(() =>
                 {
