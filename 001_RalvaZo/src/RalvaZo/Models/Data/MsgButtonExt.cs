@@ -24,9 +24,8 @@ namespace RalvaZo.Models.Data
 
 		public static bool IsValidResult(this MsgButton btn, MsgResult rs)
 		{
-			// The result passed in is never read; the check only tests whether the default
-			// result's bits overlap the button set's bits.
-			return ((int)btn.GetDefaultResult() & (int)btn) != 0;
+			// The check tests whether the given result's bits overlap the button set's bits.
+			return ((int)rs & (int)btn) != 0;
 		}
 	}
 }
