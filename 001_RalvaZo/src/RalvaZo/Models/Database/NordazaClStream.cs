@@ -30,7 +30,7 @@ namespace RalvaZo.Models.Database
         private void ListenRead(int offset = 0)
         {
             // Reads the two-byte header, resuming at offset 1 when only one byte has arrived.
-            if (!Try(() => rStream.BeginRead(rBuf, offset, rBuf.Length - offset, OnListenReadCallback, rStream)))
+            if (!Try(() => rStream.BeginRead(rBuf, offset, rBuf.Length - offset, OnListenReadCallback, offset)))
                 Closed?.Invoke();
         }
 
@@ -43,7 +43,7 @@ namespace RalvaZo.Models.Database
                 Closed?.Invoke();
                 return;
             }
-            else if (2 == readBytes)
+            else if (2 == readBytes + (int)result.AsyncState)
             {
                 rBuffer.Clear();
                 // The header gives the body length, which then counts down as the body arrives.
