@@ -34,11 +34,11 @@ namespace Security.Tests
                     });
                 }
                 finally { CultureInfo.CurrentCulture = culture; }
-                // One item saved alone replaces the item with its memo; a memo not on the desktop is not added.
+                // One item saved alone replaces the item with its memo; a memo not on the desktop is added after the last.
                 du.SaveDesktopItem(new DesktopBaseItem(1, 2) { Memo = "RE", Name = "Belege", Iimage = "3" });
                 du.SaveDesktopItem(new DesktopBaseItem(3, 4) { Memo = "LI", Name = "Liste" });
 
-                Assert.Equal(new[] { "KU|Kunden \"A\"|5|P1|37.6|40", "RE|Belege|3||1|2" },
+                Assert.Equal(new[] { "KU|Kunden \"A\"|5|P1|37.6|40", "RE|Belege|3||1|2", "LI|Liste|0||3|4" },
                     du.FetchDesktopItems().Select(x => string.Join("|", x.Memo, x.Name, x.Iimage, x.Para, x.X, x.Y)));
                 du.SaveDesktopItems(new List<DesktopBaseItem>());
                 Assert.Empty(du.FetchDesktopItems());

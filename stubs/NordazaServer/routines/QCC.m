@@ -72,8 +72,10 @@ FIND(M) ; first table node with memo M in the tree, "" if none
  N Q,F S Q=$NA(^QME("ME",999)),F="" Q:M="" ""
  F  S Q=$Q(@Q) Q:Q=""  Q:$QS(Q,1)_$QS(Q,2)'="ME999"  Q:$QS(Q,3)'=+$QS(Q,3)  I $D(@Q)=1,$P(@Q,$C(167))=M S F=Q Q
  Q F
-GETMNUPI(M) ; image number of memo M in the menu tree, "" if not in it
- N Q S Q=$$FIND(M) Q $S(Q="":"",1:$P(@Q,$C(167),3))
+GETMNUPI(M) ; tree path "i,j,.." of the folder holding memo M (the parent AbsIndex of its item), "" if not in the tree or at the top
+ N Q,P,I S Q=$$FIND(M),P="" Q:Q="" ""
+ F I=3:1:$QL(Q)-1 S P=P_$S(I>3:",",1:"")_$QS(Q,I)
+ Q P
 SELECTM(M) ; makes M the current memo MEMO: answers its tree path "i,j,..", "" if not in the tree
  N Q,P,I S MEMO=M,Q=$$FIND(M),P="" Q:Q="" ""
  F I=3:1:$QL(Q) S P=P_$S(I>3:",",1:"")_$QS(Q,I)

@@ -199,7 +199,7 @@ namespace RalvaZo.Models.DbUsage
 			{
 				var range=dsll[i];
 				range.Insert(0, "-1");
-				dbis.Add(new DesktopBaseItem(range.ToArray(), ""));
+				dbis.Add(new DesktopBaseItem(range.ToArray(), dsa[i]));
 			}
 			return dbis;
 		}
@@ -230,7 +230,10 @@ namespace RalvaZo.Models.DbUsage
 				{
 					query="^Z("+pos_+",I,";
 					query="F I=1:1:"+pos+"  I "+query+"\"MEMO\")=\""+EscapeQuotes(dis.Memo)+"\"  W I";
+					var last=pos;
 					pos=Execute(query, false);
+					if(pos=="")
+						pos=((int)last.ParseNumber().GetValueOrDefault()+1).ToString();
 				}
 				else
 					pos="1";
