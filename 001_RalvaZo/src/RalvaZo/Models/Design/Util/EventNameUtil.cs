@@ -82,9 +82,9 @@ namespace RalvaZo.Models.Design.Util
             if (rEventNameExceptions.Contains(name))
                 return false;
 
-            // Names starting Is, Are, Has, Have, Does, Do, Can or Should are state flags, not
+            // Names whose first word is Is, Are, Has, Have, Does, Do, Can or Should are state flags, not
             // events, even with an "ing" or "ed" ending.
-            return !string.IsNullOrEmpty(name) && new Regex(@"^(?!(Is|Are|Has|Have|Does|Do|Can|Should))[A-Z].*(ing|ed)$").Match(name).Success;
+            return !string.IsNullOrEmpty(name) && new Regex(@"^(?!(Is|Are|Has|Have|Does|Do|Can|Should)[A-Z])[A-Z].*(ing|ed)$").Match(name).Success;
         }
 
         public bool IsEvent(ViewPropId propId)
