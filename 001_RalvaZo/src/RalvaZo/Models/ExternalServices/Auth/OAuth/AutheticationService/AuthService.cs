@@ -51,8 +51,15 @@ namespace RalvaZo.Models.ExternalServices.Auth.OAuth.AutheticationService
 
             //Read response to 'TokenData' type object
             string contents = await response.Content.ReadAsStringAsync();
-            // Null for an empty body, which is replaced below.
-            TokenData responseData = JsonConvert.DeserializeObject<TokenData>(contents);
+            // Null for an empty body or a non-JSON error body, which is replaced below.
+            TokenData responseData = null;
+            try
+            {
+                responseData = JsonConvert.DeserializeObject<TokenData>(contents);
+            }
+            catch (JsonException) when (!response.IsSuccessStatusCode)
+            {
+            }
             HttpResponseMetaData addtionalMetadata = new HttpResponseMetaData
             {
                 StatusCode = (int)response.StatusCode,
