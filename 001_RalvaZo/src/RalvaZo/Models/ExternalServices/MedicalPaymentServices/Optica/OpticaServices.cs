@@ -183,9 +183,9 @@ namespace RalvaZo.Models.ExternalServices.MedicalPaymentServices.Optica
 
                     var postData = new PostData(headerData, header);
 
-                    // GetAwaiter() does not wait for the task. The method returns while the post
-                    // may still be running, and any exception from the post is not observed here.
-                    _rezeptStreamingService.PostRezepte(baseUrl, _authService, _requestService, postData, Save).GetAwaiter();
+                    // GetAwaiter().GetResult() waits for the post to finish, and any exception
+                    // from the post is rethrown here.
+                    _rezeptStreamingService.PostRezepte(baseUrl, _authService, _requestService, postData, Save).GetAwaiter().GetResult();
                     break;
             }
 
