@@ -181,13 +181,13 @@ namespace RalvaZo.Models.ExternalServices.ParcelServices.DHL
                         validationMessage += $"{valid?.Message}\n";
                     }
                 }
-                if (!string.IsNullOrEmpty(validationMessage)) return;
+                if (!string.IsNullOrEmpty(validationMessage)) { i++; continue; }
 
 
                 if (item.Sstatus.StatusCode == 200)
                 {
-                    // i moves on only for items with status 200, pairing them with pelrimex and paths
-                    // in order.
+                    // i moves on for items with status 200 and for refused ones, pairing them with
+                    // pelrimex and paths in order.
                     var path = paths[i];
                     var id = pelrimex[i++];
                     var base64_str = item.Label.B64;
