@@ -85,12 +85,12 @@ namespace RalvaZo.Models.Net
 
         public void Send(string fr, string to, string[] attachments, string subject, string body)
         {
-            Send(ToMailMessage(fr, to, attachments, subject, body));
+            using (var mailMsg = ToMailMessage(fr, to, attachments, subject, body)) { Send(mailMsg); }
         }
 
         public void Send(MailItem mi)
         {
-            Send(ToMailMessage(mi));
+            using (var mailMsg = ToMailMessage(mi)) { Send(mailMsg); }
         }
 
         /// <summary>
