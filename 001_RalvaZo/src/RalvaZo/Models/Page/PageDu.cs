@@ -73,7 +73,7 @@ namespace RalvaZo.Models.Page
             // backup just taken before throwing.
             if (Du.QueryDb(cmds, '\b').Length != cmds.Count)
             {
-                _ = Du.QueryDb(@"N Q S Q=$O(" + GetBakGlobalName("\"\"") + @",-1) M " + GetGlobalName() + "=" + GetBakGlobalName("Q,\"Data\""));
+                _ = Du.QueryDb(@"N Q S Q=$O(" + GetBakGlobalName("\"\"") + @",-1) K " + GetGlobalName() + " M " + GetGlobalName() + "=" + GetBakGlobalName("Q,\"Data\""));
                 throw new SyntaxErrorException("Can not save");
             }
         }
