@@ -82,8 +82,11 @@ namespace RalvaZo.Models.Telematik
 					    // placeholder name.
 					    key = "DEFAULT";
 				    }
-				    // Add throws when the same URI is declared on a second element.
-				    Namespaces.Add(keyValue.Value, key);
+				    // A URI declared again on a later element keeps the prefix it was first found with.
+				    if (!Namespaces.ContainsKey(keyValue.Value))
+				    {
+					    Namespaces.Add(keyValue.Value, key);
+				    }
 			    }
 		    }
 		    return Namespaces;
@@ -96,8 +99,8 @@ namespace RalvaZo.Models.Telematik
 	    }
 
 	    /// <summary>
-	    /// Returns the prefix plus colon of the first stored URI that contains the given text, or
-	    /// "" when none matches or no namespace is asked for.
+	    /// Returns the first stored URI that contains the given text, or "*" (any namespace) when
+	    /// none matches or no namespace is asked for.
 	    /// </summary>
 	    private static string GetNS(string NS)
 	    {
@@ -107,11 +110,11 @@ namespace RalvaZo.Models.Telematik
 			    {
 				    if (key.Contains(NS))
 				    {
-					    return Namespaces[key] + ":";
+					    return key;
 				    }
 			    }
 		    }
-		    return "";
+		    return "*";
 	    }
 	    
 		public static string GetValue(this XmlElement element, string path, string xmlNS = "")
@@ -121,9 +124,9 @@ namespace RalvaZo.Models.Telematik
 		    string[] parts = path.Split(new[]{'/'}, 2);
 		    
 		    // Takes the first descendant with that name at any depth, not only a direct child. The
-		    // namespace prefix applies to the first step only, since the recursive call passes
+		    // namespace applies to the first step only, since the recursive call passes
 		    // none.
-		    var firstElement = element.GetElementsByTagName(GetNS(xmlNS) + parts[0], "*")[0] as XmlElement;
+		    var firstElement = element.GetElementsByTagName(parts[0], GetNS(xmlNS))[0] as XmlElement;
 
 		    if (firstElement != null)
 		    {
