@@ -99,6 +99,7 @@ namespace RalvaZo.Models.Threading
                 this.IsRunning = false;
                 this.rTasks.Clear();
                 this.rReseter.Set();
+                this.Await.Set();
                 this.rThread.Abort();
             }
         }
