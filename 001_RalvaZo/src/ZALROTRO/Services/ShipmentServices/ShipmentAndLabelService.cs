@@ -54,9 +54,11 @@ namespace ZALROTRO.Services.ShipmentServices
                     { "Authorization", "Basic " + credentials }
                 }
             };
-            // Not awaited, so the delete runs in the background and its result and any errors are
-            // never observed.
-            RequestShipmentAndLabel(request);
+            // Waits for the delete; network errors and rejected requests are thrown to the caller.
+            using (var client = new HttpClient())
+            {
+                client.SendAsync(request).GetAwaiter().GetResult().EnsureSuccessStatusCode();
+            }
         }
 
         public List<string> GetLabelResponses(DHL_Auth dhl, string url)
