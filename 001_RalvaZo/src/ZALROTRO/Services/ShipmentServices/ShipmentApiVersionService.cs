@@ -10,7 +10,7 @@ namespace ZALROTRO.Services.ShipmentServices
     {
         /// <summary>
         /// Each call makes a new HttpClient and sends Basic authentication. The response body is
-        /// returned whatever the status.
+        /// returned only for a success status.
         /// </summary>
         private async Task<string> GetVersionResponse(DHL_Auth dhl, string url)
         {
@@ -20,6 +20,7 @@ namespace ZALROTRO.Services.ShipmentServices
                 var credentials = Convert.ToBase64String(Encoding.ASCII.GetBytes(dhl.Username + ":" + dhl.Password));
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", credentials);
                 var response = await client.GetAsync(url);
+                response.EnsureSuccessStatusCode();
                 result = await response.Content.ReadAsStringAsync();
             }
 
