@@ -18,9 +18,10 @@ namespace ZALROTRO.Services.TrackingServices
             {
                 var credentials = Convert.ToBase64String(Encoding.ASCII.GetBytes(dhl.Username + ":" + dhl.Password));
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", credentials);
-                // The body is returned whatever the status code, so error pages come back as
+                // A non-success status code throws, so error pages never come back as
                 // ordinary data.
                 var response = await client.GetAsync(url);
+                response.EnsureSuccessStatusCode();
                 result = await response.Content.ReadAsStringAsync();
             }
 
