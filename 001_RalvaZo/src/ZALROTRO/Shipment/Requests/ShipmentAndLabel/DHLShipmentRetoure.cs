@@ -27,7 +27,7 @@ namespace ZALROTRO.Shipment.Requests.ShipmentAndLabel
         /// Max- (50),
         /// RegEx 
         /// </summary>
-        [Range(6,50)]
+        [MaxLength(50)]
         public string RefNo { get; set; }
         /// <summary>
         /// No annotation here, so validation does not look into the return address.
