@@ -31,7 +31,7 @@ namespace RalvaZo.WPF.Models.Data
 
                 // Pixels and format are copied unchanged and only the DPI metadata differs. Size
                 // in device-independent units follows it: 96 px at 192 dpi is 48 units wide.
-                bmpSrc = BitmapSource.Create(bmpSrc.PixelWidth, bmpSrc.PixelHeight, dpiX, dpiY, bmpSrc.Format, null, pixelData, stride);
+                bmpSrc = BitmapSource.Create(bmpSrc.PixelWidth, bmpSrc.PixelHeight, dpiX, dpiY, bmpSrc.Format, bmpSrc.Palette, pixelData, stride);
                 return bmpSrc;
             }
         }
