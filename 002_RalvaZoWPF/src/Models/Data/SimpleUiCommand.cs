@@ -10,7 +10,11 @@ namespace RalvaZo.WPF.Models.Data
         public SimpleUiCommand(string text, ModifierKeys modifiers, Key key)
         {
             Text = text;
-            this.InputGestures.Add(new KeyGesture(key, modifiers));
+            if (modifiers == ModifierKeys.None
+                && ((key >= Key.A && key <= Key.Z) || (key >= Key.D0 && key <= Key.D9)))
+                this.InputGestures.Add(new UnmodifiedKeyGesture(key));
+            else
+                this.InputGestures.Add(new KeyGesture(key, modifiers));
         }
         public SimpleUiCommand(string text, Key key)
             : this(text, ModifierKeys.None, key)
@@ -19,6 +23,23 @@ namespace RalvaZo.WPF.Models.Data
         public SimpleUiCommand(string text)
             : this(text, Key.None)
         {
+        }
+
+        private sealed class UnmodifiedKeyGesture : InputGesture
+        {
+            private readonly Key _key;
+
+            public UnmodifiedKeyGesture(Key key)
+            {
+                _key = key;
+            }
+
+            public override bool Matches(object targetElement, InputEventArgs inputEventArgs)
+            {
+                var args = inputEventArgs as KeyEventArgs;
+                return args != null && args.Key == _key
+                    && args.KeyboardDevice.Modifiers == ModifierKeys.None;
+            }
         }
     }
 }
