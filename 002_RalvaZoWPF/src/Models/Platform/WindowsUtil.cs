@@ -56,8 +56,10 @@ namespace RalvaZo.WPF.Models.Platform {
 						p.StartInfo.Verb = "printto";
 						p.StartInfo.Arguments = "\"" + printerName + "\"";
 					}
-                    p.Start();
+                    var started = p.Start();
                     finished = true;
+                    if(!started)
+                        return;
                     p.WaitForInputIdle();
                     // Zero returns right after the process goes idle, a negative value waits
                     // without limit, and a positive value waits at most that many milliseconds.

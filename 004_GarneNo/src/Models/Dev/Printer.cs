@@ -19,9 +19,9 @@ namespace GarneNo.Models.Dev
           UseShellExecute = true, WindowStyle = ProcessWindowStyle.Hidden,
         }
       };
-      p.Start();
-      // This returns after at most 3000 ms, even if the print handler is still running.
-      p.WaitForExit(3000);
+      // This returns after at most 3000 ms, even if the print handler is still running; a
+      // handler that was already running starts no process to wait for.
+      if (p.Start()) p.WaitForExit(3000);
     }
     public static string PrintUrl(string url, string ext, bool shouldOpen) {
       NordazaChecker.CheckNonempty(url, "URL");

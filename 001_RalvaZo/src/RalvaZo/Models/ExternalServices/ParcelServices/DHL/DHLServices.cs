@@ -224,9 +224,9 @@ namespace RalvaZo.Models.ExternalServices.ParcelServices.DHL
                     WindowStyle = ProcessWindowStyle.Hidden
                 }
             };
-            ps.Start();
-            // Waits at most 3 seconds and does not check whether printing finished.
-            ps.WaitForExit(3000);
+            // Waits at most 3 seconds and does not check whether printing finished. A handler that
+            // is already running takes the file itself, so no process is started to wait for.
+            if (ps.Start()) ps.WaitForExit(3000);
         }
 
         #endregion
