@@ -42,8 +42,8 @@ namespace RalvaZo.WPF.ViewModels.UserControls {
                 if (selectedWorkstationIndex != null) { return selectedWorkstationIndex.Value; }
                 string configuredWorkstation = AppData.Parameters?.Workstation ?? string.Empty;
                 int configuredWorkstationIndex = Workstations.IndexOf(configuredWorkstation);
-                // A configured workstation found in the list wins over the current one.
-                AppData.CurrentWorkstion.Value = configuredWorkstationIndex != -1 ? configuredWorkstation : AppData.CurrentWorkstion.Value;
+                // A configured workstation found in the list is used when the current one is not in the list.
+                AppData.CurrentWorkstion.Value = configuredWorkstationIndex != -1 && Workstations.IndexOf(AppData.CurrentWorkstion.Value) == -1 ? configuredWorkstation : AppData.CurrentWorkstion.Value;
                 return Workstations.IndexOf(AppData.CurrentWorkstion.Value);
             }
             set {
@@ -85,6 +85,7 @@ namespace RalvaZo.WPF.ViewModels.UserControls {
             set {
                 var cYear = Years.ElementAtOrDefault(value);
                 if (cYear != null) {
+                    selectedYearIndex = value;
                     this.AppData.CurrentYear.Value = cYear;
                     // Inner quotes are doubled so the year stays one string literal in the
                     // database command.
