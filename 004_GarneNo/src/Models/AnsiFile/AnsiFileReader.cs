@@ -56,6 +56,7 @@ namespace GarneNo.Models.AnsiFile
       Ex.Try(() =>
       {
         rAnsiStreamReader.BaseStream.Seek(0, SeekOrigin.Begin);
+        rAnsiStreamReader.DiscardBufferedData();
         Position = Length = 0;
       });
     }
@@ -106,7 +107,7 @@ namespace GarneNo.Models.AnsiFile
     {
       return Ex.Try(() =>
       {
-        return NordazaDbCsIa.cEncodingCp1252.GetChars(Encoding.Convert(Encoding.Unicode, NordazaDbCsIa.cEncodingCp1252, Encoding.Unicode.GetBytes(new char[] { c })))[0];
+        return (char)Encoding.Convert(Encoding.Unicode, NordazaDbCsIa.cEncodingCp1252, Encoding.Unicode.GetBytes(new char[] { c }))[0];
       }, x: '?');
     }
   }
