@@ -59,7 +59,7 @@ namespace Security.Tests
             using (var app = NewApp())
             using (frame)
             {
-                var image = new DbImage("CAM/a/b/\"C1\"", false);
+                var image = new DbImage("CAM/a/b/c/\"C1\"", false);
                 image.Base64Data.RelatedFilePath.Value = F("cam.bmp");
                 frame.Save(F("cam.bmp"), ImageFormat.Bmp);
                 image.SaveIfValid(new FileInfo(F("cam.bmp")));
@@ -125,14 +125,14 @@ namespace Security.Tests
                 // three silent MPEG-1 layer III frames (128 kbit/s, 44.1 kHz, 417 bytes each)
                 var mp3 = Enumerable.Range(0, 3).SelectMany(_ => new byte[] { 0xFF, 0xFB, 0x90, 0x00 }.Concat(new byte[413])).ToArray();
                 File.WriteAllBytes(F("ton.mp3"), mp3);
-                var picker = new VmSoundPicker("SND/a/b/\"S1\"");
+                var picker = new VmSoundPicker("SND/a/b/c/\"S1\"");
                 // what the (WPF) file dialog hands over
                 typeof(VmSoundPicker).GetProperty(nameof(VmSoundPicker.SelectedFilePath)).SetValue(picker, F("ton.mp3"));
                 picker.Base64Data.RelatedFilePath.Value = F("lokal.mp3");
                 picker.Save();
                 Assert.Equal(mp3, File.ReadAllBytes(F("lokal.mp3")));
 
-                var other = new VmSoundPicker("SND/a/b/\"S1\"");
+                var other = new VmSoundPicker("SND/a/b/c/\"S1\"");
                 other.Base64Data.RelatedFilePath.Value = F("anderer.mp3");
                 Assert.Equal(mp3, File.ReadAllBytes(F("anderer.mp3")));
             }

@@ -15,7 +15,7 @@ namespace GarneNo.Models.Data
       // gives the name "v" and the indices x and y. A null source leaves both null.
       source = source?.TrimEnd('/');
       var sa = source?.Split('/');
-      Indices = sa?.Skip(3).ToArray();
+      Indices = sa?.Skip(4).ToArray();
       RelatedVariableName = sa?.ElementAtOrDefault(0);
     }
 
