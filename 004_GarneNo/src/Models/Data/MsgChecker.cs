@@ -39,7 +39,7 @@ namespace GarneNo.Models.Data {
       }
     }
     public MsgChecker() {
-      CheckingTask = new LoopTask(() => IsTimerRunning, () => { Ex.Try(() => { CheckMessage(); Thread.Sleep(cMsgTimerResolution * 1000); }); });
+      CheckingTask = new LoopTask(() => IsTimerRunning, () => { Ex.Try(() => { CheckMessage(); }); Thread.Sleep(cMsgTimerResolution * 1000); });
     }
     private bool isTimerRunning;
     private void UpdateGlobal(string sysUci) {
