@@ -36,7 +36,7 @@ namespace GarneNo.Models.Data
 
         /// <summary>
         /// Returns as soon as the source UI is enabled. Images and the close callback arrive later
-        /// through the session events.
+        /// through the session events. If the scan ends before that, the close callback runs first.
         /// </summary>
         public static void Scan(Action<Stream> imageStreamHandler, Action closedHandler)
         {
@@ -99,7 +99,14 @@ namespace GarneNo.Models.Data
                 }
                 finally { session?.Close(); }
             }
-            finally { mre?.Set(); }
+            finally
+            {
+                if (mre != null)
+                {
+                    mre.Set();
+                    Ex.Try(closedHandler);
+                }
+            }
         }
 
         /// <summary>
