@@ -1,4 +1,4 @@
-// Stand-in for the SWIG binding peak.ipl.Image over the native IDS peak IPL image: wraps a pixel buffer and converts it to RGBa8.
+// Stand-in for the SWIG binding peak.ipl.Image over the native IDS peak IPL image: wraps a pixel buffer and converts it to RGBa8 or BGRa8.
 using System;
 using System.Runtime.InteropServices;
 
@@ -71,16 +71,17 @@ namespace peak.ipl
 
         public unsafe Image ConvertTo(PixelFormatName outputPixelFormat)
         {
-            if (outputPixelFormat != PixelFormatName.RGBa8)
+            if (outputPixelFormat != PixelFormatName.RGBa8 && outputPixelFormat != PixelFormatName.BGRa8)
                 throw new NotSupportedException($"Conversion {rName} -> {outputPixelFormat}");
             if (data == IntPtr.Zero)
                 throw new ObjectDisposedException(nameof(Image));
             var size = rWidth * rHeight * 4;
-            var result = new Image(PixelFormatName.RGBa8, Marshal.AllocHGlobal((IntPtr)(long)size), size, rWidth, rHeight) { ownsData = true };
+            var result = new Image(outputPixelFormat, Marshal.AllocHGlobal((IntPtr)(long)size), size, rWidth, rHeight) { ownsData = true };
             var name = rName.ToString();
             var bayer = name.StartsWith("Bayer") ? Array.IndexOf(new[] { "RG", "GR", "GB", "BG" }, name.Substring(5, 2)) : -1;
             var bgr = name.StartsWith("BGR");
             var shift = (int)rSignificantBits - 8;
+            var red = outputPixelFormat == PixelFormatName.BGRa8 ? 2 : 0;
             var d = (byte*)result.data;
             for (ulong y = 0; y < rHeight; y++)
                 for (ulong x = 0; x < rWidth; x++, d += 4)
@@ -100,9 +101,9 @@ namespace peak.ipl
                         g = Value(x, y, 1);
                         b = Value(x, y, bgr ? 0u : 2u);
                     }
-                    d[0] = (byte)(r >> shift);
+                    d[red] = (byte)(r >> shift);
                     d[1] = (byte)(g >> shift);
-                    d[2] = (byte)(b >> shift);
+                    d[2 - red] = (byte)(b >> shift);
                     d[3] = 255;
                 }
             return result;

@@ -72,11 +72,11 @@ namespace GarneNo.Models.Media.PELRIMEX
                             var payloadSize = Math.Min(Nm.GetPayloadSize(), buffer.Size());
                             using (var image = new peak.ipl.Image((PixelFormatName)buffer.PixelFormat(), buffer.BasePtr(), payloadSize,
                                 buffer.Width(), buffer.Height()))
-                            using (var convertedImage = image.ConvertTo(PixelFormatName.RGBa8))
+                            using (var convertedImage = image.ConvertTo(PixelFormatName.BGRa8))
                             {
                                 var w = Convert.ToInt32(convertedImage.Width());
                                 var h = Convert.ToInt32(convertedImage.Height());
-                                // Bytes per RGBa8 row, four per pixel: width 1280 gives 5120.
+                                // Bytes per BGRa8 row, four per pixel: width 1280 gives 5120.
                                 var stride = Convert.ToInt32(
                                     convertedImage.PixelFormat().CalculateStorageSizeOfPixels(
                                         convertedImage.Width()));
