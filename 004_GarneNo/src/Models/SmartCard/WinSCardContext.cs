@@ -11,7 +11,7 @@ namespace GarneNo.Models.SmartCard
     public class WinSCardContext : IScContext
     {
         /// <summary>
-        /// Builds a zero-separated multi-string, with one zero byte after each entry. Null gives
+        /// Builds a zero-separated multi-string, with one zero byte after each entry and one more at the end. Null gives
         /// null, and an empty sequence gives a single zero byte. With trim, blank entries are
         /// dropped, but kept entries are encoded without trimming.
         /// </summary>
@@ -31,6 +31,7 @@ namespace GarneNo.Models.SmartCard
                 ba.AddRange(x);
                 ba.Add(0);
             });
+            ba.Add(0);
 
             return ba.ToArray();
         }
