@@ -188,7 +188,8 @@ namespace GarneNo.Models.Utils
                 pngBmpEnc.Frames.Add(bmpFrame);
                 pngBmpEnc.Save(ms);
 
-                return new Bitmap(ms);
+                using (var tmp = new Bitmap(ms))
+                    return new Bitmap(tmp);
             }
         }
 
