@@ -107,6 +107,7 @@ namespace GarneNo.ViewModels.Views
                 // position in videoExts.
                 return fi.Directory.EnumerateFiles(fi.Name + ".*", SearchOption.TopDirectoryOnly)
                     .Where(x => !object.Equals(fi.FullName, x.FullName))
+                    .Where(x => videoExts.Contains(Path.GetExtension(x.Name).ToLowerInvariant().TrimStart('.')))
                     .OrderBy(x => videoExts.IndexOf(y => object.Equals(y, Path.GetExtension(x.Name).ToLowerInvariant().Substring(1))))
                     .FirstOrDefault()?.FullName;
             });
