@@ -99,6 +99,7 @@ namespace GarneNo.ViewModels.Views
                     {
                         // Overwrites the related file. TryUpdate then reloads the thumbnail from
                         // it.
+                        new FileInfo(RelatedFilePath).Directory.Create();
                         pdfDoc.Save(RelatedFilePath);
                         TryUpdate();
                     }
