@@ -32,7 +32,7 @@ namespace GarneNo.ViewModels.Views
 						break;
 					case StatusBarMode.Simple:
 						// For example, "Line\r\n&Save" becomes "Line  Save".
-						SimpleText.Value = value.Replace("\n", " ").Replace("\r", " ").Replace("&", "");
+						SimpleText.Value = value?.Replace("\n", " ").Replace("\r", " ").Replace("&", "");
 						break;
 				}
 			}
