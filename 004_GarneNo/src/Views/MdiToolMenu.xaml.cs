@@ -40,8 +40,8 @@ namespace GarneNo.Views
             foreach (var groupFKeys in fKeyLists)
             {
                 var f = groupFKeys.ToList();
-                // Keys of the SINGLE group are appended to every group's list.
-                if (singleGroup != null) f.AddRange(singleGroup);
+                // Keys of the SINGLE group are appended to every other group's list.
+                if (singleGroup != null && groupFKeys.Key != (int)MdiGroup.SINGLE) f.AddRange(singleGroup);
                 FKeyMenus.Add(new MdiToolMenuItem(fKeys, f, CmdHander));
             }
         }
