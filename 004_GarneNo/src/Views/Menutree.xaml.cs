@@ -689,6 +689,7 @@ namespace GarneNo.Views
 				var menuItem = menu.ItemContainerGenerator.ContainerFromItem<MenuItem>(item);
 				if (menuItem != null)
 				{
+					menuItem.Click -= OnSelectedUci;
 					menuItem.Click += OnSelectedUci;
 				}
 			}
