@@ -170,6 +170,7 @@ namespace GarneNo.Views.Windows {
 			if (dlg.ShowDialog() is true) {
 				if (index == -2)
 					index= rImages.Count;
+				try {
 				foreach (string fn in dlg.FileNames) {
 					FileInfo fileInfo= new(fn);
 					if (".iset".Equals(fileInfo.Extension.ToLower())) {
@@ -194,6 +195,15 @@ namespace GarneNo.Views.Windows {
 							}
 						}
 					}
+				}
+				}
+				catch (Exception exc) {
+					MessageBox.Show("Kann nicht Bilder laden! \n " + exc.ToString(),
+							"Error", 
+							MessageBoxButton.OK, 
+							MessageBoxImage.Error);
+					OrderImages();
+					return false;
 				}
 				OrderImages();
 				return true;
