@@ -10,7 +10,7 @@ using AForge.Video.DirectShow;
 using GarneNo.Models.AnsiFile;
 using GarneNo.Models.Data;
 using GarneNo.Models.Media;
-using GarneNo.Models.Media.PELRIMEX;
+using GarneNo.Models.Media.IDS;
 using GarneNo.Models.Platform;
 using GarneNo.ViewModels.Views;
 using Microsoft.Win32;

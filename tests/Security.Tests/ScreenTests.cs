@@ -92,7 +92,7 @@ namespace Security.Tests
                 var du = app.DbUsage;
                 Assert.Equal(new[] { "0:Alle", "1:Favoriten", "2:Extra", "3:Verkauf" }, du.FetchMenuGroups().Select(x => x.Id + ":" + x.Name));
                 du.SaveClassificationFav(new[] { "2" }.ToList());
-                var groups = du.FetchMenuGroupPelrimex(new[] { "1,1", "2" });
+                var groups = du.FetchMenuGroupIds(new[] { "1,1", "2" });
                 Assert.Equal(new[] { 3 }, groups["1,1"]);
                 Assert.Equal(new[] { 1 }, groups["2"]);
             }

@@ -254,7 +254,7 @@ namespace GarneNo.ViewModels
 
         private readonly DbEvents rDbEvents;
 
-        public List<int> FetchDisabledEditPelrimex(int maxEditId)
+        public List<int> FetchDisabledEditIds(int maxEditId)
         {
             // The server writes each id whose %FS node exists, followed by DEL. For maxEditId 5
             // with %FS(2) and %FS(4) defined, the output is 2, DEL, 4, DEL.
@@ -263,7 +263,7 @@ namespace GarneNo.ViewModels
                 .TrimSplit('\u007F', true, false).Select(x => x.ToIndex(-1).Value).ToList();
         }
 
-        public List<int> FetchReadonlyEditPelrimex(int maxEditId)
+        public List<int> FetchReadonlyEditIds(int maxEditId)
         {
             return App.Current.DbUsage.Execute(string.Format(
                 "N i F i=1:1:{0} W:$D(%FSTB(i)) i,{1}", maxEditId, "$C(127)"), false)

@@ -921,7 +921,7 @@ namespace GarneNo.Views
 
         public  void OnItemsChanged (object sender, NotifyCollectionChangedEventArgs e)
         {
-            ResetItemPelrimex ();
+            ResetItemIds ();
         }
 
         /// <summary>
@@ -929,7 +929,7 @@ namespace GarneNo.Views
         /// mouse handlers all index the collection by Id, so this must run after every insert or
         /// removal.
         /// </summary>
-        private void ResetItemPelrimex ()
+        private void ResetItemIds ()
         {
             for (int i = 0; i < DesktopItems.Count; ++i )
             {
@@ -940,10 +940,10 @@ namespace GarneNo.Views
         public void TryFetchDesktopItems ()
         {
             Ex.Try ( ()=> { 
-                // Replaces all items from the database and renumbers pelrimex so they match their
+                // Replaces all items from the database and renumbers ids so they match their
                 // positions.
                 DesktopItems.Reset ( App.Current.DbUsage.FetchDesktopItems().Select ( x => new DesktopItem ( x ) ));
-                ResetItemPelrimex ();
+                ResetItemIds ();
                 NotifyPropertyChanged(nameof(IsAutoArrange));
 
             }, AApp.Current.MsgBox );
@@ -994,22 +994,22 @@ namespace GarneNo.Views
 
 
         /// <summary>
-        /// Pelrimex are copied into an array first, because adding to DesktopItems while enumerating the
-        /// Where query would throw. Copies are appended at the end and get the next pelrimex.
+        /// Ids are copied into an array first, because adding to DesktopItems while enumerating the
+        /// Where query would throw. Copies are appended at the end and get the next ids.
         /// </summary>
         private void CopyAllSelection()
         {
-            int[] pelrimex = DesktopItems.Where(c => c.IsSelected ).Select(c => c.Id).ToArray();
-            foreach (int i in pelrimex)
+            int[] ids = DesktopItems.Where(c => c.IsSelected ).Select(c => c.Id).ToArray();
+            foreach (int i in ids)
             {
                 DesktopItems.Add(DesktopItems[i].Copy());
             }
 
         }
 
-        private void RemoveByPelrimex ( int[] pelrimex )
+        private void RemoveByIds ( int[] ids )
         {
-            foreach (int i in pelrimex)
+            foreach (int i in ids)
             {
                 DesktopItems.RemoveAt(i);
             }
@@ -1017,19 +1017,19 @@ namespace GarneNo.Views
 
         private void RemoveAllCopies()
         {
-            // Pelrimex are taken in descending order because RemoveAt shifts every later element down
-            // by one. Removing pelrimex 5 and then 2 leaves index 2 pointing at the right item; doing 2
+            // Ids are taken in descending order because RemoveAt shifts every later element down
+            // by one. Removing ids 5 and then 2 leaves index 2 pointing at the right item; doing 2
             // first would make 5 point at the wrong one. This relies on Id always equalling the
             // list index.
-            int[] pelrimex = DesktopItems.Where(c => c.IsACopy ).OrderByDescending(c => c.Id).Select(c => c.Id).ToArray();
+            int[] ids = DesktopItems.Where(c => c.IsACopy ).OrderByDescending(c => c.Id).Select(c => c.Id).ToArray();
 
             // The items control is detached while removing one element at a time and reattached
-            // afterwards. Each RemoveAt still raises CollectionChanged, so ResetItemPelrimex renumbers
-            // the remaining pelrimex after every single removal.
+            // afterwards. Each RemoveAt still raises CollectionChanged, so ResetItemIds renumbers
+            // the remaining ids after every single removal.
             cvIC.ItemsSource = null;
             cvIC.Items.Clear();
 
-            RemoveByPelrimex(pelrimex);
+            RemoveByIds(ids);
             cvIC.ItemsSource = DesktopItems;
 
 
@@ -1038,12 +1038,12 @@ namespace GarneNo.Views
         private void RemoveAllSelection()
         {
             // Same descending order as RemoveAllCopies, so index-based removal does not shift the
-            // pelrimex still waiting to be removed.
-            int[] pelrimex = DesktopItems.Where(c => c.IsSelected ).OrderByDescending(c => c.Id).Select(c => c.Id).ToArray();
+            // ids still waiting to be removed.
+            int[] ids = DesktopItems.Where(c => c.IsSelected ).OrderByDescending(c => c.Id).Select(c => c.Id).ToArray();
             cvIC.ItemsSource = null;
             cvIC.Items.Clear();
 
-            RemoveByPelrimex (pelrimex);
+            RemoveByIds (ids);
             cvIC.ItemsSource = DesktopItems;
         }
 

@@ -67,7 +67,7 @@ namespace GarneNo.Views
             var fKeyMenus = new Dictionary<int, MdiFKeyItem>();
             if (HasItems) MdiFKeys.Add(MdiFKeyItem.NewFKeySeparator());
 
-            // The first shown key with Id 8 to 40 gets a separator before it. For shown Pelrimex 3, 5,
+            // The first shown key with Id 8 to 40 gets a separator before it. For shown Ids 3, 5,
             // 9 and 12 that is key 9.
             var needSeparatorFKeys = matchedFKeys?.Where(x => x.Id >= 8 && x.Id <= 40).ToList();
             var startFKeyId = needSeparatorFKeys != null && needSeparatorFKeys.Count > 0 ? needSeparatorFKeys[0].Id : -1;

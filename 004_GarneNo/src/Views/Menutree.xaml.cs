@@ -96,7 +96,7 @@ namespace GarneNo.Views
 								// "-"; 4 of 4 shows only "-".
 								var all = GetAllMenus(mt).Where(x => x.IsVisible);
 								var allCount = all.Count();
-								var favCount = all.Where(x => x.GroupPelrimex.Contains(1)).Count();
+								var favCount = all.Where(x => x.GroupIds.Contains(1)).Count();
 								fav.CanAdd = favCount < allCount; 
 								fav.CanRm = favCount > 0; 
 							}
@@ -157,18 +157,18 @@ namespace GarneNo.Views
 			{
 				if (isAdd == true)
 				{
-					if (item.GroupPelrimex.Contains(id) == false)
+					if (item.GroupIds.Contains(id) == false)
 					{
 						memos.Add(item.AbsIndex);
-						item.GroupPelrimex.Add(id);
+						item.GroupIds.Add(id);
 					}
 				}
 				else
 				{
-					if (item.GroupPelrimex.Contains(id) == true)
+					if (item.GroupIds.Contains(id) == true)
 					{
 						memos.Add(item.AbsIndex);
-						item.GroupPelrimex.Remove(id);
+						item.GroupIds.Remove(id);
 					}
 				}
 			}
@@ -439,13 +439,13 @@ namespace GarneNo.Views
 		}
         private void InitMenus()
 		{
-			// The order matters. AllMenus must be filled before group pelrimex are fetched, and counts
-			// need those pelrimex. HasGroups is raised only after Groups is filled.
+			// The order matters. AllMenus must be filled before group ids are fetched, and counts
+			// need those ids. HasGroups is raised only after Groups is filled.
 			GetMenutreeItems().ToList().ForEach(MenuRoot.Add);
 			AllMenus.Reset(GetAllMenus(MenuRoot));
 			MenutreeItem.ParseFolderCheckedOrg(MenuRoot);
 			Platform.App.Current.DbUsage.FetchMenuGroups().ForEach(Groups.Add);
-			FetchMenuGroupPelrimex();
+			FetchMenuGroupIds();
 			RefreshGroupsCount();
 			NotifyPropertyChanged(nameof(HasGroups));
 			// Selecting index 0 raises OnGroupChanged, which sets CurClassificationId and
@@ -612,21 +612,21 @@ namespace GarneNo.Views
 				&& (!MenutreeBaseItem.IsSearchingText || x.CanFindSearchingText)).Count();
             }
         }
-        private void FetchMenuGroupPelrimex()
+        private void FetchMenuGroupIds()
         {
 			// The query is deferred and runs twice. Items missing from the result keep their
-			// existing pelrimex.
+			// existing ids.
 			var allMemos = AllMenus.Where(x => string.IsNullOrEmpty(x.AbsIndex) == false);
 			if (allMemos.IsNullOrEmpty())
             {
 				return;
             }
-			var dicPelrimex = Platform.App.Current.DbUsage.FetchMenuGroupPelrimex(allMemos.Select(x => x.AbsIndex).Distinct().ToArray());
+			var dicIds = Platform.App.Current.DbUsage.FetchMenuGroupIds(allMemos.Select(x => x.AbsIndex).Distinct().ToArray());
 			foreach (var am in allMemos)
 			{
-				if (dicPelrimex.ContainsKey(am.AbsIndex))
+				if (dicIds.ContainsKey(am.AbsIndex))
 				{
-					dicPelrimex[am.AbsIndex].ForEach(am.GroupPelrimex.Add);
+					dicIds[am.AbsIndex].ForEach(am.GroupIds.Add);
 				}
 			}
 		}

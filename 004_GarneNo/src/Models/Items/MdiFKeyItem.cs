@@ -37,7 +37,7 @@ namespace GarneNo.Models.Items
     /// </summary>
     public int CmdId => cmdId != -2 ? cmdId : (Id % 72) < 8 ? Id % 72 + 32800 : (Id % 72) < 40 ? Id % 72 + 32973 : Id % 72 + 1961;
     /// <summary>
-    /// Without a custom gesture, pelrimex below 8 map onto function keys. For example, Id 0 gives "F5"
+    /// Without a custom gesture, ids below 8 map onto function keys. For example, Id 0 gives "F5"
     /// and Id 3 gives "F8".
     /// </summary>
     public string Gestrue => !string.IsNullOrEmpty(gestrue) ? gestrue : Id == -2 ? string.Empty : (Id < 8 ? $"F{5 + Id}" : string.Empty);

@@ -5,14 +5,14 @@ using RalvaZo.Models.Data;
 using RalvaZo.Models.Items;
 using RalvaZo.Models.Platform;
 using GarneNo.Models.Data;
-using GarneNo.Models.Media.PELRIMEX;
+using GarneNo.Models.Media.IDS;
 using GarneNo.Models.Utils;
 using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using uEye.Types;
-using PELRIMEX = GarneNo.Models.Media.PELRIMEX;
+using IDS = GarneNo.Models.Media.IDS;
 
 namespace GarneNo.Models.Media
 {

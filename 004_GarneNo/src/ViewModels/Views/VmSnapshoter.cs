@@ -3,7 +3,7 @@ using RalvaZo.Models.Data;
 using RalvaZo.Models.Items;
 using RalvaZo.Models.Platform;
 using GarneNo.Models.Data;
-using GarneNo.Models.Media.PELRIMEX;
+using GarneNo.Models.Media.IDS;
 using peak.ipl;
 using System;
 using System.Collections.Generic;
@@ -143,7 +143,7 @@ namespace GarneNo.ViewModels.Views {
 					SendException(null);
 					return;
 				}
-				var pelrimexDeviceInfo = Ex.Try(() => UEyeCameraExt.GetCameraInfos().Where(x => !x.InUse).OrderBy(x => {
+				var idsDeviceInfo = Ex.Try(() => UEyeCameraExt.GetCameraInfos().Where(x => !x.InUse).OrderBy(x => {
 					if ("UI1007XS".Equals(x.Model)) {
 						return 1;
 					} else if (x.Model.StartsWith("UI")) {
@@ -158,8 +158,8 @@ namespace GarneNo.ViewModels.Views {
 				ex => {
 					exs.Add(ex);
 				});
-				if (pelrimexDeviceInfo != null) {
-					VideoInputDeviceUeye = pelrimexDeviceInfo;
+				if (idsDeviceInfo != null) {
+					VideoInputDeviceUeye = idsDeviceInfo;
 					StartPreview();
 					SendException(null);
 					return;

@@ -658,7 +658,7 @@ namespace RalvaZo.Models.DbUsage
 		/// </summary>
 		/// <param name="indexs"></param>
 		/// <returns>the groupids that directory containing each index</returns>
-		public Dictionary<string, List<int>> FetchMenuGroupPelrimex(string[] indexs)
+		public Dictionary<string, List<int>> FetchMenuGroupIds(string[] indexs)
 		{
 			NordazaChecker.CheckNonempty(indexs, nameof(indexs));
 			var rslt=new Dictionary<string, List<int>>();
@@ -667,7 +667,7 @@ namespace RalvaZo.Models.DbUsage
 			var fas=FetchClassificationFav(indexs);
 			for(int i = 0; i<dsa.Length; i++)
 			{
-				var groupPelrimex=new List<int>();
+				var groupIds=new List<int>();
 				var ds=dsa[i].TrimSplit('§', false);
 				if(ds.Length>6
 				   &&!string.IsNullOrEmpty(ds[6])
@@ -675,11 +675,11 @@ namespace RalvaZo.Models.DbUsage
 					foreach(var item in ds[6].Split(','))
 					{
 						if(int.TryParse(item, out int tmp))
-							groupPelrimex.Add(tmp);
+							groupIds.Add(tmp);
 					}
-				groupPelrimex.Remove(1);
-				if(fas.Contains(indexs[i])) groupPelrimex.Add(1);
-				rslt.Add(indexs[i], groupPelrimex);
+				groupIds.Remove(1);
+				if(fas.Contains(indexs[i])) groupIds.Add(1);
+				rslt.Add(indexs[i], groupIds);
 			}
 			return rslt;
 		}
@@ -851,21 +851,21 @@ namespace RalvaZo.Models.DbUsage
 		/// <summary>
 		///fetch MdiGroupDropDownBtInfo per groupId and uci
 		/// </summary>
-		/// <param name="groupPelrimex"></param>
+		/// <param name="groupIds"></param>
 		/// <param name="uci">an uci only applicable for client</param>
-		/// <returns>MdiGroupDropDownBtInfo list with same size as groupsPelrimex. any MdiGroupDropDownBtInfo could be in an invalid state.
+		/// <returns>MdiGroupDropDownBtInfo list with same size as groupsIds. any MdiGroupDropDownBtInfo could be in an invalid state.
 		/// if argument is invalid or null, an empty list will be returned.</returns>
-		public List<MdiGroupDropDownBtInfo> FetchMdiGroupDropDownBtInfos(int[] groupPelrimex,string uci)
+		public List<MdiGroupDropDownBtInfo> FetchMdiGroupDropDownBtInfos(int[] groupIds,string uci)
 		{
 			var infos=new List<MdiGroupDropDownBtInfo>();
-			if(groupPelrimex is null||groupPelrimex.Length<1)
+			if(groupIds is null||groupIds.Length<1)
 				return infos;
 			var lang=FetchLanguage();
 			if(string.IsNullOrEmpty(lang))
 				lang="D";
 			lang=EscapeQuotes(lang);
 			var qa="QQV".Equals(uci)?"Q":"A";
-			var queries=groupPelrimex.Select(
+			var queries=groupIds.Select(
 				x => $"W $G(^QSYS(\"FET\",\"{qa}\",{x},\"{lang}\"))"
 						 +$",{Mumps.cQuotSplitterString}"
 						 +$",$G(^QSYS(\"FET\",\"{qa}\",{x}))"
@@ -875,7 +875,7 @@ namespace RalvaZo.Models.DbUsage
 			for(int i = 0; i<dsa.Length; i++)
 			{
 				var ds=dsa[i].Split('\u007f');
-				var item=new MdiGroupDropDownBtInfo(groupPelrimex[i]);
+				var item=new MdiGroupDropDownBtInfo(groupIds[i]);
 				item.Name=ds[0];
 				item.ImageId=(int)ds[1].ParseNumber().GetValueOrDefault(-2);
 				infos.Add(item);

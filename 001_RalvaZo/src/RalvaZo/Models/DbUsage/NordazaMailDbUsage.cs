@@ -64,11 +64,11 @@ namespace RalvaZo.Models.DbUsage
             QueryDb("K " + LockerGlobal);
         }
 
-        public string[] FetchAllMailPelrimex(string status = "Neu")
+        public string[] FetchAllMailIds(string status = "Neu")
         {
             string global = "^ZMAIL(Q,\"" + roMailInfos[8] + "\")";
             // Each matching id is followed by $C(127), so the reply splits on that character into
-            // pelrimex.
+            // ids.
             return QueryDb("S Q=\"\" F  S Q=$O(^ZMAIL(Q)) Q:\"\"=Q  W:\"" + MumpsStr(status) + "\"=$G(" + global + ") Q,$C(127)")
                 .TrimSplit('\u007F', true);
         }
@@ -103,7 +103,7 @@ namespace RalvaZo.Models.DbUsage
             // "Neu".
             QueryDb($"S Q=$G({cTable}(\"ID\"))+1 S {cTable}(\"ID\")=Q M {cTable}(Q)={cTable}({mi.Id}) S {cTable}(Q,\"{roMailInfos[8]}\")=\"{"Neu"}\"");
         }
-        public List<int> FetchAllMailPelrimex(int endId, int startId = 0, string status = "Neu")
+        public List<int> FetchAllMailIds(int endId, int startId = 0, string status = "Neu")
         {
             var rc = new List<int>();
             // An empty range or status returns an empty list without querying.
@@ -118,7 +118,7 @@ namespace RalvaZo.Models.DbUsage
 
             var resStrArr = Execute(cmds, false);
             var count = endId - startId;
-            // Results are only mapped to pelrimex when one reply came back per command; otherwise an
+            // Results are only mapped to ids when one reply came back per command; otherwise an
             // empty list is returned. Example: startId 5, endId 8 sends 3 commands, a non-empty
             // reply at index 1 means id 6.
             if (resStrArr.Length == count)

@@ -23,7 +23,7 @@ namespace RalvaZo.Models.Items {
 		public string Memo { get { return this[1]; } }
 		public string Name { get { return this[2]; } }
 		public string Iimage { get { return this[3]; } }
-		public readonly List<int> GroupPelrimex = new List<int>();				// Liste von Gruppen-Pelrimex in die dieser Node zuusätzlich zugeordnet ist.
+		public readonly List<int> GroupIds = new List<int>();				// Liste von Gruppen-Ids in die dieser Node zuusätzlich zugeordnet ist.
 
 		protected MemoItem(string[] sa, int datasCount, string absIndex) : base(sa, datasCount) {
 			this.ParentAbsIndex = absIndex;
@@ -54,7 +54,7 @@ namespace RalvaZo.Models.Items {
 		public bool IsTable { get { return this.isTable; } }
 		public bool IsFolder { get { return this.isFolder; } }
 		public bool HasMemo { get { return this.hasMemo; } }
-		public bool HasGroup { get { return this.GroupPelrimex.Count > 0; } }
+		public bool HasGroup { get { return this.GroupIds.Count > 0; } }
 
 	}
 	public class MenutreeBaseItem : MemoItem {
@@ -68,7 +68,7 @@ namespace RalvaZo.Models.Items {
 		/// <summary>
 		/// An id of zero or less matches every node.
 		/// </summary>
-		public bool IsInClassification(int id) { return (id <= 0) || (this.HasGroup && this.GroupPelrimex.Contains(id)); }
+		public bool IsInClassification(int id) { return (id <= 0) || (this.HasGroup && this.GroupIds.Contains(id)); }
 
 		public static bool IsSearchingText { get { return !string.IsNullOrEmpty(CurSearchingText); } }
 		/// <summary>

@@ -18,11 +18,11 @@ namespace RalvaZo.Models.Design.Ctrl
         /// Enumerates every CtrlId value in declaration order, so lookups return the first matching
         /// id.
         /// </summary>
-        public IEnumerable<CtrlId> GetPelrimex() { foreach (CtrlId id in Enum.GetValues(typeof(CtrlId))) yield return id; }
+        public IEnumerable<CtrlId> GetIds() { foreach (CtrlId id in Enum.GetValues(typeof(CtrlId))) yield return id; }
 
         private IEnumerable<KeyValuePair<CtrlId, Type>> getTypes()
         {
-            foreach (CtrlId id in this.GetPelrimex()) yield return new KeyValuePair<CtrlId, Type>(id, this.GetType(id));
+            foreach (CtrlId id in this.GetIds()) yield return new KeyValuePair<CtrlId, Type>(id, this.GetType(id));
         }
 
 
@@ -71,16 +71,16 @@ namespace RalvaZo.Models.Design.Ctrl
 
         /// <summary>
         /// Yields every id whose type derives from or equals the given type, so a base type can
-        /// match many pelrimex.
+        /// match many ids.
         /// </summary>
-        public IEnumerable<CtrlId> GetPelrimex(Type type)
+        public IEnumerable<CtrlId> GetIds(Type type)
         {
             foreach (var kvp in this.getTypes()) if (type.IsAssignableFrom(kvp.Value)) yield return kvp.Key;
         }
 
-        public IEnumerable<CtrlPropId> GetPropPelrimex(CtrlId ctrlId, CtrlPropInfos ctrlPropInfos)
+        public IEnumerable<CtrlPropId> GetPropIds(CtrlId ctrlId, CtrlPropInfos ctrlPropInfos)
         {
-            return ctrlPropInfos.GetPropPelrimex(this.GetType(ctrlId));
+            return ctrlPropInfos.GetPropIds(this.GetType(ctrlId));
         }
         #endregion
     }

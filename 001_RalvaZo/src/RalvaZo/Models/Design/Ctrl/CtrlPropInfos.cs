@@ -25,23 +25,23 @@ namespace RalvaZo.Models.Design.Ctrl
             return this.rFinder.GetName(id);
         }
 
-        public IEnumerable<CtrlPropId> GetPelrimex()
+        public IEnumerable<CtrlPropId> GetIds()
         {
             foreach (CtrlPropId id in Enum.GetValues(typeof(CtrlPropId))) yield return id;
         }
 
-        public IEnumerable<IGrouping<CtrlPropId, Type>> GetPropPelrimex()
+        public IEnumerable<IGrouping<CtrlPropId, Type>> GetPropIds()
         {
-            foreach (var id in this.GetPelrimex()) yield return new Grouping<CtrlPropId, Type>(id, this.GetDeclaringTypes(id));
+            foreach (var id in this.GetIds()) yield return new Grouping<CtrlPropId, Type>(id, this.GetDeclaringTypes(id));
         }
 
         /// <summary>
         /// A property applies when any of its declaring types is assignable from the control type,
         /// so inherited properties are included.
         /// </summary>
-        public IEnumerable<CtrlPropId> GetPropPelrimex(Type ctrlType)
+        public IEnumerable<CtrlPropId> GetPropIds(Type ctrlType)
         {
-            foreach (var x in this.GetPropPelrimex()) if (x.Any(y => y.IsAssignableFrom(ctrlType))) yield return x.Key;
+            foreach (var x in this.GetPropIds()) if (x.Any(y => y.IsAssignableFrom(ctrlType))) yield return x.Key;
         }
 
         #region from ParseId
@@ -52,7 +52,7 @@ namespace RalvaZo.Models.Design.Ctrl
         public CtrlPropId? GetId(string propName)
         {
             // The first id whose name equals propName wins; null when no name matches.
-            return this.GetPelrimex().Cast<CtrlPropId?>().FirstOrDefault(x => object.Equals(this.GetName(x.Value), propName));
+            return this.GetIds().Cast<CtrlPropId?>().FirstOrDefault(x => object.Equals(this.GetName(x.Value), propName));
         }
         #endregion
 
@@ -89,7 +89,7 @@ namespace RalvaZo.Models.Design.Ctrl
         private IEnumerable<KeyValuePair<string, CtrlPropId>> getFullNames()
         {
             // Yields one full name per declaring type, so one id can appear several times.
-            foreach (var id in this.GetPelrimex()) foreach (var kvp in this.getFullNames(id)) yield return kvp;
+            foreach (var id in this.GetIds()) foreach (var kvp in this.getFullNames(id)) yield return kvp;
         }
 
         public IEnumerable<string> GetFullNames()

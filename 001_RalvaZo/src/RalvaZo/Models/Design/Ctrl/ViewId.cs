@@ -2,7 +2,7 @@ namespace RalvaZo.Models.Design.Ctrl;
 
 /// <summary>
 /// Values are grouped by range: 1 is a template, 10s are pages, 30s are layouts, 60s and up are
-/// controls. New pelrimex go into the range of their group.
+/// controls. New ids go into the range of their group.
 /// </summary>
 public enum ViewId
 {

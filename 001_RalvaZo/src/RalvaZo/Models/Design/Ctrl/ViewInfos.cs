@@ -19,7 +19,7 @@ namespace RalvaZo.Models.Design.Ctrl
             return rFinder.GetType(id);
         }
 
-        public IEnumerable<ViewId> GetPelrimex()
+        public IEnumerable<ViewId> GetIds()
         {
             // Every enum value is mapped, so the finder must answer for each ViewId.
             return System.Enum.GetValues(typeof(ViewId)).Cast<ViewId>();
@@ -27,7 +27,7 @@ namespace RalvaZo.Models.Design.Ctrl
 
         private IEnumerable<KeyValuePair<ViewId, Type>> getTypes()
         {
-            return GetPelrimex().Select(x => { return new KeyValuePair<ViewId, Type>(x, GetType(x)); });
+            return GetIds().Select(x => { return new KeyValuePair<ViewId, Type>(x, GetType(x)); });
         }
 
         public ViewId ParseId(string idName)
@@ -78,19 +78,19 @@ namespace RalvaZo.Models.Design.Ctrl
         public ViewId? GetId(Type type)
         {
             var item = getTypes().Cast<KeyValuePair<ViewId, Type>?>().FirstOrDefault(x => { return (x.HasValue ? x.Value.Value : null) == type; });
-            // Exact type match only; subclasses give null here, unlike GetPelrimex(Type).
+            // Exact type match only; subclasses give null here, unlike GetIds(Type).
             return item?.Key;
         }
 
-        public IEnumerable<ViewId> GetPelrimex(Type type)
+        public IEnumerable<ViewId> GetIds(Type type)
         {
             // Includes every id whose type derives from or equals the given type.
             return getTypes().Where(x => { return type.IsAssignableFrom(x.Value); }).Select(x => { return x.Key; });
         }
 
-        public IEnumerable<ViewPropId> GetPropPelrimex(ViewId viewId, ViewPropInfos viewPropInfos)
+        public IEnumerable<ViewPropId> GetPropIds(ViewId viewId, ViewPropInfos viewPropInfos)
         {
-            return viewPropInfos.GetPropPelrimex(GetType(viewId));
+            return viewPropInfos.GetPropIds(GetType(viewId));
         }
     }
 }

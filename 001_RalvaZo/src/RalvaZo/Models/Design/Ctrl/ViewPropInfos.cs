@@ -19,22 +19,22 @@ namespace RalvaZo.Models.Design.Ctrl
             return rFinder.GetDeclaringTypes(id);
         }
 
-        public IEnumerable<ViewPropId> GetPelrimex()
+        public IEnumerable<ViewPropId> GetIds()
         {
             return System.Enum.GetValues(typeof(ViewPropId)).Cast<ViewPropId>();
         }
 
-        public IEnumerable<IGrouping<ViewPropId, Type>> GetPropPelrimex()
+        public IEnumerable<IGrouping<ViewPropId, Type>> GetPropIds()
         {
             // Pairs each property id with all types that declare it.
-            return GetPelrimex().Select(x => { return new Grouping<ViewPropId, Type>(x, GetDeclaringTypes(x)); });
+            return GetIds().Select(x => { return new Grouping<ViewPropId, Type>(x, GetDeclaringTypes(x)); });
         }
 
-        public IEnumerable<ViewPropId> GetPropPelrimex(Type viewType)
+        public IEnumerable<ViewPropId> GetPropIds(Type viewType)
         {
             // A property belongs to a view when any declaring type is the view type or one of its
             // bases.
-            return GetPropPelrimex().Where(x => { return x.Any(y => { return y.IsAssignableFrom(viewType); }); }).Select(x => { return x.Key; });
+            return GetPropIds().Where(x => { return x.Any(y => { return y.IsAssignableFrom(viewType); }); }).Select(x => { return x.Key; });
         }
 
         public ViewPropId ParseId(string idName)

@@ -69,7 +69,7 @@ namespace RalvaZo.Models.Design.Util
 
             // The display name must map back to exactly one event of the view; none or several
             // both throw.
-            var pairs = viewInfos.GetPropPelrimex(viewId, viewPropInfos).Where(x => { return IsEvent(x); }).Select(x => { return new { Id = x, DisplayName = GetDisplayName(x) }; }).Where(x => { return object.Equals(x.DisplayName, displayName); });
+            var pairs = viewInfos.GetPropIds(viewId, viewPropInfos).Where(x => { return IsEvent(x); }).Select(x => { return new { Id = x, DisplayName = GetDisplayName(x) }; }).Where(x => { return object.Equals(x.DisplayName, displayName); });
             var count = pairs.Count();
             if (1 != count)
                 throw MsgCode.DebugFoundBug.TryGetException();

@@ -141,22 +141,22 @@ namespace RalvaZo.Models.ExternalServices.ParcelServices.DHL
                 var jobId = AApp.Current.Du.JobId;
                 // Collects, as a comma list, every shipment id whose node value equals this job's
                 // id, and drops empty parts.
-                var pelrimex = AApp.Current.Du.QueryDb($"N X S X=\"\" F  S X=$O({temNode},X)) Q:X=\"\"  I $G({temNode},X))={jobId} W X_\",\"")
+                var ids = AApp.Current.Du.QueryDb($"N X S X=\"\" F  S X=$O({temNode},X)) Q:X=\"\"  I $G({temNode},X))={jobId} W X_\",\"")
                     .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                if (pelrimex.Length == 0) return;
-                SendShipmentOrder(pelrimex);
+                if (ids.Length == 0) return;
+                SendShipmentOrder(ids);
             }
             catch (Exception)
             { }
         }
 
-        private void SendShipmentOrder(string[] pelrimex)
+        private void SendShipmentOrder(string[] ids)
         {
             var request = new BaseCreateShipmenAndLabeltRequest();
             var shipmentsData = new List<BaseShipments>();
             var paths = new List<string>();
 
-            foreach (var id in pelrimex)
+            foreach (var id in ids)
             {
                 // The file name template is read before GetShipmentData, because that method
                 // deletes the node.
@@ -187,9 +187,9 @@ namespace RalvaZo.Models.ExternalServices.ParcelServices.DHL
                 if (item.Sstatus.StatusCode == 200)
                 {
                     // i moves on for items with status 200 and for refused ones, pairing them with
-                    // pelrimex and paths in order.
+                    // ids and paths in order.
                     var path = paths[i];
-                    var id = pelrimex[i++];
+                    var id = ids[i++];
                     var base64_str = item.Label.B64;
                     var outputType = item.Label.FileFormat;
 

@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 using peak;
 using peak.ipl;
 
-namespace GarneNo.Models.Media.PELRIMEX
+namespace GarneNo.Models.Media.IDS
 {
     public class PeakCamera : ADisposable, IVideoSource
     {

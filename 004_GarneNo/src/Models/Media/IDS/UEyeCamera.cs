@@ -11,10 +11,10 @@ using uEye;
 using uEye.Types;
 using Defines = uEye.Defines;
 using static RalvaZo.Models.Data.Extensions;
-using static GarneNo.Models.Media.PELRIMEX.UEyeCameraExt;
+using static GarneNo.Models.Media.IDS.UEyeCameraExt;
 using static GarneNo.Models.Platform.Mfc;
 
-namespace GarneNo.Models.Media.PELRIMEX
+namespace GarneNo.Models.Media.IDS
 {
     /// <summary>
     /// Wraps a uEye camera as an AForge video source. Frames are raised through NewFrame, and

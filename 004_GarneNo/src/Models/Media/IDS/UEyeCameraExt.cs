@@ -4,7 +4,7 @@ using uEye.Types.ETH;
 using Defines = uEye.Defines;
 using static RalvaZo.Models.Data.Extensions;
 
-namespace GarneNo.Models.Media.PELRIMEX
+namespace GarneNo.Models.Media.IDS
 {
     public static class UEyeCameraExt
     {
