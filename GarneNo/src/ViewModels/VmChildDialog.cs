@@ -274,7 +274,7 @@ namespace GarneNo.ViewModels
         {
             // A double quote is replaced by the database-encoding character for byte 255, not
             // doubled.
-            var encoding = App.Current.Du.GetDbEncodingChar((byte)255);
+            var encoding = App.Current.Du.GetDbEncodingChar(255);
             StringBuilder stringBuilder = new StringBuilder();
             foreach (var c in s)
             {
@@ -339,7 +339,7 @@ namespace GarneNo.ViewModels
                 // with fullSource as its only argument. A missing attribute or constructor is
                 // reported and null is returned.
                 var viewElement = (FrameworkElement)Activator.CreateInstance(
-                    ((object)insertViewType).GetType().GetField(insertViewType.ToString())
+                    insertViewType.GetType().GetField(insertViewType.ToString())
                     .GetCustomAttributes(typeof(MemberFor)).Cast<MemberFor>().First().Type, fullSource);
                 if ((viewElement as IChildDialogView) is IChildDialogView child)
                 {

@@ -207,7 +207,7 @@ namespace GarneNo.ViewModels
                         ImageVisibility = System.Windows.Visibility.Visible;
                         // Colour of the top-left pixel of the current image; null while no image
                         // is shown.
-                        info.BgImageLeftTopColor = new GarneNo.Models.Utils.ImageUtil().GetPixelColor((BitmapSource)ImageBrushImageSource, 0, 0);
+                        info.BgImageLeftTopColor = new GarneNo.Models.Utils.ImageUtil().GetPixelColor(ImageBrushImageSource, 0, 0);
                     }
 
                     RalvaZo.Models.Platform.AApp.TryInvokeOnMainThread(() =>
@@ -233,7 +233,7 @@ namespace GarneNo.ViewModels
                 var parent = View.Parent as FrameworkElement;
                 if (parent == null) return;
 
-                ImageBrushViewport = CalcViewPort(p: new Size(parent.ActualWidth, parent.ActualHeight), c: new Size(((BitmapSource)iSource).Width, ((BitmapSource)iSource).Height), s: ds, isPreview: isPreview);
+                ImageBrushViewport = CalcViewPort(p: new Size(parent.ActualWidth, parent.ActualHeight), c: new Size(iSource.Width, iSource.Height), s: ds, isPreview: isPreview);
                 switch (ds)
                 {
                     // Same tile mode and alignment as center; the two differ only in the viewport

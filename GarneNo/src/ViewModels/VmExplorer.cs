@@ -13,7 +13,7 @@ namespace GarneNo.ViewModels
         {
             return new DelayTask(() =>
             {
-                Mfc.PostMessage(hwnd, (uint)0x464, IntPtr.Zero, IntPtr.Zero);
+                Mfc.PostMessage(hwnd, 0x464, IntPtr.Zero, IntPtr.Zero);
             }, 500);
         }
     }

@@ -362,7 +362,7 @@ namespace GarneNo.Views
 
         public void FocusDetails()
         {
-            var item = SelectedDetailItem as ExpandoObject;
+            var item = SelectedDetailItem;
 
             if (item == null)
             {
@@ -419,12 +419,12 @@ namespace GarneNo.Views
 
         private String Execute(String cmd)
         {
-            return ((NordazaDbUsage)App.Current.DbUsage).Execute(cmd, false);
+            return App.Current.DbUsage.Execute(cmd, false);
         }
 
         private String G(String cmd)
         {
-            return ((NordazaDbUsage)App.Current.DbUsage).G(cmd);
+            return App.Current.DbUsage.G(cmd);
         }
 
         private void FetchItems(DataExplorerItem item)

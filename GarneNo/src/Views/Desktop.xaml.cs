@@ -732,7 +732,7 @@ namespace GarneNo.Views
 
         private void StartMemo (DesktopItem di )
         {
-            ((NordazaDbUsage)App.Current.DbUsage).S ("%WIN(\"PARA\")", di.Para);
+            App.Current.DbUsage.S ("%WIN(\"PARA\")", di.Para);
             App.Current?.StartMemoHandler?.Invoke(di.Memo);
         }
 
@@ -866,7 +866,7 @@ namespace GarneNo.Views
             MsgItem item = fe?.DataContext as MsgItem;
             if (item == null)
                 return;
-            ((NordazaDbUsage)App.Current.DbUsage).K ( item.Table );
+            App.Current.DbUsage.K ( item.Table );
 
         }
 
@@ -892,7 +892,7 @@ namespace GarneNo.Views
             if (new MsgBox().Show("Sind Sie sicher, dass Sie alle löschen möchten?", "Nachrichten löschen", MsgLevel.Warning | MsgLevel.Critical | MsgLevel.CancelEnabled))
             {
                 gdPopupMessages.StaysOpen = false;
-                ((NordazaDbUsage)App.Current.DbUsage).K(string.Join(",", lt));
+                App.Current.DbUsage.K(string.Join(",", lt));
                 return;
             }
             gdPopupMessages.StaysOpen = false;

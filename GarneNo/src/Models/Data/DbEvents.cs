@@ -41,7 +41,7 @@ namespace GarneNo.Models.Data
     }
     void CheckVariables()
     {
-      foreach (var x in ((BaseDbUsage)App.Current.DbUsage).QueryDb("W " + string.Join(",$C(127)," ,
+      foreach (var x in App.Current.DbUsage.QueryDb("W " + string.Join(",$C(127)," ,
         DbVariableEvents.Select(x => "$G(" + x.Key + ")")) + " K "
         + string.Join(",", DbVariableEvents.Select(x => x.Key)) + " ").Split(AppChars.DELIM2).Select((x, i) => new { Value = x, Index = i }).Where(x => !string.IsNullOrEmpty(x.Value)))
       {
@@ -56,7 +56,7 @@ namespace GarneNo.Models.Data
           .Select(x => "\"" + x + "\"")
           .Select(x => "S Q=$D(^QTEMP(%JOB," + x + ")) W:Q " + x + ",$C(127),Q,$C(27)"));
       if (!string.IsNullOrEmpty(eventNames_r))
-        foreach (var x in ((BaseDbUsage)App.Current.DbUsage).QueryDb("N Q " + eventNames_r)
+        foreach (var x in App.Current.DbUsage.QueryDb("N Q " + eventNames_r)
             .TrimSplit(AppChars.ESC).Select(x => x.Split(AppChars.DELIM2)).Select(x => x[0]))
         {
           try
@@ -65,7 +65,7 @@ namespace GarneNo.Models.Data
           }
           finally
           {
-            ((BaseDbUsage)App.Current.DbUsage).QueryDb("K ^QTEMP(%JOB,\"" + x + "\") ");
+            App.Current.DbUsage.QueryDb("K ^QTEMP(%JOB,\"" + x + "\") ");
           }
         }
     }
@@ -100,7 +100,7 @@ namespace GarneNo.Models.Data
           "RMSOURCE",
           "NOTSMALLER",
           }.Select(x => "$G(^QTEMP(%JOB,\"" + evnetName + "\",\"" + x + "\")),$C(127)");
-      var argvs = ((NordazaDbUsage)App.Current.DbUsage).Execute("W " + string.Join(",", evnetName_r), false)
+      var argvs = App.Current.DbUsage.Execute("W " + string.Join(",", evnetName_r), false)
           .TrimSplit(AppChars.DELIM2);
       var source = new FileInfo(argvs[0]);
       int newWidth = Convert.ToUInt16(argvs[1]);

@@ -117,7 +117,7 @@ namespace GarneNo.Models.Data
     private void UpdateMetadata(FileInfo fi, DbImageStatus? st = DbImageStatus.Browse)
     {
       var hl = fi.LastWriteTime.GetHorolog();
-      ((BaseDbUsage)AApp.Current.Du).QueryDb(
+      AApp.Current.Du.QueryDb(
           new object[] {
                     st==null ? null: Enum.GetName(typeof(DbImageStatus), st).ToUpperInvariant(),
                     hl,
@@ -125,7 +125,7 @@ namespace GarneNo.Models.Data
           .Where(x => !string.IsNullOrEmpty(x))
           , '\b');
       var filename = $"S $P({Base64Data.Source},%DL,10)";
-      ((BaseDbUsage)AApp.Current.Du).QueryDb(new List<string> { $"{filename}=\"\"", $"{filename}=\"{fi.FullName}\"" }, '\b');
+      AApp.Current.Du.QueryDb(new List<string> { $"{filename}=\"\"", $"{filename}=\"{fi.FullName}\"" }, '\b');
     }
     private void Load()
     {

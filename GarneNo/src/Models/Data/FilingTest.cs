@@ -45,7 +45,7 @@ namespace GarneNo.Models.Data
     public void Test()
     {
       rTestResults.Clear();
-      ((NordazaDbUsage)App.Current.DbUsage).Execute(rTestCmd, false)
+      App.Current.DbUsage.Execute(rTestCmd, false)
         .TrimSplit(AppChars.ESC).Select(x => x.Split(AppChars.DELIM2)).Where(x => x.Length > 1)
         .Select(x => new KeyValuePair<string, bool>(x[0], !"0".Equals(x[1]))).ToList().ForEach(x => rTestResults.Add(x.Key, x.Value));
 
@@ -57,7 +57,7 @@ namespace GarneNo.Models.Data
     }
     public void KillFiling(string filingName)
     {
-      ((NordazaDbUsage)App.Current.DbUsage).K(Table + "(%JOB,\"" + filingName + "\")");
+      App.Current.DbUsage.K(Table + "(%JOB,\"" + filingName + "\")");
     }
   }
 

@@ -240,7 +240,7 @@ namespace GarneNo.Models.Data
 
                         // Stays set until the bitmap is returned, so any failure on the way
                         // disposes it.
-                        var bitmapDisposer = (Bitmap)bitmap;
+                        var bitmapDisposer = bitmap;
                         try
                         {
                             var bitmapData = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, bitmap.PixelFormat);
@@ -256,7 +256,7 @@ namespace GarneNo.Models.Data
                                     var pdfWhite = 0xffffffff;
                                     // Areas the page does not paint show the fill colour, not
                                     // transparent pixels.
-                                    Pdfium.FPDFBitmap_FillRect(pdfBitmap, 0, 0, width, height, (uint)pdfWhite);
+                                    Pdfium.FPDFBitmap_FillRect(pdfBitmap, 0, 0, width, height, pdfWhite);
 
                                     // load pdf page
                                     var page = Pdfium.FPDF_LoadPage(doc, pageIndex);

@@ -68,7 +68,7 @@ namespace GarneNo.Models.Media
 			// A Reset carries no OldItems, so the current contents are used instead. Unhooking
 			// keeps subscriptions in step with membership, so removed settings stop queuing
 			// updates.
-			foreach (var oldTab in (e.Action == NotifyCollectionChangedAction.Reset ? this as IList : e.OldItems).WhereCast<VideoSettingTab>())
+			foreach (var oldTab in (e.Action == NotifyCollectionChangedAction.Reset ? this : e.OldItems).WhereCast<VideoSettingTab>())
 			{
 				foreach (var item in oldTab.WhereCast<INotifyPropertyChanged>()) item.PropertyChanged -= OnSettingChanged;
 				oldTab.CollectionChanged -= tab_CollectionChanged;

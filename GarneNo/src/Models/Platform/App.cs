@@ -202,7 +202,7 @@ namespace GarneNo.Models.Platform
             else if (IsMainThread || null == Dispatcher)
                 isYes = ShowMsgBox(msg, caption, isQuestion ? MsgLevel.RY : level);
             else
-                isYes = (bool)Dispatcher.Invoke(new Func<bool>(() => ShowMsgBox(msg, caption, isQuestion ? MsgLevel.RY : level)));
+                isYes = Dispatcher.Invoke(new Func<bool>(() => ShowMsgBox(msg, caption, isQuestion ? MsgLevel.RY : level)));
             return isQuestion ? (isYes ? MsgResult.Yes : MsgResult.No) : (isYes || null == MainFrame ? MsgResult.OK : MsgResult.Cancel);
         }
 

@@ -14,11 +14,11 @@ namespace GarneNo.Models.Utils
         #region Convert
         public WndrCol ToWndColor(SysCol c) { return WndrCol.FromArgb(c.A, c.R, c.G, c.B); }
         public SysCol FromWndColor(WndrCol c) { return SysCol.FromArgb(c.A, c.R, c.G, c.B); }
-        public WndrBrush ToWndBrush(SysCol c) { return new WndrBrsh((WndrCol)ToWndColor(c)); }
+        public WndrBrush ToWndBrush(SysCol c) { return new WndrBrsh(ToWndColor(c)); }
         public SysCol FromWndBrush(WndrBrush b)
         {
             if (b is WndrBrsh bs)
-                return (SysCol)FromWndColor(bs.Color);
+                return FromWndColor(bs.Color);
             return SysCol.Transparent;
         }
         /// <summary>

@@ -13,13 +13,13 @@ namespace GarneNo.Models.Utils
         {
             // Probes "name.ext", then "name - Copy (1).ext", "name - Copy (2).ext" and so on, and
             // returns the first path that does not exist yet.
-            return Enumerable.First<string>(Enumerable.Select<int, string>(Enumerable.Range(0, int.MaxValue), (Func<int, string>)(x =>
+            return Enumerable.First<string>(Enumerable.Select<int, string>(Enumerable.Range(0, int.MaxValue), x =>
             {
                 var str = Path.Combine(dir, fileName + (x == 0 ? string.Empty : string.Format(" - Copy ({0})", x)) + fileExtension);
                 if (File.Exists(str))
                     return null;
                 return str;
-            })), (Func<string, bool>)(x => !string.IsNullOrEmpty(x)));
+            }), x => !string.IsNullOrEmpty(x));
         }
 
         private static void CopyFileWithAutoRenameCopiedFile(string sourceFileFullName, string destDirectory)

@@ -156,7 +156,7 @@ namespace GarneNo.ViewModels.Views
                 ChangeImage(trgImageFilePath);
             }
             ,
-            ex => ((AApp)App.Current).MsgBox(MsgCode.CannotAddImage.TryGetException(ex))
+            ex => App.Current.MsgBox(MsgCode.CannotAddImage.TryGetException(ex))
             );
         }
 
@@ -197,8 +197,8 @@ namespace GarneNo.ViewModels.Views
             if (!string.IsNullOrEmpty(fileName))
             {
                 // The first query's result becomes the argument of the second.
-                fileName = ((BaseDbUsage)AApp.Current.Du).QueryDb($"W $NA({fileName})");
-                ((BaseDbUsage)AApp.Current.Du).QueryDb($"K {fileName}");
+                fileName = AApp.Current.Du.QueryDb($"W $NA({fileName})");
+                AApp.Current.Du.QueryDb($"K {fileName}");
             }
             // An empty path clears the shown thumbnail.
             ThumbnailLoader.TryLoadImage(string.Empty, default(Size), false);
@@ -208,7 +208,7 @@ namespace GarneNo.ViewModels.Views
 
         private void TryImportImageFromSource()
         {
-            var ss = ((RalvaZo.WPF.Models.Platform.AApp)App.Current).ShowDialogFileOpen(false,
+            var ss = App.Current.ShowDialogFileOpen(false,
                 "Alle Dateien|*.*" +
                 "|Windows Bitmap|*.bmp" +
                 "|JPEG Dateien|*.jpg; *.jpeg" +

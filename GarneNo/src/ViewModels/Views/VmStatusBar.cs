@@ -58,7 +58,7 @@ namespace GarneNo.ViewModels.Views
 
 		#region TAF + Location
 
-		public bool IsModuleTaf => object.Equals(((NordazaDbUsage)Models.Platform.App.Current.DbUsage).Module.Value.Uci, "TAF");
+		public bool IsModuleTaf => object.Equals(App.Current.DbUsage.Module.Value.Uci, "TAF");
 
 		public string TafLocation
 		{
@@ -66,7 +66,7 @@ namespace GarneNo.ViewModels.Views
 			// online.
 			get =>
 				IsModuleTaf && Models.Platform.App.Current.IsUserOnline.Value ?
-					"Standort: " + ((NordazaDbUsage)Models.Platform.App.Current.DbUsage).Execute("W:($T(AFTER^LOGIN)'=\"\")&(($D(%SO)=1)!($D(%SO)=11)) %SO,\" - \",$P($G(^ESO(%MI,%SO)),%DL,2)") :
+					"Standort: " + App.Current.DbUsage.Execute("W:($T(AFTER^LOGIN)'=\"\")&(($D(%SO)=1)!($D(%SO)=11)) %SO,\" - \",$P($G(^ESO(%MI,%SO)),%DL,2)") :
 					string.Empty;
 		}
 
@@ -182,7 +182,7 @@ namespace GarneNo.ViewModels.Views
 			// afterwards.
 			Models.Platform.App.Current.LoginStateChanged += () =>
 			{
-				((NordazaDbUsage)Models.Platform.App.Current.DbUsage).DoIfExists("AFTER^LOGIN");
+				App.Current.DbUsage.DoIfExists("AFTER^LOGIN");
 				NotifyPropertyChanged(nameof(IsModuleTaf));
 				NotifyPropertyChanged(nameof(TafLocation));
 			};

@@ -125,7 +125,7 @@ namespace GarneNo.ViewModels.Windows
 
                 // Priorities count down in enum order: the first target gets 3, the next 2, and so
                 // on.
-                var priority = (int)3;
+                var priority = 3;
                 DesktopStyleInfos = DesktopInfosOrg.Select(x =>
                 {
                     var t = new DesktopStyleInfo(x);

@@ -80,7 +80,7 @@ namespace GarneNo.Views.Controls
             // it empty.
             var path = Vm.DbData.RelatedFilePath.Value;
             string db;
-            try { db = ((DbArray)Vm.DbData.Source).Name; }
+            try { db = Vm.DbData.Source.Name; }
             catch (System.NullReferenceException) { db = ""; }
             if (string.IsNullOrEmpty(path))
                 return;

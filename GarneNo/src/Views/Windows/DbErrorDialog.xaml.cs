@@ -27,22 +27,22 @@ namespace GarneNo.Views.Windows
         /// synchronous Execute calls, and the values are those at open time. The cast throws if
         /// DbUsage is not an NordazaDbUsage.
         /// </summary>
-        private readonly string _arbeitsPlatz = ((NordazaDbUsage)App.Current.DbUsage).Execute("W $G(%AP)", false);
-        private readonly string _benutzerGruppe = ((NordazaDbUsage)App.Current.DbUsage).Execute("W $G(%BG)", false);
-        private readonly string _dbVersion = ((NordazaDbUsage)App.Current.DbUsage).Execute("W $ZV", false);
-        private readonly string _uci = ((NordazaDbUsage)App.Current.DbUsage).Execute("W $G(%HOME)", false);
-        private readonly string _mandant = ((NordazaDbUsage)App.Current.DbUsage).Execute("W $G(%MI)", false);
-        private readonly string _wirtschaftsjahr = ((NordazaDbUsage)App.Current.DbUsage).Execute("W $G(%WJ)", false);
-        private readonly string _dialog = ((NordazaDbUsage)App.Current.DbUsage).Execute("W $G(%DN)", false);
-        private readonly string _job = ((NordazaDbUsage)App.Current.DbUsage).Execute("W $G(%JOB)", false);
-        private readonly string _userid = ((NordazaDbUsage)App.Current.DbUsage).Execute("W $G(%USER)", false);
-        private readonly string _memo = ((NordazaDbUsage)App.Current.DbUsage).Execute("W $G(%MEMO)", false);
+        private readonly string _arbeitsPlatz = App.Current.DbUsage.Execute("W $G(%AP)", false);
+        private readonly string _benutzerGruppe = App.Current.DbUsage.Execute("W $G(%BG)", false);
+        private readonly string _dbVersion = App.Current.DbUsage.Execute("W $ZV", false);
+        private readonly string _uci = App.Current.DbUsage.Execute("W $G(%HOME)", false);
+        private readonly string _mandant = App.Current.DbUsage.Execute("W $G(%MI)", false);
+        private readonly string _wirtschaftsjahr = App.Current.DbUsage.Execute("W $G(%WJ)", false);
+        private readonly string _dialog = App.Current.DbUsage.Execute("W $G(%DN)", false);
+        private readonly string _job = App.Current.DbUsage.Execute("W $G(%JOB)", false);
+        private readonly string _userid = App.Current.DbUsage.Execute("W $G(%USER)", false);
+        private readonly string _memo = App.Current.DbUsage.Execute("W $G(%MEMO)", false);
         private string _currentUCIVersion;
 
         /// <summary>
         /// Gibt die Kundennummer beim Öffnen des Fensters an.
         /// </summary>
-        private readonly string _customerId = ((NordazaDbUsage)App.Current.DbUsage).Execute("W $G(^Z(\"KUNDEN-NUMMER\"))", false);
+        private readonly string _customerId = App.Current.DbUsage.Execute("W $G(^Z(\"KUNDEN-NUMMER\"))", false);
 
 
         /// <summary>
@@ -199,7 +199,7 @@ namespace GarneNo.Views.Windows
         {
             
             //find cc email related with current customer
-            var ccmail = ((NordazaDbUsage)App.Current.DbUsage).Execute("W $G(^Z(\"FP\",\"TOOLS\",48))", false);
+            var ccmail = App.Current.DbUsage.Execute("W $G(^Z(\"FP\",\"TOOLS\",48))", false);
 
 
             //target mail
@@ -226,11 +226,11 @@ namespace GarneNo.Views.Windows
             body += "%BG: " + _benutzerGruppe + Environment.NewLine;
             // %WM and $H are queried when the mail is drafted, unlike the fields captured when the
             // dialog opened.
-            body += "%WM: " + ((NordazaDbUsage)App.Current.DbUsage).Execute("W $G(%WM)", false) + Environment.NewLine;
+            body += "%WM: " + App.Current.DbUsage.Execute("W $G(%WM)", false) + Environment.NewLine;
             body += "%WJ: " + _wirtschaftsjahr + Environment.NewLine;
             body += "%MI: " + _mandant + Environment.NewLine;
             body += "%JOB: " + _job + Environment.NewLine;
-            body += "%H: " + ((NordazaDbUsage)App.Current.DbUsage).Execute("W $H", false) + Environment.NewLine;
+            body += "%H: " + App.Current.DbUsage.Execute("W $H", false) + Environment.NewLine;
 
             // Subject and body are percent-escaped so line breaks, spaces and umlauts survive in
             // the mailto URI; body is always the last parameter.

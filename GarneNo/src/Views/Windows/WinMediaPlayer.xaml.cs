@@ -55,9 +55,9 @@ namespace GarneNo.Views.Windows {
             AApp.TryInvokeOnMainThread((Action)(() => {
                 this.player.MaxWidth = videoWidth;
                 this.player.MaxHeight = videoHeight;
-                AApp.TryInvokeOnMainThread(10,(Action)(()=> {
+                AApp.TryInvokeOnMainThread(10, () => {
                     this.Center();
-                }));
+                });
             }));
         }
 

@@ -9,23 +9,23 @@ namespace RalvaZo.Models.Data
 		/// InvalidCastException; null delegates stay null for the base.
 		/// </summary>
 		public RelayCommand( Action<TParameter> execute, Func<TParameter, bool> canExecute ) : base(
-			execute == null ? ( Action<object> )null : x => execute((TParameter)x) ,
-			canExecute == null ? ( Func<object, bool> )null : x => canExecute( (TParameter)x) )
+			execute == null ? null : x => execute((TParameter)x) ,
+			canExecute == null ? null : x => canExecute( (TParameter)x) )
 		{
 		}
 
-		public RelayCommand( Action<TParameter> execute ) : this(execute, ( Func<TParameter, bool> )null )
+		public RelayCommand( Action<TParameter> execute ) : this(execute, null)
 		{
 		}
 
 		public Boolean CanExecute( TParameter parameter )
 		{
-			return base.CanExecute((Object)parameter );
+			return base.CanExecute(parameter);
 		}
 
 		public void Execute( TParameter parameter )
 		{
-			base.Execute( (Object) parameter );
+			base.Execute(parameter);
 		}
 	}
 }

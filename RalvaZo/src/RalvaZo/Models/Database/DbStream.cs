@@ -91,8 +91,8 @@ namespace RalvaZo.Models.Database
                     var cmdBytes = System.Text.Encoding.GetEncoding("ISO-8859-1").GetBytes(cmd);
                     var buffer = new Byte[cmdBytes.Length + 3];
 
-                    buffer[0] = (Byte)1;
-                    buffer[1] = (Byte)0;
+                    buffer[0] = 1;
+                    buffer[1] = 0;
                     buffer[2] = Convert.ToByte('U');
 
                     cmdBytes.CopyTo(buffer, 3);

@@ -20,7 +20,7 @@ namespace RalvaZo.Models.Database
         public bool UseSsl
         {
             get => SslProtocol.HasValue;
-            set => SslProtocol = value ? System.Security.Authentication.SslProtocols.Tls12 : (System.Security.Authentication.SslProtocols?)null;
+            set => SslProtocol = value ? System.Security.Authentication.SslProtocols.Tls12 : null;
         }
 
         public void Connect(Action onRs, Action<Exception> onEx, string host, int port, string uci, string vg, string code, int partSize)

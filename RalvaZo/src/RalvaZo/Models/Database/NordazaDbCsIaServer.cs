@@ -24,7 +24,7 @@ namespace RalvaZo.Models.Database
                         buf.Append(cFlagFailure);
                         // Failure layout is '0', 1, reason; the client reads the reason from the
                         // third byte.
-                        buf.Append((byte)1);
+                        buf.Append(1);
                         buf.Append(failReason);
                     }
                     buf.Append(rFlagEnd);
@@ -46,14 +46,14 @@ namespace RalvaZo.Models.Database
                 // bytes.
                 if(isFailReason)
                 {
-                    buf.Append((byte)0);
+                    buf.Append(0);
                     buf.Append(cFlagFailure);
                     buf.Append(cCogFailReason);
                 }
                 else
                 {
                     buf.Append(cCogFailReason);
-                    buf.Append((byte)0);
+                    buf.Append(0);
                     buf.Append(cFlagSuccess);
                 }
                 buf.Append(rFlagEndQuery);

@@ -35,7 +35,7 @@ namespace RalvaZo.Models.Io
         /// </summary>
         private void ListenRead(int offset = 0)
         {
-            if (!Try(() => this.rStream.BeginRead(this.rBuf, offset, this.rBuf.Length - offset, ar => OnListenReadCallback(ar, offset), (Stream)this.rStream)))
+            if (!Try(() => this.rStream.BeginRead(this.rBuf, offset, this.rBuf.Length - offset, ar => OnListenReadCallback(ar, offset), rStream)))
             {
                 Closed?.Invoke();
             }
@@ -76,7 +76,7 @@ namespace RalvaZo.Models.Io
 
         private void Read()
         {
-            if (!Try(() => this.rStream.BeginRead(rBuffer.Buffer, rBuffer.Offset, rBuffer.Size, OnReadCallback, (Stream)this.rStream)))
+            if (!Try(() => this.rStream.BeginRead(rBuffer.Buffer, rBuffer.Offset, rBuffer.Size, OnReadCallback, rStream)))
             {
                 Closed?.Invoke();
             }

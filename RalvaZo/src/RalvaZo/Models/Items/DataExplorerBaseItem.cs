@@ -27,7 +27,7 @@ namespace RalvaZo.Models.Items {
 		/// Root constructor: no data, no parent, empty AbsIndex, so children start their path from
 		/// their own Index.
 		/// </summary>
-		protected DataExplorerBaseItem(string table) : base((string[])null, 5) {
+		protected DataExplorerBaseItem(string table) : base(null, 5) {
 			this.Parent = null;
 			this.Table = table;
 			this.AbsIndex = string.Empty;

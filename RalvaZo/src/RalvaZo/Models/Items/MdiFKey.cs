@@ -76,13 +76,13 @@ namespace RalvaZo.Models.Items {
 		/// Builds a key from a name and image id without record data; NameDesc is empty, so no
 		/// parsing runs.
 		/// </summary>
-		public MdiFKey(string name, int ii) : base((string[])null, 11) {
+		public MdiFKey(string name, int ii) : base(null, 11) {
 			MenuName = Name = name;
 			Tip = Name;
 			ImageId = ii;
 		}
 
-		public MdiFKey() : base((string[])null, 11) { }
+		public MdiFKey() : base(null, 11) { }
 
 		public bool HasGroup { get { return !string.IsNullOrEmpty(this.GroupInfo); } }
 		public bool HasNameDesc { get; private set; }

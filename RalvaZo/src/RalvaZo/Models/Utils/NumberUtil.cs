@@ -10,7 +10,7 @@ namespace RalvaZo.Models.Utils
         public static double? ParseNumber(string s)
         {
             if (string.IsNullOrWhiteSpace(s)) return null;
-            return double.TryParse(s.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : (double?)null;
+            return double.TryParse(s.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : null;
         }
 
         public static int ParseId(string s, int def)

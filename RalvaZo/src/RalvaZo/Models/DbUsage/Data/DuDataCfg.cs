@@ -4,13 +4,13 @@ namespace RalvaZo.Models.DbUsage.Data
 {
     public class DuDataCfg : NordazaItem
     {
-        public string Host => (string)this[0];
+        public string Host => this[0];
         /// <summary>
         /// DataAsIntAt reads back the int stored by the constructor.
         /// </summary>
-        public int Port => (int)DataAsIntAt(1);
-        public string Code => (string)this[2];
-        public string SysUci => (string)this[3];
+        public int Port => DataAsIntAt(1);
+        public string Code => this[2];
+        public string SysUci => this[3];
 
         /// <summary>
         /// Field order 0..3 is Host, Port, Code, SysUci; the getters read the same slots.
