@@ -12,8 +12,7 @@ namespace GarneNo.Models.Data {
     public readonly Version rCurrentVersion = new Version("2019.10.803.1298");
 
     private string FetchLastVersionNumber() {
-      string version = "2019.10.803.1298";
-      return version;
+      return "2019.10.803.1298";
     }
 
     private string FetchLastVersionUrl() {

@@ -73,8 +73,7 @@ namespace GarneNo.Models.Utils
                 CreateProperty(tb, propertyName, fields[propertyName]);
 
             // After CreateType the builder is finished, and no further members can be added to it.
-            var objType = tb.CreateType();
-            return objType;
+            return tb.CreateType();
         }
 
         /// <summary>
@@ -85,8 +84,7 @@ namespace GarneNo.Models.Utils
         {
             var objType = CreateType(assemlyName, className, fields);
 
-            var obj = Activator.CreateInstance(objType);
-            return obj;
+            return Activator.CreateInstance(objType);
         }
         #endregion
 

@@ -79,8 +79,7 @@ namespace ZALROTRO.Tracking
             var url = BuildUrl(shipmentRequest, _shipmentDetail);
             // Result blocks the calling thread until the request ends, and any failure arrives
             // wrapped in an AggregateException.
-            var content = _service.GettrakingData(_dhl, url).Result;
-            return content;
+            return _service.GettrakingData(_dhl, url).Result;
         }
 
         //Gebe Modell-Klasse zurück
@@ -105,8 +104,7 @@ namespace ZALROTRO.Tracking
         public string GetSignatureXMLAsString(Request signatureRequest)
         {
             var url = BuildUrl(signatureRequest, _signature);
-            var content = _service.GettrakingData(_dhl, url).Result;
-            return content;
+            return _service.GettrakingData(_dhl, url).Result;
         }
 
         //Gebe Modell-Klasse zurück!

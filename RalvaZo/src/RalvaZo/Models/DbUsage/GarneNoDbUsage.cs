@@ -267,8 +267,7 @@ namespace RalvaZo.Models.DbUsage
 		{
 			if(DoesNotHaveUser()) return StringUtil.EmptyStringArray;
 			var query=Mumps.Instance.CmdGetDatas("^Z", 0, maxCount-1, new object[] { "MEMOHIST", "%USER" });
-			var dsa=Execute(query, false).TrimSplit('\u007F');
-			return dsa;
+			return Execute(query, false).TrimSplit('\u007F');
 		}
 
 		public void SaveUserHistory(string[] hisa)

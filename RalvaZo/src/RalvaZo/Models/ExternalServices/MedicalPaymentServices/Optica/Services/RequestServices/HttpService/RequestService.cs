@@ -21,12 +21,8 @@ namespace RalvaZo.Models.ExternalServices.MedicalPaymentServices.Optica.Services
         {
             // Blocks until the response arrives. The status code is not checked, so an error body
             // is deserialised like a normal one, and an empty body yields null.
-            var sendAsync = _httpClient.SendAsync(message);
-            var task = sendAsync.GetAwaiter();
-            var result = task.GetResult();
-            var result2 = result.Content.ReadAsStringAsync().Result;
-            var result3 = JsonConvert.DeserializeObject<T>(result2);
-            return result3;
+            var response = _httpClient.SendAsync(message).GetAwaiter().GetResult();
+            return JsonConvert.DeserializeObject<T>(response.Content.ReadAsStringAsync().Result);
         }
     }
 }
