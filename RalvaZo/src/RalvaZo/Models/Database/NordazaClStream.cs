@@ -16,7 +16,7 @@ namespace RalvaZo.Models.Database
     {
         private readonly Stream rStream;
         private readonly NordazaDbCmdBuilder rCmdBuilder = new NordazaDbCmdBuilder();
-        private readonly byte[] rBuf = new byte[2];
+        private readonly byte[] rBuf = new byte[NordazaDbCmdBuilder.cHeaderBytes];
         private readonly ByteBuffer rBuffer = new ByteBuffer();
 
         public event Action<string> Received;
@@ -43,7 +43,7 @@ namespace RalvaZo.Models.Database
                 Closed?.Invoke();
                 return;
             }
-            else if (2 == readBytes + (int)result.AsyncState)
+            else if (NordazaDbCmdBuilder.cHeaderBytes == readBytes + (int)result.AsyncState)
             {
                 rBuffer.Clear();
                 // The header gives the body length, which then counts down as the body arrives.

@@ -19,7 +19,7 @@ namespace RalvaZo.Models.Io
 
         private readonly Stream rStream;
         private readonly NordazaDbCmdBuilder rCmdBuilder = new NordazaDbCmdBuilder();
-        private readonly byte[] rBuf = new byte[2];
+        private readonly byte[] rBuf = new byte[NordazaDbCmdBuilder.cHeaderBytes];
         private readonly ByteBuffer rBuffer = new ByteBuffer();
 
         #endregion
@@ -55,7 +55,7 @@ namespace RalvaZo.Models.Io
             // header.
             resultBytes += offset;
 
-            if (2 == resultBytes)
+            if (NordazaDbCmdBuilder.cHeaderBytes == resultBytes)
             {
                 // Cleared first so the previous message's bytes and offset don't carry over.
                 rBuffer.Clear();
