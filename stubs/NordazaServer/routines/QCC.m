@@ -72,14 +72,13 @@ FIND(M) ; first table node with memo M in the tree, "" if none
  N Q,F S Q=$NA(^QME("ME",999)),F="" Q:M="" ""
  F  S Q=$Q(@Q) Q:Q=""  Q:$QS(Q,1)_$QS(Q,2)'="ME999"  Q:$QS(Q,3)'=+$QS(Q,3)  I $D(@Q)=1,$P(@Q,$C(167))=M S F=Q Q
  Q F
+PATH(Q,L) ; tree path "i,j,.." of node Q down to level L (default: Q's own)
+ N P,I S P="" F I=3:1:$G(L,$QL(Q)) S P=P_$S(I>3:",",1:"")_$QS(Q,I)
+ Q P
 GETMNUPI(M) ; tree path "i,j,.." of the folder holding memo M (the parent AbsIndex of its item), "" if not in the tree or at the top
- N Q,P,I S Q=$$FIND(M),P="" Q:Q="" ""
- F I=3:1:$QL(Q)-1 S P=P_$S(I>3:",",1:"")_$QS(Q,I)
- Q P
+ N Q S Q=$$FIND(M) Q:Q="" "" Q $$PATH(Q,$QL(Q)-1)
 SELECTM(M) ; makes M the current memo MEMO: answers its tree path "i,j,..", "" if not in the tree
- N Q,P,I S MEMO=M,Q=$$FIND(M),P="" Q:Q="" ""
- F I=3:1:$QL(Q) S P=P_$S(I>3:",",1:"")_$QS(Q,I)
- Q P
+ N Q S MEMO=M,Q=$$FIND(M) Q:Q="" "" Q $$PATH(Q)
 INI998(G) ; starts editing the menu of group G: no ticks changed yet, GETMNU shows G's own (^QME("ME",G,memo)) until SETMNU
  K ^QTEMP($J,"MNU") Q
 SETMNU(P,F) ; ticks (F=1) or unticks tree node P ("i,j,..") for the group being edited
