@@ -193,6 +193,12 @@ namespace Security.Tests
                     + "89504e470d0a1a0a0000000d49484452000000010000000108060000001f15c4890000000d49444154789c63f8cfc0f01f00050001ff89993d1d000000004945" + nl
                     + "4e44ae426082} }} Ende", text.ToString());
                 Assert.Equal(File.ReadAllBytes(F("brief.rtf")), File.ReadAllBytes(F("kopie/brief.rtf")));
+
+                // A picture reference with code in its subscripts is refused before that code runs.
+                writer = new AnsiFileWriter(F("zwei.rtf"));
+                writer.WriteContent("rtf:{\\field{\\*\\fldinst {INCLUDEPICTURE \"^IMAGE(101,$I(^NZHIT))\"}}}", null);
+                writer.Close();
+                Assert.Equal("0", app.Du.QueryDb("W $D(^NZHIT)"));
             }
         }
     }

@@ -105,7 +105,8 @@ namespace GarneNo.Models.AnsiFile
       }
       else
       {
-        string queryResultName = AApp.Current.Du.TryQueryDb($@"S Q1=$D(@""{picturePath}"") W:(10=Q1)!(11=Q1) $NA(@""{picturePath}"")");
+        // $QL reads the reference as data and refuses any but a canonical name, so no code in its subscripts runs.
+        string queryResultName = AApp.Current.Du.TryQueryDb($@"S Q1=$QL(""{picturePath}""),Q1=$D(@""{picturePath}"") W:(10=Q1)!(11=Q1) $NA(@""{picturePath}"")");
         if (string.IsNullOrEmpty(queryResultName))
         {
           throw MsgCode.IsInvalid.TryGetException(picturePath);
