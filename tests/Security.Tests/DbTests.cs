@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
+using RalvaZo.Models;
 using RalvaZo.Models.Data;
 using RalvaZo.Models.Database;
 using RalvaZo.Models.DbUsage;
@@ -109,6 +112,64 @@ namespace Security.Tests
             Assert.Equal(new[] { "erste", "zweite" }, replies);
             Assert.Throws<NordazaInternalDbException>(() => db.Query("W Z"));
             db.Disconnect(null, null);
+        }
+
+        /// <summary>The socket's stream; the first CanWrite after Stall waits up to two seconds for another write.</summary>
+        private sealed class StallingStream : Stream
+        {
+            private readonly Stream rInner;
+            private readonly ManualResetEventSlim rWritten = new ManualResetEventSlim();
+            public volatile bool Stall;
+            public StallingStream(Stream inner) { rInner = inner; }
+            public override bool CanWrite
+            {
+                get
+                {
+                    if (Stall) { Stall = false; rWritten.Reset(); rWritten.Wait(2000); }
+                    return rInner.CanWrite;
+                }
+            }
+            public override void Write(byte[] buffer, int offset, int count) { rInner.Write(buffer, offset, count); rWritten.Set(); }
+            public override int Read(byte[] buffer, int offset, int count) => rInner.Read(buffer, offset, count);
+            public override bool CanRead => rInner.CanRead;
+            public override bool CanSeek => false;
+            public override void Flush() => rInner.Flush();
+            public override long Length => throw new NotSupportedException();
+            public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+            public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
+            public override void SetLength(long value) => throw new NotSupportedException();
+        }
+
+        [DbFact]
+        public void CbStreamPairsRepliesInWriteOrderAndClosesOnStrayReply()
+        {
+            using (var client = new TcpClient("127.0.0.1", rServer.Port))
+            {
+                var raw = new StallingStream(client.GetStream());
+                var stream = new NordazaDbStream(raw, true);
+                var replies = new string[2];
+                using (var all = new CountdownEvent(3))
+                {
+                    stream.WriteAndRead(DBEnums.NordazaDbCsIaOp.Connect, "TAF/", r => all.Signal(), ex => all.Signal());
+                    // The first query stalls between queueing and writing while the second one is sent.
+                    raw.Stall = true;
+                    new Thread(() => stream.WriteAndRead(DBEnums.NordazaDbCsIaOp.Query, "W 1", r => { replies[0] = r; all.Signal(); }, ex => all.Signal())).Start();
+                    Thread.Sleep(300);
+                    stream.WriteAndRead(DBEnums.NordazaDbCsIaOp.Query, "W 2", r => { replies[1] = r; all.Signal(); }, ex => all.Signal());
+                    Assert.True(all.Wait(10000));
+                }
+                Assert.Equal(new[] { "1", "2" }, replies);
+
+                // A reply that no request waits for closes the stream.
+                using (var closed = new ManualResetEvent(false))
+                {
+                    stream.ClosedHandler = () => closed.Set();
+                    var buf = new ByteBuffer();
+                    stream.rCmdBuilder.BuildCmdBuffer(DBEnums.NordazaDbCsIaOp.Query, "W 3", buf);
+                    raw.Write(buf.Buffer, buf.Offset, buf.Size);
+                    Assert.True(closed.WaitOne(10000));
+                }
+            }
         }
     }
 }

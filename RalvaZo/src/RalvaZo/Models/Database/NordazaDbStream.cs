@@ -139,8 +139,8 @@ namespace RalvaZo.Models.Database
             ReadWriteAsyncState state = ar.AsyncState as ReadWriteAsyncState;
             bool isStdMsgMode = state == null;
             // A read arriving with no pending request breaks the order pairing and cannot be
-            // handled.
-            if (readBytes > 0 && isStdMsgMode && !rQueueRead.TryDequeue(out state)) throw new InvalidOperationException("Can not find state");
+            // handled: the stream is closed as on a failed read.
+            if (readBytes > 0 && isStdMsgMode && !rQueueRead.TryDequeue(out state)) { Close(null, new InvalidOperationException("Can not find state")); return; }
 
             // Zero bytes or a failed EndRead means the stream closed; every pending request is
             // failed.
@@ -175,28 +175,33 @@ namespace RalvaZo.Models.Database
         public void WriteAndRead(NordazaDbCsIaOp op, string cmd, Action<string> cb, Action<Exception> cbFail)
         {
             ReadWriteAsyncState state = new ReadWriteAsyncState(op, cmd, cb, cbFail, rCmdBuilder);
-            // The request is queued before writing so a fast reply always finds its state.
-            rQueueRead.Enqueue(state);
-
-            //Process callback(replies) started when it hits flag;
-            //Enqueue task in queue quickly to avoid pending readbytes.
-            if (!state.Try(delegate () {
-                if (!rStream.CanWrite)
-                {
-                    throw new Exception("Stream is not writable");
-                }
-
-                lock (rBufferWrite)
-                {
-                    rBufferWrite.Clear();
-                    state.BuildWriteBuffer(rBufferWrite);
-                    rStream.Write(rBufferWrite.Buffer, rBufferWrite.Offset, rBufferWrite.Size);
-                }
-            }))
+            // Queueing, writing and taking back share the write lock, so requests are queued in
+            // the order they are written.
+            lock (rBufferWrite)
             {
-                // A failed write takes back the request just queued; the failure was already
-                // reported.
-                rQueueRead.Pop();
+                // The request is queued before writing so a fast reply always finds its state.
+                rQueueRead.Enqueue(state);
+
+                //Process callback(replies) started when it hits flag;
+                //Enqueue task in queue quickly to avoid pending readbytes.
+                if (!state.Try(delegate () {
+                    if (!rStream.CanWrite)
+                    {
+                        throw new Exception("Stream is not writable");
+                    }
+
+                    lock (rBufferWrite)
+                    {
+                        rBufferWrite.Clear();
+                        state.BuildWriteBuffer(rBufferWrite);
+                        rStream.Write(rBufferWrite.Buffer, rBufferWrite.Offset, rBufferWrite.Size);
+                    }
+                }))
+                {
+                    // A failed write takes back the request just queued; the failure was already
+                    // reported.
+                    rQueueRead.Pop();
+                }
             }
         }
 
