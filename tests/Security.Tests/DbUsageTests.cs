@@ -130,6 +130,12 @@ namespace Security.Tests
                 worker.Join();
                 Assert.Equal(9, v.Value);
                 Assert.Equal("9", du.QueryDb("W ^NZM(\"a\")"));
+
+                // A value bound to one path reads what is stored rather than its fallback, and what it wrote.
+                var one = new DbBindingValue("^NZM(\"a\")", (object)1, new RelayTypeConverter(s => int.Parse(s), o => o.ToString()));
+                Assert.Equal(9, one.Value);
+                one.Value = 4;
+                Assert.Equal(4, one.Value);
                 Assert.Empty(app.Msgs);
             }
         }

@@ -20,9 +20,7 @@ namespace RalvaZo.Models.DbUsage
             this.Path = path;
             this.FallbackValue = fallbackValue;
             this.rTypeConverter = tc;
-            // The cache starts with the fallback value, so the database is read only after
-            // NotifyValueChanged clears it.
-            this.value = fallbackValue;
+            // The cache starts empty, so the first read goes to the database.
         }
 
         public DbBindingValue(string path, string fallbackValue, ITypeConverter tc) : this(path, tc.ConvertFromString(fallbackValue), tc)
@@ -50,9 +48,13 @@ namespace RalvaZo.Models.DbUsage
                 Ex.Try(() =>
                 {
                     // Reference comparison; equal values boxed separately still cause a write.
-                    // Embedded quotes are doubled for the database string.
+                    // Embedded quotes are doubled for the database string. The cache takes the
+                    // value once it is written.
                     if (value != this.value)
+                    {
                         AApp.Current.Du.S(this.Path, this.rTypeConverter.ConvertToString(value).Replace("\"", "\"\""));
+                        this.value = value;
+                    }
                 }, AApp.Current.MsgBox);
             }
         }
