@@ -12,7 +12,10 @@ using RalvaZo.Models.ExternalServices.ParcelServices.DHL;
 using RalvaZo.Models.Platform;
 using WebServices;
 using Xunit;
+using RalvaZo.Models.ExternalServices.Auth.OAuth.Models;
 using ZALROTRO;
+using ZALROTRO.Shipment;
+using ZALROTRO.Shipment.Requests.CurrentShipmentAndLabel;
 using ZALROTRO.Tracking;
 using ZALROTRO.Tracking.Requests;
 
@@ -40,7 +43,7 @@ namespace Security.Tests
             var dir = Path.Combine(Path.GetTempPath(), "dhl" + Guid.NewGuid().ToString("N"));
             using (Service.Start(rPort, "key:geheim:anna:sig"))
             using (var du = new NordazaDbUsage(false))
-            using (new TestApp(du))
+            using (var app = new TestApp(du))
             {
                 du.LoginDb(rServer.Info());
                 var n = "^ZPAKET(\"DHL\",\"PAKET_SENDUNG\",7,";
@@ -48,7 +51,9 @@ namespace Security.Tests
                 du.QueryDb($"S {n}\"URL-Token\")={Q(rUrl + "token")},{n}\"URL-Sendung\")={Q(rUrl + "parcel/de/shipping/v2/")},{n}\"DATEINAME\")={Q(dir + "/label.pdf")},{n}\"ship.Product\")=\"V01PAK\",{n}\"ship.BillingNumber\")=\"33333333330101\""
                     + $",{n}\"ship.Consignee.Name1\")=\"Max Muster\",{n}\"ship.Consignee.AddressStreet\")=\"Hauptstr. 1\",{n}\"ship.Consignee.PostalCode\")=\"53113\",{n}\"ship.Consignee.City\")=\"Bonn\",{n}\"ship.Consignee.County\")=\"DEU\",{n}\"ship.Details.Weight.Value\")=\"1.5\"");
 
-                new DhlServices().TryOrderAndPrint();
+                // Mono finds no shell handler to print the label: the failed print is reported.
+                Assert.False(new DhlServices().TryOrderAndPrint());
+                Assert.Equal(new[] { "Cannot find the specified file" }, app.Msgs);
 
                 var number = du.QueryDb("W $G(^ZPAKET(\"DHL\",\"SENDUNGSNUMMER\",7))");
                 Assert.NotEmpty(number);
@@ -63,7 +68,24 @@ namespace Security.Tests
                 Assert.Equal(100, tracker.GetShipmentsAsModel(new Request("app", "pw", "1" + number, null)).Code);
                 tracker.SaveSignature(new Request("app", "pw", number, null), dir, "unterschrift");
                 Assert.StartsWith("GIF8", File.ReadAllText(Path.Combine(dir, "unterschrift.gif")));
+                // A reply without signature data saves nothing.
+                tracker.SaveSignature(new Request("app", "pw", "1" + number, null), dir, "keine");
+                Assert.False(File.Exists(Path.Combine(dir, "keine.gif")));
                 Directory.Delete(dir, true);
+
+                // Every request of an order goes out, and more than 30 numbers are all deleted.
+                var orders = new ShipmentDHL(new DHL_Auth("anna", "sig", new AuthModel { ClientId = "key", ClientSecret = "geheim", Username = "anna", Password = "sig", Grant_Type = "password" }, rUrl + "token"), rUrl + "parcel/de/shipping/v2/").LabelAndOrder;
+                BaseCreateShipmenAndLabeltRequest Order(string name) => new BaseCreateShipmenAndLabeltRequest { Profile = "STANDARD_GRUPPENPROFIL", Shipments = new[] { new BaseShipments
+                    { Product = "V01PAK", BillingNumber = "33333333330101", Consignee = { Name1 = name, AddressStreet = "Hauptstr. 1", PostalCode = "53113", City = "Bonn", Country = "DEU" }, Details = { Weight = { Value = 1 } } } } };
+                var numbers = orders.CreateOrdersAndGetLabel(new[] { Order("Erika Muster"), Order("Hans Muster") }).Items.Select(x => x.ShipmentNo).ToList();
+                Assert.Equal(2, numbers.Count);
+                orders.DeleteOrders("STANDARD_GRUPPENPROFIL", Enumerable.Range(1, 30).Select(i => "0034" + i).Concat(numbers).ToList());
+                Assert.All(numbers, x => Assert.Equal(100, tracker.GetShipmentsAsModel(new Request("app", "pw", x, null)).Code));
+
+                // A queued shipment without a shipment URL is reported, not dropped in silence.
+                du.QueryDb($"S ID=8,^ZPAKET(\"DHL\",\"PAKET_SENDUNG\",8)={du.JobId}");
+                Assert.False(new DhlServices().TryOrderAndPrint());
+                Assert.Equal(2, app.Msgs.Count);
             }
         }
 

@@ -128,10 +128,10 @@ namespace ZALROTRO.Tracking
         public string GetHexSignatureString(Request signatureRequest)
         {
             var shipmentSignature = GetSignatureModel(signatureRequest);
-            // Only the outer model is checked for null here. A null model gives an empty string,
-            // which makes SaveSignature stop early.
+            // A null model, or a reply without signature data, gives an empty string, which makes
+            // SaveSignature stop early.
             if(shipmentSignature != null)
-                return shipmentSignature.SignatureData.Base64SignatureGIFString;
+                return shipmentSignature.SignatureData?.Base64SignatureGIFString ?? "";
             return "";
         }
 

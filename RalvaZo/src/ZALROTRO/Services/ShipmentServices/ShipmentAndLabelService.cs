@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
@@ -90,13 +91,15 @@ namespace ZALROTRO.Services.ShipmentServices
 
         public DocumentResponse CreatShipmentsAndDocuments(DHL_Auth dhl, string url, BaseCreateShipmenAndLabeltRequest[] request)
         {
-            // Only request[0] is sent. It is serialized in camelCase with nulls left out.
-            var json = JsonConvert.SerializeObject(request[0], new JsonSerializerSettings
+            // Each request is sent in turn, serialized in camelCase with nulls left out. The answer
+            // has the first answer's status and the items of all answers in order.
+            var settings = new JsonSerializerSettings
             {
                 NullValueHandling = NullValueHandling.Ignore,
                 ContractResolver = new CamelCasePropertyNamesContractResolver()
-            });
-            return CreatShipmentsAndDocuments(dhl, url, json).Result;
+            };
+            var responses = request.Select(x => CreatShipmentsAndDocuments(dhl, url, JsonConvert.SerializeObject(x, settings)).Result).ToArray();
+            return new DocumentResponse { Status = responses[0].Status, Items = responses.SelectMany(x => x.Items).ToArray() };
         }
 
         public async Task<DocumentResponse> CreatShipmentsAndDocuments(DHL_Auth dhl, string url, string jsonString)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using ZALROTRO.Contracts;
 using ZALROTRO.Services.ShipmentServices;
@@ -90,8 +91,8 @@ namespace ZALROTRO.Shipment.Endpoints
 
         public void DeleteShipments(string group, string[] shipments)
         {
-            // Items after the 30th are silently dropped. For example, with 45 numbers only the
-            // first 30 are sent.
+            // At most 30 numbers go into one call. For example, 45 numbers are deleted in two
+            // calls, of 30 and 15.
             if (shipments.Length == 0 || string.IsNullOrEmpty(group))
             {
                 return;
@@ -111,6 +112,10 @@ namespace ZALROTRO.Shipment.Endpoints
             }
 
             _service.DeleteShipments(_dhl, url.ToString());
+            if (shipments.Length > _maxPackagesPerCall)
+            {
+                DeleteShipments(group, shipments.Skip(_maxPackagesPerCall).ToArray());
+            }
         }
     }
 }

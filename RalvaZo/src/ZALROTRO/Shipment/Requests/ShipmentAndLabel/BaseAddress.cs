@@ -107,7 +107,7 @@ namespace ZALROTRO.Shipment.Requests.ShipmentAndLabel
         /// ISO Code - https://de.wikipedia.org/wiki/ISO-3166-1-Kodierliste
         /// </summary>
         [Required]
-        public string County { get; set; }
+        public string Country { get; set; }
 
         /// <summary>
         /// Name des Kontaktes.

@@ -132,9 +132,9 @@ namespace RalvaZo.Models.ExternalServices.ParcelServices.DHL
             return shipmentData;
         }
 
-        public void TryOrderAndPrint()
+        public bool TryOrderAndPrint()
         {
-            // Any failure is swallowed, so nothing reaches the caller.
+            // A failure is shown in the message box and returned as false.
             try
             {
                 var temNode = "^ZPAKET(\"DHL\",\"PAKET_SENDUNG\"";
@@ -143,11 +143,15 @@ namespace RalvaZo.Models.ExternalServices.ParcelServices.DHL
                 // id, and drops empty parts.
                 var ids = AApp.Current.Du.QueryDb($"N X S X=\"\" F  S X=$O({temNode},X)) Q:X=\"\"  I $G({temNode},X))={jobId} W X_\",\"")
                     .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                if (ids.Length == 0) return;
+                if (ids.Length == 0) return true;
                 SendShipmentOrder(ids);
+                return true;
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                AApp.Current.MsgBox(ex);
+                return false;
+            }
         }
 
         private void SendShipmentOrder(string[] ids)
