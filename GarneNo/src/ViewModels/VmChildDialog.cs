@@ -119,7 +119,7 @@ namespace GarneNo.ViewModels
                 // UTF-8 nor code page 1252. It runs before the save routine is called.
                 if ("QPRG" == Dn1 && "SAVE^QPRG" == ablage && Encoding.UTF8 != App.Current.DbUsage.DbEncoding && 1252 != App.Current.DbUsage.DbEncoding.CodePage)
                 {
-                    MsgCode.ProgramCodeCharsetMismath.TryGetException(App.Current.DbUsage.DbEncoding.WebName);
+                    throw MsgCode.ProgramCodeCharsetMismath.TryGetException(App.Current.DbUsage.DbEncoding.WebName);
                 }
 
                 App.Current.DbUsage.QueryDb($"D {ablage}");
@@ -132,7 +132,7 @@ namespace GarneNo.ViewModels
             {
                 if ("QPRG" == Dn1 && "ABL^QPRG" == prgAblage && Encoding.UTF8 != App.Current.DbUsage.DbEncoding && 1252 != App.Current.DbUsage.DbEncoding.CodePage)
                 {
-                    MsgCode.ProgramCodeCharsetMismath.TryGetException(App.Current.DbUsage.DbEncoding.WebName);
+                    throw MsgCode.ProgramCodeCharsetMismath.TryGetException(App.Current.DbUsage.DbEncoding.WebName);
                 }
             }, App.Current.MsgBox);
         }

@@ -16,7 +16,7 @@ namespace GarneNo.Models.Data {
     }
 
     private string FetchLastVersionUrl() {
-      return "http://downloads.example/Downloads/GarneNo/2019.10.803.1214.zip";
+      return "https://downloads.example/Downloads/GarneNo/2019.10.803.1214.zip";
     }
 
     private void Update() {

@@ -59,12 +59,13 @@ namespace RalvaZo.Models.ExternalServices.MedicalPaymentServices.Optica.Services
             {
                 method = HttpMethod.Post;
 
-                // Only the headers from the request data are copied. No body is set here, so a
-                // POST built by this method carries no content.
+                // The headers from the request data are copied, and its content strings, joined,
+                // are the JSON body.
                 foreach (var header in requestData.GetHeaders())
                 {
                     message.Headers.Add(header.Key, header.Value);
                 }
+                message.Content = new StringContent(string.Concat(requestData.GetContentString()), System.Text.Encoding.UTF8, "application/json");
             }
 
             // The method is set after the headers, because the initializer above cannot yet know
