@@ -190,12 +190,9 @@ namespace RalvaZo.Models.Database
                         throw new Exception("Stream is not writable");
                     }
 
-                    lock (rBufferWrite)
-                    {
-                        rBufferWrite.Clear();
-                        state.BuildWriteBuffer(rBufferWrite);
-                        rStream.Write(rBufferWrite.Buffer, rBufferWrite.Offset, rBufferWrite.Size);
-                    }
+                    rBufferWrite.Clear();
+                    state.BuildWriteBuffer(rBufferWrite);
+                    rStream.Write(rBufferWrite.Buffer, rBufferWrite.Offset, rBufferWrite.Size);
                 }))
                 {
                     // A failed write takes back the request just queued; the failure was already
