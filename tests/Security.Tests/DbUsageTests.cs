@@ -119,7 +119,8 @@ namespace Security.Tests
                 du.LoginDb(rServer.Info());
                 var paths = new[] { new OneWayKeyValue<string, string>("a", "^NZM(\"a\")"), new OneWayKeyValue<string, string>("b", "^NZM(\"b\")") };
 #pragma warning disable CS0618
-                var v = new MultiBindingDbValue(paths, new RelayTypeConverter(s => int.Parse(s), o => o.ToString()), "1");
+                var tc = new RelayTypeConverter(s => int.Parse(s), o => o.ToString());
+                var v = new MultiBindingDbValue(paths, tc, "1");
 #pragma warning restore CS0618
                 Assert.Equal(1, v.Value);
                 v.Value = 5;
@@ -132,7 +133,7 @@ namespace Security.Tests
                 Assert.Equal("9", du.QueryDb("W ^NZM(\"a\")"));
 
                 // A value bound to one path reads what is stored rather than its fallback, and what it wrote.
-                var one = new DbBindingValue("^NZM(\"a\")", (object)1, new RelayTypeConverter(s => int.Parse(s), o => o.ToString()));
+                var one = new DbBindingValue("^NZM(\"a\")", (object)1, tc);
                 Assert.Equal(9, one.Value);
                 one.Value = 4;
                 Assert.Equal(4, one.Value);
